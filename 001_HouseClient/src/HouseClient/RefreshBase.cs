@@ -1,0 +1,8 @@
+using HouseCommon;
+
+namespace HouseClient
+{
+    class RefreshBase
+    {
+    }
+}

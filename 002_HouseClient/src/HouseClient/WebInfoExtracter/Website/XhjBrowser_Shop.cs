@@ -1,0 +1,37 @@
+using HouseClient.WebInfoExtracter.Website;
+
+namespace HouseClient.WebInfoExtracter.Website
+{
+    /// <summary>
+    /// Shop listings reuse the home rent parser, then replace its description.
+    /// </summary>
+    public class XhjBrowser_Shop
+    {
+        public static void GetData(WebInfoExtracter.CollectContext context, XhjBrowserContext browserContext, ref HouseData houseData)
+        {
+            switch (browserContext.SpiderType)
+            {
+                case WebInfoExtracter.SpiderType.Rent:
+                    houseData.SubType = HouseDataSubType.商铺;
+                    houseData.DataType = HouseDataType.出租;
+                    XhjBrowser_House_Rent_Template1.SetData(context, ref houseData);
+                    break;
+                case WebInfoExtracter.SpiderType.Sell:
+                    houseData.SubType = HouseDataSubType.商铺;
+                    houseData.DataType = HouseDataType.出售;
+                    XhjBrowser_House_Rent_Template1.SetData(context, ref houseData);
+                    break;
+                default:
+                    break;
+            }
+
+            // Runs after the template, so a "house_description" block overrides any description
+            // the template set. It also runs when SpiderType matched no case.
+            Openlab.Utils.Html.HtmlElement info = null;
+            if (HouseClient.OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, HouseClient.TryGetHEByTagEnum.ByAttribute1, "div", "house_description", ref info))
+            {
+                houseData.Content = info.HTML;
+            }
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Openlab.Common;
+using System.Windows.Forms;
+using HouseResource.Properties;
+using NetRube.Community.Components.Data;
+using HouseCommon.Client;
+using Openlab.Board;
+using HousePost.Common.Controls;
+
+namespace HouseClient
+{
+}

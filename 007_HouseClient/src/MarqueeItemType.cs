@@ -1,0 +1,17 @@
+using System.Windows.Forms;
+using System.Resources;
+using Openlab.Common;
+using HouseCommon.Client.Operation;
+using Openlab.Util.Html;
+
+namespace HouseClient
+{
+    /// <summary>
+    /// Kind of scrolling banner entry; values are explicit, so keep existing numbers.
+    /// </summary>
+    public enum MarqueeItemType
+    {
+        Url = 0,
+        DelegateHandler = 1
+    }
+}

@@ -1,0 +1,11 @@
+using HouseCommon;
+using NetRube.Community.Components.Data;
+using System.Windows.Forms;
+using HouseResource.Properties;
+using HouseCommon.Client;
+using Openlab.Board;
+using HousePost.Common.Controls;
+
+namespace HouseClient
+{
+}

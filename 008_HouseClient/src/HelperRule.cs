@@ -1,0 +1,5 @@
+internal class HelperRule
+{
+    internal static System.Collections.Generic.Dictionary<string, int> IpRules;
+    internal static System.Collections.Generic.Dictionary<string, int> HostRules;
+}

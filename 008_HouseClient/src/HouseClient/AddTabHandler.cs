@@ -1,0 +1,6 @@
+using System.Windows.Forms;
+
+namespace HouseClient
+{
+    internal delegate void AddTabHandler(DataGridViewRow row, HousePostBase post);
+}

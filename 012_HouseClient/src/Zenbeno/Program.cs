@@ -1,0 +1,9 @@
+namespace Zenbeno
+{
+    class Program
+    {
+        static void Main(string[] args)
+        {
+        }
+    }
+}

@@ -1,0 +1,127 @@
+namespace HouseClient.WebInfoExtracter.Properties
+{
+    using System;
+    
+    /// <summary>
+    ///   一个强类型的资源类，用于查找本地化的字符串等。
+    /// </summary>
+    // 此类是由 StronglyTypedResourceBuilder
+    // 类通过类似于 ResGen 或 Visual Studio 的工具自动生成的。
+    // 若要添加或移除成员，请编辑 .ResX 文件，然后重新运行 ResGen
+    // (以 /str 作为命令选项)，或重新生成 VS 项目。
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class Resources
+    {
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        static Resources()
+        {
+            try
+            {
+                if (!System.IO.Directory.Exists(resources_Path))
+                {
+                    System.IO.Directory.CreateDirectory(resources_Path);
+                }
+
+                if (!System.IO.File.Exists(filter_Path))
+                {
+                    using (System.Drawing.Bitmap bmp = filter) { bmp.Save(filter_Path); }
+                }
+                if (!System.IO.File.Exists(filter_bg_5x150_Path))
+                {
+                    using (System.Drawing.Bitmap bmp = filter_bg_5x150) { bmp.Save(filter_bg_5x150_Path); }
+                }
+                if (!System.IO.File.Exists(list_searchbar_bg3_Path))
+                {
+                    using (System.Drawing.Bitmap bmp = list_searchbar_bg3) { bmp.Save(list_searchbar_bg3_Path); }
+                }
+            }
+            catch (Exception e)
+            {
+                RemindLogManager.Error("Resources.Init error.", e);
+            }
+        }
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal Resources()
+        {
+        }
+        
+        /// <summary>
+        ///   返回此类使用的缓存的 ResourceManager 实例。
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager
+        {
+            get
+            {
+                if (object.ReferenceEquals(resourceMan, null))
+                {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("HouseClient.WebInfoExtracter.Properties.Resources", typeof(Resources).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        /// <summary>
+        ///   使用此强类型资源类，为所有资源查找
+        ///   重写当前线程的 CurrentUICulture 属性。
+        /// </summary>
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture
+        {
+            get
+            {
+                return resourceCulture;
+            }
+            set
+            {
+                resourceCulture = value;
+            }
+        }
+        
+        /// <summary>
+        ///   查找 System.Drawing.Bitmap 类型的本地化资源。
+        /// </summary>
+        internal static System.Drawing.Bitmap filter {
+            get {
+                object obj = ResourceManager.GetObject("filter", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        /// <summary>
+        ///   查找 System.Drawing.Bitmap 类型的本地化资源。
+        /// </summary>
+        internal static System.Drawing.Bitmap filter_bg_5x150
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("filter_bg_5x150", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        /// <summary>
+        ///   查找 System.Drawing.Bitmap 类型的本地化资源。
+        /// </summary>
+        internal static System.Drawing.Bitmap list_searchbar_bg3
+        {
+            get
+            {
+                object obj = ResourceManager.GetObject("list_searchbar_bg3", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+
+        public readonly static string resources_Path = System.IO.Path.Combine(HouseCommon.HouseAreaManager.GetCurrentPath, @"webInfoextracter\resources");
+        public readonly static string filter_Path = System.IO.Path.Combine(resources_Path, "filter.gif");
+        public readonly static string filter_bg_5x150_Path = System.IO.Path.Combine(resources_Path, "filter_bg_5x150.gif");
+        public readonly static string list_searchbar_bg3_Path = System.IO.Path.Combine(resources_Path, "list_searchbar_bg3.gif");
+    }
+}

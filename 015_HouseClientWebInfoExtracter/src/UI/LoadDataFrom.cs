@@ -1,0 +1,12 @@
+using System.Collections.Generic;
+using HouseCommon;
+using HouseCommon.Resource.WorkQueue;
+using HouseCommon.Resource.Website;
+
+namespace HouseClient.WebInfoExtracter.UI
+{
+    /// <summary>
+    /// Receives the loaded lists keyed by spider type, the shape ExportHtml takes.
+    /// </summary>
+    public delegate void LoadDataOver(Dictionary<SpiderType, ExportProcess> dic);
+}
