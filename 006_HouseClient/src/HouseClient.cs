@@ -21,23 +21,10 @@ namespace HouseClient
     delegate void RemoveGridRow(DataGridViewRow row);
     delegate void UpdateStatus(string text);
     /// <summary>
-    /// 给窗口委托使用
-    /// </summary>
-    internal delegate void ImageCodeChangedHandler(Image img);
-    /// <summary>
-    /// 给窗体编辑委托使用
-    /// </summary>
-    internal delegate void EditSiteUserHandler(bool isOk, string msg);
-    /// <summary>
     /// Signature for adding one listing record, so a caller off the UI thread can pass it to a
     /// control's Invoke.
     /// </summary>
     internal delegate void AddHouseData(HouseData data);
-
-    /// <summary>
-    /// 输入验证码触发
-    /// </summary>
-    internal delegate void SiteInputImageCodeHandler(InputImageCodeArgs args);
 
     /// <summary>
     /// 设置图片控件窗体更新委托

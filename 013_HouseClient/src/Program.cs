@@ -12,14 +12,6 @@ using System.Collections;
 
 namespace HouseClient
 {
-    class Program
-    {
-        static void Main(string[] args)
-        {
-           
-        }
-    }
-
     public class Fc0565Post : HousePostBase
     {
         private string loginUrl = "http://www.0565fc.com/index.php?s=member/index/login";

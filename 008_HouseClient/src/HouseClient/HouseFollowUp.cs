@@ -350,24 +350,4 @@ namespace HouseClient
         }
 
     }
-
-    class Program
-    {
-        static void Main(string[] args)
-        {
-            HouseData data = new HouseData();
-            data.DbId = 9;
-            data.UserId = 99;
-            data.Title = "Title";
-            data.AreaName = "AreaName";
-            data.HouseType = new HouseType();
-            data.HouseType.RoomCount = 2;
-            data.BuildArea = 999;
-            data.HouseFloor = new HouseFloor();
-            data.HouseFloor.ProFloor = 2;
-            data.HouseFloor.FloorNum = 3;
-            Form form = new HouseFollowUpForm(data);
-            Application.Run(form);
-        }
-    }
 }

@@ -5,7 +5,7 @@ using HouseCommon;
 using System.Xml;
 using HouseClientHelper;
 using System.IO;
-using Google.ProtoBuf;
+using ProtoBuf;
 using Partner.Common;
 using System.Windows.Forms;
 using HouseClient;
