@@ -348,7 +348,7 @@ namespace HouseClient
                                 // The upload reply is read as JSON. Only replies with a "name" key
                                 // add a pics[] / pic_titles[] pair, so failed uploads are skipped
                                 // and both lists stay the same length.
-                                Hashtable hash = com.Serial.JSON.JsonDecode(imgUploadBackStr) as Hashtable;
+                                Hashtable hash = JSON.JsonDecode(imgUploadBackStr) as Hashtable;
                                 if (hash != null && hash.ContainsKey("name"))
                                 {
                                     curPage.AddField(new TextField("pics[]", hash["name"].ToString()));

@@ -269,7 +269,7 @@ namespace HouseClient
                                                        }
                                                    }
                                                };
-                    HouseClientHelper.HouseHelper.Instance.DownloadImage(StringResource.ServerHost + curSite.SitePic, siteImageHandler);
+                    HouseHelper.Instance.DownloadImage(StringResource.ServerHost + curSite.SitePic, siteImageHandler);
                 }
                 else
                 {

@@ -49,7 +49,7 @@ namespace HouseClient.WebInfoExtracter.Website
             if (Partner.Perhouse.Task.Common.PrivilinListPageTaskPrototype.TryGetPageNOOneUrl(base.Key.City, listpager.Key.SubType, listpager.Key.SpiderType, ref startUrl))
             {
                 string rootUrl1 = string.Empty;
-                HouseClient.FFHelper.TrySubString1(startUrl, "", ".com", out rootUrl1);
+                FFHelper.TrySubString1(startUrl, "", ".com", out rootUrl1);
                 listpager.RootUrl = rootUrl1 + ".com/";
                 listpager.ListPageStartUrl = startUrl;
             }

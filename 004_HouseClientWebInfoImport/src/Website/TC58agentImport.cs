@@ -109,7 +109,7 @@ namespace HouseClient.WebInfoImport.Website
 
             HtmlElement aElement = null;
             // The next link is found by its text "下一页", not by its class.
-            if (OpenlabHtmlHelper.TryGetHtmlElement(htmlDoc, TryGetHEByTagEnum.TagName, "a", "下一页", ref aElement))
+            if (OpenlabHtmlHelper.TryGetHtmlElement(htmlDoc, TryGetHEByTagEnum.InnerText, "a", "下一页", ref aElement))
             {
                 if (!string.IsNullOrEmpty(aElement.GetAttributeString("href", "")))
                 {
