@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Net;
 using Gipmis.Client.Utils;
+using Openlab.Utils.Html;
 
 namespace HouseClient
 {
