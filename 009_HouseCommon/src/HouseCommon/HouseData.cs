@@ -63,7 +63,12 @@ namespace HouseCommon
         /// <summary>
         /// 求购
         /// </summary>
-        Want = 0x00000100
+        Want = 0x00000100,
+
+        // 其他文件的写法。发布选择窗体的 Sell…PrivateCar 与主窗体“1 << 房源类型序号”依次对应上面各值。
+        Level2 = House, Sell = House, SellOrders = Villa, Buy = Shop, Rent = Office, QiuGou = Factory,
+        QiuZu = Store, SpotGoods = Ground, MachineryAndEquipment = Car, PrivateCar = Want,
+        Working = Factory, Warehouse = Store, Land = Ground, Garage = Car
     }
 
     /// <summary>
@@ -84,7 +89,11 @@ namespace HouseCommon
         /// <summary>
         /// 网站
         /// </summary>
-        Net =2
+        Net =2,
+
+        // 其他文件的写法：本地库/本地磁盘为 Local，云端各写法为 Net。
+        LoacalDb = Local, LoacalDisk = Local,
+        Cloud = Net, CouldDisk = Net, Disk = Net, Internet = Net, IsCould = Net, NetVip = Net, OnLine = Net
     }
 
     /// <summary>
