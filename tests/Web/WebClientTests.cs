@@ -16,6 +16,13 @@ namespace HouseClient.Tests.Web
     {
         private const string Site = "http://www.test-site.com";
         private static readonly Encoding Gb = Encoding.GetEncoding("gb2312");
+        private const string ListingForm = "<html><body>欢迎 经纪人<form action='/member/save.php' method='post' enctype='multipart/form-data'>"
+            + "<table><tr><td>标题：</td><td><input name='title'></td></tr>"
+            + "<tr><td>区域：</td><td><select name='area'><option value='0'>请选择</option><option value='1'>南山</option><option value='2'>福田</option></select></td></tr>"
+            + "<tr><td>类型：</td><td><input type='radio' name='kind' value='s'>出售 <input type='radio' name='kind' value='r' checked>出租</td></tr>"
+            + "<tr><td>配套：</td><td><input type='checkbox' name='fac[]' value='w'>水 <input type='checkbox' name='fac[]' value='e'>电 <input type='checkbox' name='fac[]' value='g'>燃气</td></tr>"
+            + "<tr><td>描述：</td><td><textarea name='content'>a &amp; b</textarea></td></tr></table></form></body></html>";
+
         private readonly string _root = Path.Combine(Path.GetTempPath(), "site-" + Guid.NewGuid().ToString("N"));
         private readonly SiteStandIn _server;
 
@@ -26,12 +33,7 @@ namespace HouseClient.Tests.Web
                 + "<input type='checkbox' name='remember' value='1'>记住我<input type='submit' name='sub' value='登录'>"
                 + "<input type='button' name='help' value='?'></form></body></html>");
             Page("dologin.php", "", "Status: 302 Found", "Location: /member/index.php", "Set-Cookie: sid=xyz; path=/");
-            Page("member/index.php", "<html><body>欢迎 经纪人<form action='/member/save.php' method='post' enctype='multipart/form-data'>"
-                + "<table><tr><td>标题：</td><td><input name='title'></td></tr>"
-                + "<tr><td>区域：</td><td><select name='area'><option value='0'>请选择</option><option value='1'>南山</option><option value='2'>福田</option></select></td></tr>"
-                + "<tr><td>类型：</td><td><input type='radio' name='kind' value='s'>出售 <input type='radio' name='kind' value='r' checked>出租</td></tr>"
-                + "<tr><td>配套：</td><td><input type='checkbox' name='fac[]' value='w'>水 <input type='checkbox' name='fac[]' value='e'>电 <input type='checkbox' name='fac[]' value='g'>燃气</td></tr>"
-                + "<tr><td>描述：</td><td><textarea name='content'>a &amp; b</textarea></td></tr></table></form></body></html>");
+            Page("member/index.php", ListingForm);
             Page("member/save.php", "<script>alert('发布成功');</script>");
             _server = new SiteStandIn(_root) { FormEncoding = Gb };
             _server.Start();
@@ -96,6 +98,23 @@ namespace HouseClient.Tests.Web
             Assert.Equal("room.jpg", file.FileName);
             Assert.Equal("image/jpeg", file.ContentType);
             Assert.Equal(bytes, file.Data);
+        }
+
+        /// <summary>A select or radio group takes the option whose text matches, else the fallback index (-1: as loaded).</summary>
+        [Theory]
+        [InlineData("area", "福田", 0, "2")]
+        [InlineData("area", "罗湖", 1, "1")]
+        [InlineData("area", "罗湖", -1, "0")]
+        [InlineData("kind", "出售", 1, "s")]
+        [InlineData("kind", "整租", 0, "s")]
+        [InlineData("kind", "整租", -1, "r")]
+        public void ChoiceByTextFallsBackToIndex(string name, string text, int index, string sent)
+        {
+            HousePostWebPage page = HousePostWebPage.Create(ListingForm);
+            HtmlElement e = page.GetFieldsByName(name)[0].Ele;
+            if (e.Name == "select") page.SetSelectByText(e, text, index);
+            else page.SelectRadioByNextText(e, text, index);
+            Assert.Equal(sent, page.GetFieldsByName(name).Single(f => f.Checked).FieldValue);
         }
 
         [Fact]

@@ -174,7 +174,7 @@ namespace HouseClient.WebInfoImport.Website
         /// <summary>
         /// Uses the final response address after redirects as the listing url.
         /// </summary>
-        protected override string GetRedirectUrl(string url, HttpClient client)
+        protected override string GetRedirectUrl(string url, Openlab.Communication.HttpClient client)
         {
             string rediectUrl = client.Response.ResponseUri.AbsoluteUri;
 
