@@ -82,9 +82,14 @@ namespace HouseClient
         public Image GetImage(string url, string referer, Dictionary<string, string> headers = null)
         {
             byte[] data = Send("GET", new Uri(url), referer, headers, null, null);
+            if (data == null) return null;
             try
             {
-                return data == null ? null : new Bitmap(new MemoryStream(data));
+                using (MemoryStream ms = new MemoryStream(data))
+                using (Image image = Image.FromStream(ms))
+                {
+                    return new Bitmap(image);
+                }
             }
             catch (ArgumentException)
             {
