@@ -184,7 +184,9 @@ namespace HouseClient
                 {
                     // 文件字段的值为本地文件路径；页面上未选文件的文件框如浏览器那样发一个空文件。
                     string path = field.FieldValue ?? string.Empty;
-                    head += "; filename=\"" + Path.GetFileName(path) + "\"\r\nContent-Type: " + FileContentType(path);
+                    FileTextField file = field as FileTextField;
+                    head += "; filename=\"" + Path.GetFileName(path) + "\"\r\nContent-Type: "
+                        + (file != null && !string.IsNullOrEmpty(file.ContentType) ? file.ContentType : "application/octet-stream");
                     content = path.Length == 0 ? new byte[0] : File.ReadAllBytes(path);
                 }
                 else
@@ -199,17 +201,6 @@ namespace HouseClient
             byte[] end = Encoding.ASCII.GetBytes("--" + boundary + "--\r\n");
             ms.Write(end, 0, end.Length);
             return ms.ToArray();
-        }
-
-        private static string FileContentType(string path)
-        {
-            switch (Path.GetExtension(path).ToLowerInvariant())
-            {
-                case ".jpg": case ".jpeg": return "image/jpeg";
-                case ".png": return "image/png";
-                case ".gif": return "image/gif";
-                default: return "application/octet-stream";
-            }
         }
 
         #endregion

@@ -85,7 +85,7 @@ namespace HouseClient.Tests.Web
             string photo = Path.Combine(_root, "room.jpg");
             byte[] bytes = { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 0, 13, 10, 0xFF, 0xD9 };
             File.WriteAllBytes(photo, bytes);
-            form.AddField(new TextField("photo", photo, TextFieldType.File));
+            form.AddField(new FileTextField(null, new HouseImage { LocalImage = photo }, "photo", "image/pjpeg"));
             string result = null;
             post.UploadImages(Site + "/member/save.php", post.Url, form, null, ref result);
 
@@ -96,7 +96,7 @@ namespace HouseClient.Tests.Web
             SiteStandIn.PostedFile file = save.Files.Single();
             Assert.Equal("photo", file.Field);
             Assert.Equal("room.jpg", file.FileName);
-            Assert.Equal("image/jpeg", file.ContentType);
+            Assert.Equal("image/pjpeg", file.ContentType);
             Assert.Equal(bytes, file.Data);
         }
 
