@@ -11,7 +11,9 @@ namespace HouseClient.Tests.Web
     /// <summary>
     /// A poster's round through the program's web client against the website stand-in: log in through the
     /// site's form, keep the session cookie, follow the redirect, fill the listing form and upload a photo.
+    /// HttpClient.ProxyAddress is process-wide: tests that set it share this collection so they do not run at once.
     /// </summary>
+    [Collection("WebProxy")]
     public class WebClientTests : IDisposable
     {
         private const string Site = "http://www.test-site.com";
