@@ -8,6 +8,7 @@ using System.Text;
 using System.Web;
 using System.IO;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using HouseCommon.Model;
 using HouseCommon.Util;
 using HouseCommon;
@@ -170,17 +171,17 @@ namespace HouseClient
                     _dictArea = new Dictionary<string, Dictionary<string, string>>();
                     string areaJson = null;
                     CrawlHelper.TrySubString(html, "area =", ";", ref areaJson);
-                    JavaScriptObject jsonObj = JavaScriptConvert.DeserializeObject(areaJson) as JavaScriptObject;
+                    JObject jsonObj = JsonConvert.DeserializeObject(areaJson) as JObject;
                     if (jsonObj != null)
                     {
-                        foreach (KeyValuePair<string, object> kvp in jsonObj)
+                        foreach (KeyValuePair<string, JToken> kvp in jsonObj)
                         {
                             string key = kvp.Key;
-                            JavaScriptArray value = kvp.Value as JavaScriptArray;
+                            JArray value = kvp.Value as JArray;
                             _dictArea[key] = new Dictionary<string,string>();
                             foreach( object o in value)
                             {
-                                JavaScriptArray tmpArray = o as JavaScriptArray;
+                                JArray tmpArray = o as JArray;
                                 _dictArea[key][tmpArray[0].ToString()] = tmpArray[1].ToString();
                             }
                         }

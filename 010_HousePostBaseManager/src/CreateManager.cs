@@ -33,6 +33,7 @@ namespace HousePostBaseManager
                 // existing case has to be edited. The class built for a key need not share its
                 // spelling, so search by the key string when changing a mapping. Every class built
                 // here must be assignable to HousePostBase, or the assignment will not compile.
+#if ABSENT_SITES
                 case "solvinor":
                     postData = new PostSolvinor();
                     break;
@@ -75,18 +76,22 @@ namespace HousePostBaseManager
                 case "taofw":
                     postData = new PostTaofw();
                     break;
+#endif
                 case "ixravan":
                     postData = new PostIxravan();
                     break;
+#if ABSENT_SITES
                 case "foloda":
                     postData = new FolodaPost();
                     break;
                 case "baixin":
                     postData = new BaiXingApiPost();
                     break;
+#endif
                 case "pelmevex":
                     postData = new PostPelmevex();
                     break;
+#if ABSENT_SITES
                 case "souwoo":
                     postData = new PostSouwoo();
                     break;
@@ -102,6 +107,7 @@ namespace HousePostBaseManager
                 case "laoke":
                     postData = new PostLaoke();
                     break;
+#endif
                 case "soufang":
                     postData = new PostSoufang();
                     break;
@@ -110,6 +116,7 @@ namespace HousePostBaseManager
                 // same way.
                 case "taobao":
                     break;
+#if ABSENT_SITES
                 case "sinaleju":
                     postData = new SinaSylerioPost();
                     break;
@@ -143,18 +150,22 @@ namespace HousePostBaseManager
                 case "js_zjgaishangwang":
                     postData = new JsZjgLovePost();
                     break;
+#endif
                 case "sjz_inhe":
                     postData = new SjzInHePost();
                     break;
                 case "sjz_zhijia":
                     postData = new SjzZhijiaPost();
                     break;
+#if ABSENT_SITES
                 case "anyhouse":
                     postData = new AnyHousePost();
                     break;
+#endif
                 case "taofang":
                     postData = new TaoFangPost();
                     break;
+#if ABSENT_SITES
                 case "fccs":
                     postData = new FccsPost();
                     break;
@@ -167,11 +178,13 @@ namespace HousePostBaseManager
                 case "zshouse":
                     postData = new ZsHousePost();
                     break;
+#endif
                 // "haozu" matches but assigns nothing, so Create returns null for it. GetHouseData
                 // still gives this key the Solvinor reader, so the two methods disagree on whether
                 // the key is live.
                 case "haozu":
                     break;
+#if ABSENT_SITES
                 case "wf777":
                     postData = new Weifang();
                     break;
@@ -193,9 +206,11 @@ namespace HousePostBaseManager
                 case "letfind":
                     postData = new LetFindPost();
                     break;
+#endif
                 case "0736fc":
                     postData = new Fc0736Post();
                     break;
+#if ABSENT_SITES
                 case "tiboo":
                     postData = new TibooPost();
                     break;
@@ -244,16 +259,20 @@ namespace HousePostBaseManager
                 case "ff1":
                     postData = new Ff1Post();
                     break;
+#endif
                 case "sun0769":
                     postData = new Sun0769Post();
                     break;
+#if ABSENT_SITES
                 case "qingdaonews":
                     postData = new QingdaoNewsPost();
                     break;
+#endif
                 // Matched but left null, so Create returns null for "jinpu". GetHouseData has no
                 // case for it either, so both methods answer null.
                 case "jinpu":
                     break;
+#if ABSENT_SITES
                 case "cnhouse":
                     postData = new CnHousePost();
                     break;
@@ -263,12 +282,14 @@ namespace HousePostBaseManager
                 case "19lou":
                     postData = new Lou19Post();
                     break;
+#endif
                 case "zzz4":
                     postData = new Zzz4Post();
                     break;
                 case "loupan":
                     postData = new LoupanPost();
                     break;
+#if ABSENT_SITES
                 case "hzfdc":
                     postData = new HzfdcPost();
                     break;
@@ -287,9 +308,11 @@ namespace HousePostBaseManager
                 case "0831home":
                     postData = new Home0831Post();
                     break;
+#endif
                 case "yinsha":
                     postData = new YinShaPost();
                     break;
+#if ABSENT_SITES
                 case "shangdu":
                     postData = new ShangduPost();
                     break;
@@ -305,22 +328,26 @@ namespace HousePostBaseManager
                 case "ndfdc":
                     postData = new DdfdcPost();
                     break;
+#endif
                 // Matched but left null, so Create returns null for "lanfw". GetHouseData has no
                 // case for it either.
                 case "lanfw":
                     break;
+#if ABSENT_SITES
                 case "ndfc":
                     postData = new NdfcPost();
                     break;
                 case "ccgoufang":
                     postData = new CCGouFangPost();
                     break;
+#endif
                 case "0731fdc":
                     postData = new Fdc0731Post();
                     break;
                 case "szhouse":
                     postData = new SzHousePost();
                     break;
+#if ABSENT_SITES
                 case "kfw001":
                     postData = new Kfw001Post();
                     break;
@@ -387,9 +414,11 @@ namespace HousePostBaseManager
                 case "qzfc":
                     postData = new QzfcPost();
                     break;
+#endif
                 case "gdmm":
                     postData = new GdmmPost();
                     break;
+#if ABSENT_SITES
                 case "zbgl":
                     postData = new ZbglPost();
                     break;
@@ -411,9 +440,11 @@ namespace HousePostBaseManager
                 case "shm":
                     postData = new ShmPost();
                     break;
+#endif
                 case "ld0738cc":
                     postData = new Ld0738ccPost();
                     break;
+#if ABSENT_SITES
                 case "czfcw":
                     postData = new CzfcwPost();
                     break;
@@ -438,9 +469,11 @@ namespace HousePostBaseManager
                 case "ychouse":
                     postData = new YcHousePost();
                     break;
+#endif
                 case "czt0731":
                     postData = new Czt0731Post();
                     break;
+#if ABSENT_SITES
                 case "yz074601":
                     postData = new Yz074601Post();
                     break;
@@ -462,18 +495,22 @@ namespace HousePostBaseManager
                 case "suiningwang":
                     postData = new SuiningwangPost();
                     break;
+#endif
                 case "syhfw":
                     postData = new SyhfwPost();
                     break;
                 case "onhouse":
                     postData = new OnHousePost();
                     break;
+#if ABSENT_SITES
                 case "home0538":
                     postData = new Home0538Post();
                     break;
+#endif
                 case "xizi":
                     postData = new XiziPost();
                     break;
+#if ABSENT_SITES
                 case "hzfc":
                     postData = new HzfcPost();
                     break;
@@ -486,9 +523,11 @@ namespace HousePostBaseManager
                 case "fang0579":
                     postData = new Fang0579Post();
                     break;
+#endif
                 case "zhaofang114":
                     postData = new ZhaoFang114();
                     break;
+#if ABSENT_SITES
                 case "akfcw":
                     postData = new AkfcwPost();
                     break;
@@ -498,9 +537,11 @@ namespace HousePostBaseManager
                 case "fcw0471":
                     postData = new Fcw0471Post();
                     break;
+#endif
                 case "ufang":
                     postData = new UfangPost();
                     break;
+#if ABSENT_SITES
                 case "wlmq":
                     postData = new WlmqPost();
                     break;
@@ -510,9 +551,11 @@ namespace HousePostBaseManager
                 case "0832h":
                     postData = new House0832Post();
                     break;
+#endif
                 case "hhfcw":
                     postData = new HhfcwPost();
                     break;
+#if ABSENT_SITES
                 case "xsrm":
                     postData = new XsrmPost();
                     break;
@@ -564,15 +607,19 @@ namespace HousePostBaseManager
                 case "ynhouse":
                     postData = new YnhousePost();
                     break;
+#endif
                 case "esfxx":
                     postData = new EsfxxPost();
                     break;
+#if ABSENT_SITES
                 case "anjufw":
                     postData = new AnjufwPost();
                     break;
+#endif
                 case "yes888":
                     postData = new Yes88Post();
                     break;
+#if ABSENT_SITES
                 case "whinfo":
                     postData = new WhinfoPost();
                     break;
@@ -615,9 +662,11 @@ namespace HousePostBaseManager
                 case "dyfcw":
                     postData = new DyfcwPost();
                     break;
+#endif
                 case "0759home":
                     postData = new Home0759Post();
                     break;
+#if ABSENT_SITES
                 case "364000":
                     postData = new House364000Post();
                     break;
@@ -645,9 +694,11 @@ namespace HousePostBaseManager
                 case "07358":
                     postData = new Cz07358Post();
                     break;
+#endif
                 case "xffcol":
                     postData = new XffcolPost();
                     break;
+#if ABSENT_SITES
                 case "hzlp":
                     postData = new HzlpPost();
                     break;
@@ -678,9 +729,11 @@ namespace HousePostBaseManager
                 case "cshfc":
                     postData = new CshfcPost();
                     break;
+#endif
                 case "mytophome":
                     postData = new MyToPhomePost();
                     break;
+#if ABSENT_SITES
                 case "596fc":
                     postData = new Fc596Post();
                     break;
@@ -696,9 +749,11 @@ namespace HousePostBaseManager
                 case "t56":
                     postData = new T56Post();
                     break;
+#endif
                 case "mmsfw":
                     postData = new MmsfwPost();
                     break;
+#if ABSENT_SITES
                 case "0668":
                     postData = new Mm0668Post();
                     break;
@@ -759,9 +814,11 @@ namespace HousePostBaseManager
                 case "ylfdc":
                     postData = new YlfdcPost();
                     break;
+#endif
                 case "kpfcw":
                     postData = new KpfcwPost();
                     break;
+#if ABSENT_SITES
                 case "sqdyf":
                     postData = new SqdyfPost();
                     break;
@@ -786,12 +843,14 @@ namespace HousePostBaseManager
                 case "gyfce":
                     postData = new GyfcePost();
                     break;
+#endif
                 // "inhe" builds InhePost. GetHouseData has no "inhe" case; its Inhe reader is
                 // keyed under "sjz_inhe" instead. Reading and publishing for this key therefore go
                 // through different key strings.
                 case "inhe":
                     postData = new InhePost();
                     break;
+#if ABSENT_SITES
                 case "bxifc":
                     postData = new BxifcPost();
                     break;
@@ -826,15 +885,19 @@ namespace HousePostBaseManager
                 case "917":
                     postData = new Xm917Post();
                     break;
+#endif
                 case "zsce":
                     postData = new ZscePost();
                     break;
+#if ABSENT_SITES
                 case "lincang123":
                     postData = new Lincang123Post();
                     break;
+#endif
                 case "sanxia":
                     postData = new SanxiaPost();
                     break;
+#if ABSENT_SITES
                 case "aqlife":
                     postData = new AqLifePost();
                     break;
@@ -850,9 +913,11 @@ namespace HousePostBaseManager
                 case "aq163":
                     postData = new Aq163Post();
                     break;
+#endif
                 case "ljia":
                     postData = new LjiaPost();
                     break;
+#if ABSENT_SITES
                 case "8234567":
                     postData = new Jz8234567Post();
                     break;
@@ -862,9 +927,11 @@ namespace HousePostBaseManager
                 case "cixi":
                     postData = new CixiPost();
                     break;
+#endif
                 case "0719house":
                     postData = new Sy0719House();
                     break;
+#if ABSENT_SITES
                 case "zxip":
                     postData = new ZxipPost();
                     break;
@@ -928,9 +995,11 @@ namespace HousePostBaseManager
                 case "aqmydc":
                     postData = new AqmydcPost();
                     break;
+#endif
                 case "jiwu":
                     postData = new JiwuPost();
                     break;
+#if ABSENT_SITES
                 case "0797dx":
                     postData = new Dx0797Post();
                     break;
@@ -985,9 +1054,11 @@ namespace HousePostBaseManager
                 case "qdjimo":
                     postData = new QdjimoPost();
                     break;
+#endif
                 case "98":
                     postData = new Sjz98Post();
                     break;
+#if ABSENT_SITES
                 case "byfdcwcn":
                     postData = new ByfdcwCnPost();
                     break;
@@ -997,9 +1068,11 @@ namespace HousePostBaseManager
                 case "yljjfc":
                     postData = new YljjfcPost();
                     break;
+#endif
                 case "wofang":
                     postData = new WoFangPost();
                     break;
+#if ABSENT_SITES
                 case "bbstc":
                     postData = new BbstcPost();
                     break;
@@ -1012,9 +1085,11 @@ namespace HousePostBaseManager
                 case "tfang":
                     postData = new TfangPost();
                     break;
+#endif
                 case "qionghai":
                     postData = new QionghaiPost();
                     break;
+#if ABSENT_SITES
                 case "my0832":
                     postData = new My0832Post();
                     break;
@@ -1027,12 +1102,14 @@ namespace HousePostBaseManager
                 case "zhagen":
                     postData = new ZhagenPost();
                     break;
+#endif
                 case "bxxx":
                     postData = new BxxxPost();
                     break;
                 case "gqsj":
                     postData = new GqsjPost();
                     break;
+#if ABSENT_SITES
                 case "bm0392":
                     postData = new Bm0392Post();
                     break;
@@ -1045,6 +1122,7 @@ namespace HousePostBaseManager
                 case "qznew0570":
                     postData = new QzNew0570();
                     break;
+#endif
                 case "0565fc":
                     postData = new Fc0565Post();
                     break;
@@ -1054,6 +1132,7 @@ namespace HousePostBaseManager
                 case "37698":
                     postData = new XX37698Post();
                     break;
+#if ABSENT_SITES
                 case "czfdc":
                     postData = new CzfdcPost();
                     break;
@@ -1105,9 +1184,11 @@ namespace HousePostBaseManager
                 case "np163":
                     postData = new Np163Post();
                     break;
+#endif
                 case "fangwy":
                     postData = new FangwyPost();
                     break;
+#if ABSENT_SITES
                 case "yxfcw":
                     postData = new YxfcwPost();
                     break;
@@ -1161,9 +1242,11 @@ namespace HousePostBaseManager
                 case "ntfdc":
                     postData = new NtfdcPost();
                     break;
+#endif
                 case "cszhdc":
                     postData = new CszhdcPost();
                     break;
+#if ABSENT_SITES
                 case "efangtv":
                     postData = new EfangtvPost();
                     break;
@@ -1215,6 +1298,7 @@ namespace HousePostBaseManager
                 case "defcw":
                     postData = new DefcwPost();
                     break;
+#endif
             }
 			// This is the only exit. There is no default label, so an unmatched key arrives here
 			// with postData still null.
@@ -1240,6 +1324,7 @@ namespace HousePostBaseManager
                 // Stacked labels share one body, so "solvinor" and "haozu" each get a new Solvinor
                 // reader. C# allows fall-through only between empty labels. Putting any statement
                 // under "solvinor" before "haozu" without a break will not compile.
+#if ABSENT_SITES
                 case "solvinor":
                 // "haozu" has no publisher, since Create matches it but leaves the result null.
                 // Here it falls through to the same reader as "solvinor". So a key can have a reader
@@ -1254,12 +1339,15 @@ namespace HousePostBaseManager
                 case "ganjiagent":
                     houseData = new WebInfoExtracter.Website.GanjiSpiderForBrowser();
                     break;
+#endif
                 case "privilin":
                     houseData = new WebInfoExtracter.Website.PriviLinSpiderForBrowser();
                     break;
+#if ABSENT_SITES
                 case "baixin":
                     houseData = new WebInfoExtracter.Website.BaixingSpiderForBrowser();
                     break;
+#endif
                 case "soufang":
                     houseData = new WebInfoExtracter.Website.SoufangSpiderForBrowser();
                     break;
@@ -1290,9 +1378,11 @@ namespace HousePostBaseManager
                 case "hualongxiang":
                     houseData = new WebInfoExtracter.Website.HualongxiangSpiderForBrowser();
                     break;
+#if ABSENT_SITES
                 case "9ihome":
                     houseData = new WebInfoExtracter.Website.F9ihomeSpiderForBrowser();
                     break;
+#endif
                 case "house365":
                     houseData = new WebInfoExtracter.Website.House365SpiderForBrowser();
                     break;
@@ -1302,9 +1392,11 @@ namespace HousePostBaseManager
                 case "czfcw":
                     houseData = new WebInfoExtracter.Website.CzfcwSpiderForBrowser();
                     break;
+#if ABSENT_SITES
                 case "js_zjghfw":
                     houseData = new WebInfoExtracter.Website.ZjghfwSpiderForBrowser();
                     break;
+#endif
                 case "fzhfc":
                     houseData = new WebInfoExtracter.Website.FzhfcSpiderForBrowser();
                     break;
@@ -1323,9 +1415,11 @@ namespace HousePostBaseManager
                 case "xj_wlmqf":
                     houseData = new WebInfoExtracter.Website.WlmqfSpiderForBrowser();
                     break;
+#if ABSENT_SITES
                 case "0570":
                     houseData = new WebInfoExtracter.Website.Qz0570SpiderForBrowser();
                     break;
+#endif
                 case "fw0579":
                     houseData = new WebInfoExtracter.Website.Fw0579SpiderForBrowser();
                     break;
@@ -1368,9 +1462,11 @@ namespace HousePostBaseManager
                 case "wfinfo":
                     houseData = new WebInfoExtracter.Website.WfinfoSpiderForBrowser();
                     break;
+#if ABSENT_SITES
                 case "qzfce":
                     houseData = new WebInfoExtracter.Website.QzfceSpiderForBrowser();
                     break;
+#endif
                 case "fccs":
                     houseData = new WebInfoExtracter.Website.FccsSpiderForBrowser();
                     break;
@@ -1456,9 +1552,11 @@ namespace HousePostBaseManager
                 case "ycesfw":
                     houseData = new WebInfoExtracter.Website.YcesfwSpiderForBrowser();
                     break;
+#if ABSENT_SITES
                 case "xyfcw":
                     houseData = new WebInfoExtracter.Website.XyfcwSpiderForBrowser();
                     break;
+#endif
                 case "yichun0795":
                     houseData = new WebInfoExtracter.Website.Yichun0795wSpiderForBrowser();
                     break;
@@ -1501,9 +1599,11 @@ namespace HousePostBaseManager
                 case "21918":
                     houseData = new WebInfoExtracter.Website.P21918SpiderForBrowser();
                     break;
+#if ABSENT_SITES
                 case "577888":
                     houseData = new WebInfoExtracter.Website.P577888SpiderForBrowser();
                     break;
+#endif
                 case "gmfdc":
                     houseData = new WebInfoExtracter.Website.GmfdcSpiderForBrowser();
                     break;
@@ -1513,21 +1613,25 @@ namespace HousePostBaseManager
                 case "srtong":
                     houseData = new WebInfoExtracter.Website.SrtongSpiderForBrowser();
                     break;
+#if ABSENT_SITES
                 case "sinalejufree":
                     houseData = new WebInfoExtracter.Website.SinalejufreeSpiderForBrowser();
                     break;
+#endif
                 case "yes888":
                     houseData = new WebInfoExtracter.Website.Yes888SpiderForBrowser();
                     break;
                 case "whinfo":
                     houseData = new WebInfoExtracter.Website.WhinfoSpiderForBrowser();
                     break;
+#if ABSENT_SITES
                 case "yxfdc":
                     houseData = new WebInfoExtracter.Website.YxfdcSpiderForBrowser();
                     break;
                 case "jiading":
                     houseData = new WebInfoExtracter.Website.JiadingSpiderForBrowser();
                     break;
+#endif
                 case "wj":
                     houseData = new WebInfoExtracter.Website.WjSpiderForBrowser();
                     break;
@@ -1603,9 +1707,11 @@ namespace HousePostBaseManager
                 case "szhouse":
                     houseData = new WebInfoExtracter.Website.SzhomeSpiderForBrowser();
                     break;
+#if ABSENT_SITES
                 case "wofang":
                     houseData = new WebInfoExtracter.Website.WofangSpiderForBrowser();
                     break;
+#endif
                 case "qufu123":
                     houseData = new WebInfoExtracter.Website.Qufu123SpiderForBrowser();
                     break;
@@ -1616,6 +1722,7 @@ namespace HousePostBaseManager
                 case "360fdc":
                     houseData = new WebInfoExtracter.Website.WuhanSpiderForBrowser();
                     break;
+#if ABSENT_SITES
                 case "qfang":
                     houseData = new WebInfoExtracter.Website.QfangSpiderForBrowser();
                     break;
@@ -1630,6 +1737,7 @@ namespace HousePostBaseManager
                 case "centaline":
                     houseData = new WebInfoExtracter.Website.CentalineSpiderForBrowser();
                     break;
+#endif
                 // "0756fang" appears only in this method. Create returns null for it, so it can be
                 // read from but not published to.
                 case "0756fang":

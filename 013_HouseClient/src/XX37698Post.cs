@@ -200,7 +200,7 @@ namespace HouseClient
 
                     if (string.IsNullOrEmpty(errStr))
                     {
-                        errStr = base.StringResource.FormError;
+                        errStr = StringResource.FormError;
 
                         LogManager.Error(Tag + flag + ":" + body);
                     }

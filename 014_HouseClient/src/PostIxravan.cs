@@ -412,7 +412,7 @@ namespace HouseClient
                         }
                     }
 
-                    ItemPostStop(HousePostStatus.Create(true, this.GetContextUrl(this.loginUrl, detailUrl)));
+                    ItemPostStop(HousePostStatus.Create(true, GetContextUrl(this.loginUrl, detailUrl)));
                 }
                 else
                 {
