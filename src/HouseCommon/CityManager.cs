@@ -27,7 +27,15 @@ namespace HouseCommon
         /// </summary>
         public static string ZalvavanPath
         {
-            get { return Path.Combine(CurrentPath, "Zalvavan"); }
+            get
+            {
+                string path = Path.Combine(CurrentPath, "Zalvavan");
+                if (!Directory.Exists(path))
+                {
+                    Directory.CreateDirectory(path);
+                }
+                return path;
+            }
         }
 
         /// <summary>
