@@ -11,7 +11,7 @@ namespace Partner.Common
         /// <summary>
         /// 超时（毫秒）
         /// </summary>
-        public static int Timeout = 30000;
+        private const int Timeout = 30000;
 
         /// <summary>
         /// 请求体是 req 的 protobuf 报文，应答体按 TResp 解析。HTTP 错误和网络错误以 WebException 抛出。
