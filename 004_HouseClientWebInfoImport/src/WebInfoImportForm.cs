@@ -6,7 +6,6 @@ using System.Threading;
 
 using HouseClient.WebInfoExtracter;
 using Gipmis.Client.Controls;
-using Gipmis.Client.ExDll;
 
 namespace HouseClient.WebInfoImport
 {

@@ -44,7 +44,6 @@ using HouseClient.HttpRequest;
 using Google.Protobuf;
 using WorkerRemind;
 using HouseClient.Ui.HtmlControl;
-using HouseResource.Html;
 using HouseClient.ConstClass;
 using HouseClientHelper.Controls;
 using System.Threading;

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Diagnostics;
 using HouseClient.Common.Db;
 using HousePostBaseManager;
-using Melrovik.Client.Controls;
+using Gipmis.Client.Controls;
 using HouseCommon;
 using HouseResource;
 using System.Threading;

@@ -1,4 +1,4 @@
-using Melrovik.Client.Controls;
+using Gipmis.Client.Controls;
 using HouseClient.CouldAres;
 using HouseClient.HouseManage.HasRentedHouse;
 using HouseClient.HouseManage.HasRentedHouse.UI;
@@ -493,7 +493,7 @@ namespace HouseClient
             if (!isExecute)
             {
                 TipForm form = new TipForm();
-                form.Icon = HouseResource.House;
+                form.Icon = HouseResource.House.House.House_32x32;
                 form.ShowInTaskbar = true;
                 form.SetUrl(url);
                 form.ShowDialog();

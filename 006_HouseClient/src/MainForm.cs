@@ -7,7 +7,6 @@ using System.IO;
 using System.Threading;
 
 using Gipmis.Client.Controls;
-using Gipmis.Client.Controls.DataGrid;
 using Gipmis.Client.Controls.TreeList;
 
 using HouseCommon;
@@ -19,7 +18,6 @@ using HouseClient.UI;
 using HouseCommon.Functions;
 using HouseCommon.HouseDataBase;
 using HouseCommon.Functions.Captcha;
-using HouseResource.Rental_Help;
 using HouseResource;
 using HousePost;
 using HouseClient.WebInfoExtracter;
@@ -30,7 +28,6 @@ using HouseManage.Sale_Manage.modifyHouse;
 using HouseManage.Function.OperationFollowUp;
 using HouseManage.Function.HouseManage;
 using HouseClient.HouseManage.HasRentedHouse.UI;
-using Gipmis.Client.Controls.AppForm;
 using HouseCommon.Mobile;
 using HouseCommon.Esf;
 using HouseManage.Hotline;

@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Openlab.Common;
-using HouseResource.Properties;
 using NetRube.Community.Components.Data;
 using HouseCommon.Client;
 using HouseCommon.Client.Operation;

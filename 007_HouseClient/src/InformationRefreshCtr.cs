@@ -1,6 +1,5 @@
 using Openlab.Common;
 using System.Windows.Forms;
-using HouseResource.Properties;
 using NetRube.Community.Components.Data;
 using HouseCommon.Client;
 using Openlab.Board;

@@ -1,8 +1,5 @@
 using System.Windows.Forms;
 using System.Resources;
-using Openlab.Common;
-using HouseCommon.Client.Operation;
-using Openlab.Util.Html;
 
 namespace HouseClient
 {
@@ -12,6 +9,7 @@ namespace HouseClient
     public enum MarqueeItemType
     {
         Url = 0,
-        DelegateHandler = 1
+        DelegateHandler = 1,
+        URL = Url
     }
 }

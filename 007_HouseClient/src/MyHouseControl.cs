@@ -1,7 +1,6 @@
 using HouseCommon;
 using NetRube.Community.Components.Data;
 using System.Windows.Forms;
-using HouseResource.Properties;
 using HouseCommon.Client;
 using Openlab.Board;
 using HousePost.Common.Controls;

@@ -1,4 +1,3 @@
-using HouseResource.PostTools;
 
 namespace HouseClient
 {

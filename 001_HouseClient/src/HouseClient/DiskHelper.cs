@@ -5,7 +5,6 @@ using System.Data;
 using System.IO;
 using HouseClient;
 using DiskCommon;
-using HouseResource.PostTools;
 
 namespace HouseClient
 {

@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Melrovik.Client.Controls;
-using Melrovik.Client.Utils;
+using Gipmis.Client.Controls;
+using Gipmis.Client.Utils;
 using HouseCommon;
 using Protobuf;
-using HouseResource = global::HouseResource.Resource;
 using System.Runtime.InteropServices;
 using HouseClient.CouldAres;
 using ThoughtWorks.QRCode.Codec;

@@ -12,8 +12,6 @@ using HouseClient.UI.Controls;
 using HouseResource;
 using Gipmis.Client.Utils;
 using Gipmis.Client.Controls;
-using Gipmis.Common.Memcached;
-using Gipmis.Utils.NetFrame;
 using HouseCommon.Util;
 namespace HouseClient
 {

@@ -4,9 +4,7 @@ using System.Windows.Forms;
 
 using System.Threading;
 
-using Melrovik.Client.Utils;
-using Melrovik.Client.Framework;
-using Melrovik.Log;
+using Gipmis.Client.Utils;
 
 namespace HouseClient
 {

@@ -10,7 +10,6 @@ using Guifreaks.NavigationBar;
 using Openlab.Utils;
 using HouseCommon;
 using HouseClient.Crawler;
-using Gipmis.Client.Global;
 
 namespace HouseClient
 {
