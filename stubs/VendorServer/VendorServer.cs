@@ -24,6 +24,11 @@ namespace Stubs.Vendor
     public class VendorServer : IDisposable
     {
         private readonly VendorConfig _config;
+
+        public VendorConfig Config
+        {
+            get { return _config; }
+        }
         private readonly TcpListener _listener;
         private readonly object _lock = new object();
         private int _nextId = 1;

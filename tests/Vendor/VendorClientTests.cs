@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Xml;
 using HouseClient;
 using HouseClient.CouldAres;
+using HouseClient.Updater;
 using HouseClientHelper;
 using HouseCommon;
 using Stubs.Vendor;
@@ -115,6 +116,19 @@ namespace HouseClient.Tests.Vendor
             PostWebSite site = PostWebSiteManager.Instance.GetPostWebSite("privilin");
             Assert.Equal("fang", site.SiteUsers.Single().UserName);
             Assert.False(site.EnabledPost);
+        }
+
+        [Fact]
+        public void UpdateCheckAsksForUpgradeWhenTheServerHasANewerVersion()
+        {
+            _server.Config.LastVersion = SystemSettingManager.Setting.ClientVersion + 1;
+            bool? needUpgrade = null;
+            ManualResetEvent done = new ManualResetEvent(false);
+
+            UpdaterManager.StartUpdater(need => { needUpgrade = need; done.Set(); });
+
+            Assert.True(done.WaitOne(TimeSpan.FromSeconds(20)));
+            Assert.True(needUpgrade);
         }
 
         [Theory]

@@ -145,7 +145,7 @@ namespace HouseClient.Updater
             if (processes.Length > 0)
             {
                 LogManager.Error(UpdaterFileName + " is running , count : " + processes.Length);
-                FormsHelper.SetFocus(processes[0].Handle);
+                FormsHelper.SetFocus(processes[0].MainWindowHandle);
                 return;
             }
             try
