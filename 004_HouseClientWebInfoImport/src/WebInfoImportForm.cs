@@ -447,9 +447,9 @@ namespace HouseClient.WebInfoImport
                     int index = dgv.Rows.Add();
                     // New rows start checked, so by default every loaded listing is selected for
                     // import.
-                    dgv.Rows[index].Cells[string.Format("dgv_{0}_Col_ChkBox", item.ViewData.Type)].Value = true;
-                    dgv.Rows[index].Cells[string.Format("dgv_{0}_Col_SubType", item.ViewData.Type)].Value = GetSubTypeText(item.ViewData.SubType);
-                    dgv.Rows[index].Cells[string.Format("dgv_{0}_Col_Info", item.ViewData.Type)].Value = item.ViewData.SimpleInfo;
+                    dgv.Rows[index].Cells[string.Format("dgv_{0}_Col_ChkBox", item.ViewData.Type == HouseDataType.Rent ? "Rent" : "Sell")].Value = true;
+                    dgv.Rows[index].Cells[string.Format("dgv_{0}_Col_SubType", item.ViewData.Type == HouseDataType.Rent ? "Rent" : "Sell")].Value = GetSubTypeText(item.ViewData.SubType);
+                    dgv.Rows[index].Cells[string.Format("dgv_{0}_Col_Info", item.ViewData.Type == HouseDataType.Rent ? "Rent" : "Sell")].Value = item.ViewData.SimpleInfo;
                     // The item is kept on the row so that import selection and the open-in-browser
                     // handlers can read it back.
                     dgv.Rows[index].Tag = item;
@@ -1194,7 +1194,7 @@ namespace HouseClient.WebInfoImport
             // Only cells that are checkbox cells are changed, and the rows themselves are kept.
             foreach (DataGridViewRow dgvRow in dgv.Rows)
             {
-                DataGridViewCheckBoxCell cell = dgvRow.Cells[string.Format("dgv_{0}_Col_ChkBox", type)] as DataGridViewCheckBoxCell;
+                DataGridViewCheckBoxCell cell = dgvRow.Cells[string.Format("dgv_{0}_Col_ChkBox", type == HouseDataType.Rent ? "Rent" : "Sell")] as DataGridViewCheckBoxCell;
                 if (cell != null)
                 {
                     cell.Value = selected;
@@ -1212,7 +1212,7 @@ namespace HouseClient.WebInfoImport
                 string name = dgv.Columns[e.ColumnIndex].Name;
                 // Clicks on the checkbox or use columns are ignored. Only the info link opens the
                 // listing.
-                if (name == string.Format("dgv_{0}_Col_Info", type))
+                if (name == string.Format("dgv_{0}_Col_Info", type == HouseDataType.Rent ? "Rent" : "Sell"))
                 {
                     ImportDataItem item = dgv.Rows[e.RowIndex].Tag as ImportDataItem;
                     System.Diagnostics.Process.Start("iexplore.exe", item.ViewData.Url);
@@ -1232,7 +1232,7 @@ namespace HouseClient.WebInfoImport
             List<ImportDataItem> result = new List<ImportDataItem>();
             foreach (DataGridViewRow dgvRow in dgv.Rows)
             {
-                DataGridViewCheckBoxCell cell = dgvRow.Cells[string.Format("dgv_{0}_Col_ChkBox", type)] as DataGridViewCheckBoxCell;
+                DataGridViewCheckBoxCell cell = dgvRow.Cells[string.Format("dgv_{0}_Col_ChkBox", type == HouseDataType.Rent ? "Rent" : "Sell")] as DataGridViewCheckBoxCell;
                 if (cell != null)
                 {
                     // Checkbox values are stored as bools, and AddDataGridView always sets true,

@@ -26,8 +26,8 @@ namespace HouseClient
             imgHelper.IsSleep = false;
             imgHelper.BrowseModel.Cookies = PostBase.PostHelper.BrowseModel.Cookies;
 
-            GetSubList(sellUrl, "/chushou/", 0, sellUrls, HouseDataType.New, HouseDataSubType.None);
-            GetSubList(rentUrl, "/chuzu/", 1, rentUrls, HouseDataType.Old, HouseDataSubType.None);
+            GetSubList(sellUrl, "/chushou/", 0, sellUrls, HouseDataType.Old, HouseDataSubType.None);
+            GetSubList(rentUrl, "/chuzu/", 1, rentUrls, HouseDataType.New, HouseDataSubType.None);
         }
         /// <summary>
         /// 获取当前网页

@@ -28,7 +28,7 @@ namespace HouseClient
                 string searchUrl = "http://fangvip.ganji.com/index.php?bizScope=" + scope;
                 List<string> urlList = new List<string>();
 
-                HouseDataType type = HouseDataType.New;
+                HouseDataType type = HouseDataType.Old;
                 HouseDataSubType subType = HouseDataSubType.None;
                 PostBase.PostHelper.SetCookie(new Cookie("fangvip_free_refresh_hint", "true", "/", ".ganji.com"));
                 PostBase.PostHelper.SetCookie(new Cookie("fangvip_userc_premier_freeuser", "true", "/", ".ganji.com"));
@@ -37,7 +37,7 @@ namespace HouseClient
                     case "4":
                         break;
                     case "3":
-                        type = HouseDataType.Old;
+                        type = HouseDataType.New;
                         break;
                     case "6":
                         subType = HouseDataSubType.Shop;

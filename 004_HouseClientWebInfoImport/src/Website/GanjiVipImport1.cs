@@ -4,7 +4,6 @@ using Openlab.Utils.Html;
 using HouseClient.WebInfoExtracter;
 using HouseClient.WebInfoExtracter.Website;
 using HousePost;
-using HouseClient.WebInfoExtracter.SimpleData;
 
 namespace HouseClient.WebInfoImport.Website
 {
@@ -126,7 +125,7 @@ namespace HouseClient.WebInfoImport.Website
             return !string.IsNullOrEmpty(url);
         }
 
-        protected override HouseClient.WebInfoExtracter.SimpleData.HouseData GetCurrentHouseData(string url, string html)
+        protected override HouseData GetCurrentHouseData(string url, string html)
         {
             // Each listing page pauses ten seconds before it is turned into house data.
             SimpleThread.SleepBySeconds(10);

@@ -1,5 +1,4 @@
 using HouseClient.WebInfoExtracter;
-using HouseClient.WebInfoExtracter.SimpleData;
 using HouseClient.WebInfoExtracter.Website;
 using HousePost;
 using Openlab.Utils.Html;
@@ -123,7 +122,7 @@ namespace HouseClient.WebInfoImport.Website
             return !string.IsNullOrEmpty(url);
         }
 
-        protected override HouseClient.WebInfoExtracter.SimpleData.HouseData GetCurrentHouseData(string url, string html)
+        protected override HouseData GetCurrentHouseData(string url, string html)
         {
             // Each listing page pauses ten seconds before it is turned into house data.
             SimpleThread.SleepBySeconds(10);

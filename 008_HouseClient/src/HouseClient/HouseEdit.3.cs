@@ -194,7 +194,7 @@ namespace HouseClient
                     if (_houseImageControl == null)
                         _houseImageControl = new List<ImageControl>();
                     selectFileList = ofd.FileNames;
-                    BuilderImages(10, _houseImageList, _houseImageControl, btnHousePhoto, spHouseImage, true, HouseImageEnum.House);
+                    BuilderImages(10, _houseImageList, _houseImageControl, btnHousePhoto, spHouseImage, true, HouseImageEnum.Normal);
                 }
             }
         }
