@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Globalization;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
@@ -629,10 +630,13 @@ namespace HouseClient
         /// <summary>
         /// 复制一份：各组成部分和图片列表都是新的，改副本不动原房源。
         /// isDeep 为 true 时图片对象也复制（另存为新房源用）。
+        /// 副本总是 HouseData 本身（采集类的实例复制后也能用 XmlSerializer / protobuf-net 保存）。
         /// </summary>
         public HouseData Clone(bool isDeep)
         {
-            HouseData d = (HouseData)MemberwiseClone();
+            HouseData d = new HouseData();
+            foreach (FieldInfo f in typeof(HouseData).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                f.SetValue(d, f.GetValue(this));
             d.HouseType = HouseType.Copy();
             d.HouseFloor = new HouseFloor { ProFloor = HouseFloor.ProFloor, FloorNum = HouseFloor.FloorNum };
             d.RentData = new RentData

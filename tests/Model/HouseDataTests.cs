@@ -27,7 +27,8 @@ namespace HouseClient.Tests.Model
         [InlineData(true)]
         public void CloneCopiesAndDetachesParts(bool isDeep)
         {
-            var d = Complete();
+            HouseData d = new CollectedListing();
+            Copy(Complete(), d);
             d.Images.Add(new HouseImage { Image = "http://h/1.jpg" });
             d.RentData.HouseHave.Add("空调");
             d.RentData.Payment.PayNum = 3;
@@ -49,6 +50,19 @@ namespace HouseClient.Tests.Model
             Assert.Equal(5, d.HouseFloor.ProFloor);
             Assert.Null(d.CustomerData.Customer);
             Assert.Equal(isDeep, !ReferenceEquals(d.Images[0], c.Images[0]));
+            // 采集类的副本是 HouseData 本身，能保存
+            Assert.Equal(typeof(HouseData), c.GetType());
+            new XmlSerializer(typeof(HouseData)).Serialize(new MemoryStream(), c);
+        }
+
+        class CollectedListing : HouseData
+        {
+        }
+
+        static void Copy(HouseData from, HouseData to)
+        {
+            foreach (var f in typeof(HouseData).GetFields())
+                f.SetValue(to, f.GetValue(from));
         }
 
         [Fact]

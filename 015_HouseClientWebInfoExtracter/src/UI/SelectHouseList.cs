@@ -95,7 +95,7 @@ namespace HouseClient.WebInfoExtracter.UI
             switch (SubType)
             {
                 case HouseDataSubType.BusinessDistrict:
-                    mainType = HouseDataMainType.Store;
+                    mainType = HouseDataMainType.Shop;
                     break;
                 case HouseDataSubType.Office:
                     mainType = HouseDataMainType.Office;
