@@ -1,0 +1,1 @@
+<html><body><script>new Helper("5501","esf");</script></body></html>
