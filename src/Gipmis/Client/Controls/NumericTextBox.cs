@@ -23,7 +23,6 @@ namespace Gipmis.Client.Controls
         public int Value
         {
             get { return (int)FloatValue; }
-            set { Text = value.ToString(CultureInfo.InvariantCulture); }
         }
 
         /// <summary>
@@ -37,7 +36,6 @@ namespace Gipmis.Client.Controls
                 float v;
                 return float.TryParse(Text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0f;
             }
-            set { Text = value.ToString(CultureInfo.InvariantCulture); }
         }
 
         protected override void OnKeyPress(KeyPressEventArgs e)
