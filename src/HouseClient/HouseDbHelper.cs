@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using System.Xml.Serialization;
+using Gipmis.Client.Utils;
 
 namespace HouseClient
 {
@@ -215,7 +216,8 @@ namespace HouseClient
             DbHelper.ExecuteNonQuery("UPDATE [HouseTable] SET [UserId]=@p1,[DataType]=@p2,[RootType]=@p3,[Title]=@p4,[AreaName]=@p5,[Py]=@p6,[ShortPy]=@p7," +
                 "[CommName]=@p8,[Wymc]=@p9,[Address]=@p10,[HouseAge]=@p11,[UserDefineCode]=@p12,[HouseStatus]=@p13,[RoomCount]=@p14,[BuildArea]=@p15," +
                 "[Price]=@p16,[ProFloor]=@p17,[CreateTime]=@p18,[UpdateTime]=@p19,[Data]=@p20 WHERE [Id]=@p0",
-                data.DbId, data.UserId, (int)data.DataType, (int)data.SubType, data.Title, data.AreaName, string.Empty, string.Empty,
+                data.DbId, data.UserId, (int)data.DataType, (int)data.SubType, data.Title, data.AreaName,
+                SpellHelper.MakeSpellCode(data.AreaName ?? string.Empty, SpellOptions.All), SpellHelper.MakeSpellCode(data.AreaName ?? string.Empty),
                 data.CommName, data.Wymc, data.Address, Convert.ToString(data.HouseAge), data.UserDefineCode, data.Status,
                 data.HouseType != null ? data.HouseType.RoomCount : 0, data.BuildArea, data.Price,
                 data.HouseFloor != null ? data.HouseFloor.ProFloor : 0, data.CreateTime, data.UpdateTime, ToXml(data));

@@ -103,6 +103,10 @@ namespace HouseClient.Tests.Data
             Assert.Equal(sale.DbId, found.Single().DbId);
             Assert.Equal(rent.DbId, Search(" DataType = 1  AND RootType=0 ", 1, out total).Single().DbId);
             Assert.Empty(Search(" DataType = 0  AND  Price <= 100", 1, out total));
+            // the area box also matches the area's pinyin initials, as the editor's auto-complete does
+            Assert.Single(Search(" DataType = 0  AND (AreaName LIKE '%cy%' OR [ShortPy] LIKE '%cy%' OR [Py] LIKE '%cy%' )", 1, out total));
+            HouseAreaInfo area = HouseDbHelper.GetAreaNameList().Single();
+            Assert.Equal(new[] { "翠苑", "cuiyuan", "cy" }, new[] { area.AreaName, area.Py, area.ShortPy });
         }
 
         [Fact]
