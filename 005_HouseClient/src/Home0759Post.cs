@@ -303,11 +303,10 @@ namespace HouseClient
                         else if (rowText.Contains("配套设施"))
                         {
                             List<HtmlElement> inputElements = row.GetElementsByTagName("input");
-                            // This writes into CurrentHouseData itself, so its facility list keeps
-                            // these entries after the post.
-                            this.CurrentHouseData.RentData.HouseHave.Add("水");
-                            this.CurrentHouseData.RentData.HouseHave.Add("电");
-                            this.curPage.SelectedCheckboxByNextText(inputElements[0], this.CurrentHouseData.RentData.HouseHave);
+                            // Water and electricity are ticked on a copy, so the listing's own
+                            // facility list is left as it was.
+                            List<string> haves = new List<string>(this.CurrentHouseData.RentData.HouseHave) { "水", "电" };
+                            this.curPage.SelectedCheckboxByNextText(inputElements[0], haves);
                         }
                         else if (rowText.Contains("月租") || rowText.Contains("售价"))
                         {
@@ -534,9 +533,8 @@ namespace HouseClient
             HousePostWebPage deletePage = new HousePostWebPage();
 
             this.PostHelper.PostForm(deletePostUrl, deletePostUrl, deletePage, null, ref resultStr);
-            // Success is the absence of "失败" in the response, so an empty response also counts as
-            // deleted.
-            if (!resultStr.Contains("失败"))
+            // Success is a non-empty response without "失败"; an empty response (no answer) fails.
+            if (!string.IsNullOrEmpty(resultStr) && !resultStr.Contains("失败"))
             {
                 return true;
             }
@@ -567,9 +565,9 @@ namespace HouseClient
 
             this.PostHelper.PostForm(refreshPostUrl, refreshPostUrl, this.curPage, null, ref resultStr);
 
-            // As with delete, any response without "失败" counts as success. On failure, the alert
-            // text is shown when present, otherwise a generic message.
-            if (!resultStr.Contains("失败"))
+            // As with delete, a non-empty response without "失败" counts as success. On failure, the
+            // alert text is shown when present, otherwise a generic message.
+            if (!string.IsNullOrEmpty(resultStr) && !resultStr.Contains("失败"))
             {
                 ItemPostStop(HousePostStatus.Create(true, "刷新成功", string.Empty));
             }

@@ -226,10 +226,9 @@ namespace HouseClient
             if (!string.IsNullOrEmpty(json))
             {
                 string[] arr = json.Split('\n');
-                // The last element after splitting is never examined. For "a|1|x|9\nb|2|y|8\n" the
-                // split gives three elements and only the first two are checked, so a trailing
-                // newline costs nothing.
-                for (int i = 0, count = arr.Length - 1; i < count; i++)
+                // Every element is examined, so the last line counts even without a trailing
+                // newline.
+                for (int i = 0, count = arr.Length; i < count; i++)
                 {
                     // This local shadows the field of the same name, so the match is written back
                     // through this.areaId.

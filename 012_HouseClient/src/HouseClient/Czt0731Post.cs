@@ -209,10 +209,10 @@ namespace HouseClient
             if (!string.IsNullOrEmpty(areasText))
             {
                 string[] areas = areasText.Split('\n');
-                int j = areas.Length - 1;
-                // Only entries before the last newline-separated piece are examined, so the final
-                // segment is never matched. Each entry must split into exactly three '|' fields,
-                // with the name first and the id second, and the first name match wins.
+                int j = areas.Length;
+                // Every newline-separated entry is examined (an empty piece after a trailing
+                // newline fails the field count). Each entry must split into exactly three '|'
+                // fields, with the name first and the id second, and the first name match wins.
                 for (int i = 0; i < j; i++)
                 {
                     string area = areas[i];

@@ -1,0 +1,1 @@
+<html><body>您已顺利登录</body></html>
