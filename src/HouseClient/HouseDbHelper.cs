@@ -4,8 +4,10 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using Gipmis.Client.Utils;
+using HouseCommon;
 
 namespace HouseClient
 {
@@ -38,7 +40,7 @@ namespace HouseClient
             "CREATE TABLE IF NOT EXISTS [CustomerInfo] ([Id] INTEGER PRIMARY KEY AUTOINCREMENT, [HouseId] INTEGER NOT NULL, [UserId] INTEGER NOT NULL DEFAULT 0, " +
             "[Customer] TEXT, [CustomerTel] TEXT, [HouseAddress] TEXT)",
             "CREATE TABLE IF NOT EXISTS [HousePostTable] ([Id] INTEGER PRIMARY KEY AUTOINCREMENT, [HouseId] INTEGER NOT NULL, [SiteId] INTEGER NOT NULL, " +
-            "[PostTime] DATETIME, [Title] TEXT, [Url] TEXT, [AccountName] TEXT)",
+            "[PostTime] DATETIME, [Title] TEXT, [Url] TEXT, [AccountName] TEXT, [UserId] INTEGER NOT NULL DEFAULT 0, [DataId] TEXT)",
             "CREATE TABLE IF NOT EXISTS [RemindHouseInfo] ([Id] INTEGER PRIMARY KEY AUTOINCREMENT, [SpiderType] INTEGER NOT NULL DEFAULT 0, " +
             "[SpiderWebsite] TEXT, [ListpagerKey] TEXT, [HouseId] TEXT, [Title] TEXT, [PageURL] TEXT, [Address] TEXT, [Contacter] TEXT, " +
             "[ContacterTelNO] TEXT, [ContacterTelNOImgUrl] TEXT, [PublishTime] DATETIME, [IsSimpleComplete] INTEGER NOT NULL DEFAULT 0, " +
@@ -132,9 +134,20 @@ namespace HouseClient
         /// <summary>
         /// 按 MainForm 拼好的条件查房源。pageIndex 从 1 起（0 当作 1），isAll 时不分页；
         /// orderField 为列表的列名，order 为 1 时升序；房源整条读出，inQueryFlag 不影响结果。
+        /// 云端模式另向服务器查这一页（条件中的 DataType、RootType），结果经 CouldHelper.Handler 回到主窗体。
         /// </summary>
         public static List<HouseData> GetLocalHouseData(DBKey key, bool isSimple, bool isAll, int userId, string whereSql, int pageIndex, ref int totalCount, int inQueryFlag, string orderField, int order)
         {
+            if (HouseGlobal.CurrentUser != null && HouseGlobal.CurrentUser.SaveModel == HouseSaveMode.Cloud)
+            {
+                CouldAres.HouseListReq req = new CouldAres.HouseListReq();
+                req.UserId = userId;
+                req.Type = (HouseDataType)GetWhereValue(whereSql, "DataType");
+                req.SubType = (HouseDataSubType)GetWhereValue(whereSql, "RootType");
+                req.PageIndex = Math.Max(pageIndex, 1);
+                req.PageSize = PageSize;
+                CouldAres.CouldHelper.Search(req);
+            }
             StringBuilder where = new StringBuilder(" WHERE ");
             where.Append(string.IsNullOrEmpty(whereSql) || whereSql.Trim().Length == 0 ? "1=1" : "(" + whereSql + ")");
             List<object> values = new List<object>();
@@ -161,6 +174,15 @@ namespace HouseClient
                 list.Add(FromRow(row));
             }
             return list;
+        }
+
+        /// <summary>
+        /// 条件中 “列名 = 数字” 的数字，没有时为 0
+        /// </summary>
+        static int GetWhereValue(string whereSql, string column)
+        {
+            Match m = Regex.Match(whereSql ?? string.Empty, @"\b" + column + @"\s*=\s*(\d+)");
+            return m.Success ? int.Parse(m.Groups[1].Value) : 0;
         }
 
         /// <summary>
@@ -280,11 +302,35 @@ namespace HouseClient
         /// <summary>
         /// 记录一次成功的发布，并把房源标为已发布
         /// </summary>
-        public static void AddPostHistory(int houseId, int siteId, string title, string url, string accountName, DateTime postTime)
+        public static void SavePostItem(HousePostItem item)
         {
-            DbHelper.ExecuteNonQuery("INSERT INTO [HousePostTable] ([HouseId],[SiteId],[PostTime],[Title],[Url],[AccountName]) VALUES (@p0,@p1,@p2,@p3,@p4,@p5)",
-                houseId, siteId, postTime, title, url, accountName);
-            DbHelper.ExecuteNonQuery("UPDATE [HouseTable] SET [HasPosted]=1 WHERE [Id]=@p0", houseId);
+            DbHelper.ExecuteNonQuery("INSERT INTO [HousePostTable] ([HouseId],[SiteId],[PostTime],[Title],[Url],[AccountName],[UserId],[DataId]) VALUES (@p0,@p1,@p2,@p3,@p4,@p5,@p6,@p7)",
+                item.HouseId, item.SiteId, item.PostTime, item.Title, item.Url, item.AccountName, item.UserId, item.DataId);
+            DbHelper.ExecuteNonQuery("UPDATE [HouseTable] SET [HasPosted]=1 WHERE [Id]=@p0", item.HouseId);
+        }
+
+        /// <summary>
+        /// 该房源以此账号发到该站点的最近一次发布记录，没有时返回 null
+        /// </summary>
+        public static HousePostItem GetPostItem(int houseId, int siteId, string accountName)
+        {
+            DataSet set = DbHelper.ExecuteQueryDataSet("SELECT [HouseId],[SiteId],[PostTime],[Title],[Url],[AccountName],[UserId],[DataId] FROM [HousePostTable] " +
+                "WHERE [HouseId]=@p0 AND [SiteId]=@p1 AND [AccountName]=@p2 ORDER BY [PostTime] DESC, [Id] DESC LIMIT 1", houseId, siteId, accountName);
+            if (set.Tables[0].Rows.Count == 0)
+            {
+                return null;
+            }
+            DataRow row = set.Tables[0].Rows[0];
+            HousePostItem item = new HousePostItem();
+            item.HouseId = Convert.ToInt32(row["HouseId"]);
+            item.SiteId = Convert.ToInt32(row["SiteId"]);
+            item.PostTime = Convert.ToDateTime(row["PostTime"]);
+            item.Title = row["Title"].ToString();
+            item.Url = row["Url"].ToString();
+            item.AccountName = row["AccountName"].ToString();
+            item.UserId = Convert.ToInt32(row["UserId"]);
+            item.DataId = row["DataId"].ToString();
+            return item;
         }
 
         /// <summary>

@@ -5,8 +5,11 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Xml.Serialization;
+using HouseClient.CouldAres;
 using HouseClient.Tests.Globals;
+using Stubs.Vendor;
 using Xunit;
 
 namespace HouseClient.Tests.Data
@@ -142,7 +145,8 @@ namespace HouseClient.Tests.Data
             HouseData sale = Listing(HouseDataType.Sell, "翠苑三室", 150);
             HouseDbHelper.SaveHouseData(sale);
             DateTime postTime = sale.UpdateTime.AddMilliseconds(5);
-            HouseDbHelper.AddPostHistory(sale.DbId, 12, sale.Title, "http://example.invalid/1.html", "agent1", postTime);
+            HouseDbHelper.SavePostItem(new HousePostItem { HouseId = sale.DbId, UserId = 7, SiteId = 12, Title = sale.Title,
+                Url = "http://example.invalid/1.html", AccountName = "agent1", DataId = "s-991", PostTime = postTime });
 
             DataSet set = DbHelper.ExecuteQueryDataSet("SELECT [SiteId],[PostTime],[Title],[Url],[AccountName] FROM [HousePostTable] WHERE [HouseId]=" + sale.DbId.ToString());
             DataRow dr = set.Tables[0].Rows.Cast<DataRow>().Single();
@@ -150,6 +154,9 @@ namespace HouseClient.Tests.Data
             Assert.Equal(postTime, Convert.ToDateTime(dr[1]));
             Assert.Equal(new object[] { sale.Title, "http://example.invalid/1.html", "agent1" }, new[] { dr[2], dr[3], dr[4] });
             Assert.True(HouseDbHelper.GetHouseData(sale.DbId).HasPosted);
+            // the site's own id, which deleting and refreshing the post need
+            Assert.Equal("s-991", HouseDbHelper.GetPostItem(sale.DbId, 12, "agent1").DataId);
+            Assert.Null(HouseDbHelper.GetPostItem(sale.DbId, 13, "agent1"));
             int total;
             Assert.Single(Search(" DataType = 0  AND HasPosted=1", 1, out total));
 
@@ -167,6 +174,42 @@ namespace HouseClient.Tests.Data
             Assert.Empty(DbHelper.ExecuteQueryDataSet("SELECT [HouseId] FROM [CustomerInfo]").Tables[0].Rows);
         }
 
+        // In cloud mode MainForm's search goes to the server for the tab and type in its WHERE;
+        // the page comes back through CouldHelper.Handler (MainForm.NetSeachHandler).
+        [Fact]
+        public void CloudModeSearchAsksTheServerForThatTabAndType()
+        {
+            VendorConfig config = new VendorConfig();
+            config.Account = new VendorUser { UserId = 7, UserName = "agent", Password = "pw", City = "北京", SaveModel = "Cloud" };
+            string host = StringResource.ServerHost;
+            using (VendorServer server = new VendorServer(config, 0))
+            {
+                try
+                {
+                    StringResource.ServerHost = server.BaseUrl;
+                    HouseData rent = Listing(HouseDataType.Rent, "云端出租", 3000);
+                    rent.DbId = 31;
+                    server.Houses.Add(rent);
+                    Assert.Equal(200, LoginHelper.Login("agent", "pw").Code);
+                    HouseListPage page = null;
+                    ManualResetEvent done = new ManualResetEvent(false);
+                    CouldHelper.Handler = (ok, obj) => { page = obj as HouseListPage; done.Set(); };
+
+                    int total;
+                    Search(" DataType = 1  AND RootType=0 ", 1, out total);
+
+                    Assert.True(done.WaitOne(10000));
+                    Assert.Equal(HouseDataType.Rent, page.Req.Type);
+                    Assert.Equal(31, page.List.Single().DbId);
+                }
+                finally
+                {
+                    CouldHelper.Handler = null;
+                    StringResource.ServerHost = host;
+                }
+            }
+        }
+
         // Another site, account or title is not "already posted".
         [Theory]
         [InlineData(13, "agent1", "翠苑三室")]
@@ -176,7 +219,7 @@ namespace HouseClient.Tests.Data
         {
             HouseData sale = Listing(HouseDataType.Sell, "翠苑三室", 150);
             HouseDbHelper.SaveHouseData(sale);
-            HouseDbHelper.AddPostHistory(sale.DbId, 12, sale.Title, "u", "agent1", DateTime.Now);
+            HouseDbHelper.SavePostItem(new HousePostItem { HouseId = sale.DbId, SiteId = 12, Title = sale.Title, Url = "u", AccountName = "agent1", PostTime = DateTime.Now });
             bool timeOut;
             Assert.False(HouseDbHelper.CheckIsPost(sale.DbId, siteId, title, account, out timeOut));
         }
