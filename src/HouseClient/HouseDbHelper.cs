@@ -220,13 +220,15 @@ namespace HouseClient
             {
                 data.UserId = HouseGlobal.CurrentUser.UserId;
             }
-            if (data.DbId <= 0 || GetHouseData(data.DbId) == null)
+            if (data.DbId <= 0 || Convert.ToInt32(DbHelper.ExecuteScalar("SELECT COUNT(*) FROM [HouseTable] WHERE [Id]=@p0", data.DbId)) == 0)
             {
                 if (data.CreateTime == DateTime.MinValue)
                 {
                     data.CreateTime = DateTime.Now;
                 }
-                data.DbId = DbHelper.ExecuteInsert("INSERT INTO [HouseTable] ([UserId],[CreateTime]) VALUES (@p0,@p1)", data.UserId, data.CreateTime);
+                // 已有编号（如云端的房源）的保留编号
+                data.DbId = DbHelper.ExecuteInsert("INSERT INTO [HouseTable] ([Id],[UserId],[CreateTime]) VALUES (@p0,@p1,@p2)",
+                    data.DbId > 0 ? (object)data.DbId : null, data.UserId, data.CreateTime);
                 onlyStatus = false;
             }
             if (!onlyStatus)
