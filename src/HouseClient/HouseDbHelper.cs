@@ -134,11 +134,11 @@ namespace HouseClient
         /// <summary>
         /// 按 MainForm 拼好的条件查房源。pageIndex 从 1 起（0 当作 1），isAll 时不分页；
         /// orderField 为列表的列名，order 为 1 时升序；房源整条读出，inQueryFlag 不影响结果。
-        /// 云端模式另向服务器查这一页（条件中的 DataType、RootType），结果经 CouldHelper.Handler 回到主窗体。
+        /// 云端模式下分页的查询另向服务器查这一页（条件中的 DataType、RootType），结果经 CouldHelper.Handler 回到主窗体。
         /// </summary>
         public static List<HouseData> GetLocalHouseData(DBKey key, bool isSimple, bool isAll, int userId, string whereSql, int pageIndex, ref int totalCount, int inQueryFlag, string orderField, int order)
         {
-            if (HouseGlobal.CurrentUser != null && HouseGlobal.CurrentUser.SaveModel == HouseSaveMode.Cloud)
+            if (!isAll && HouseGlobal.CurrentUser != null && HouseGlobal.CurrentUser.SaveModel == HouseSaveMode.Cloud)
             {
                 CouldAres.HouseListReq req = new CouldAres.HouseListReq();
                 req.UserId = userId;
