@@ -1,5 +1,3 @@
-using HouseResource.PostTools;
-
 namespace HouseClient
 {
     /// <summary>
