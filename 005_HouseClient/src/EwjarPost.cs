@@ -1,6 +1,3 @@
-using Openlab.Common;
-using Openlab.Common.Web;
-using Openlab.UI.Web;
 using Openlab.Utils.Html;
 using Openlab.Utils;
 using System;

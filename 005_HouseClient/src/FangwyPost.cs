@@ -1,4 +1,3 @@
-using HouseCommon.Model;
 using Openlab.Utils;
 using Openlab.Utils.Html;
 using System;
@@ -7,7 +6,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Web;
-using HouseClient.Support;
 
 namespace HouseClient {
     public class FangwyPost : HousePostBase {

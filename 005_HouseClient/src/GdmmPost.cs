@@ -6,11 +6,7 @@ using System.Text;
 using System.IO;
 using System.Drawing;
 using HouseCommon;
-using HouseCommon.Model;
-using HouseCommon.Model.DbModel;
-using Openlab.Common;
 using Openlab.Utils.Html;
-using Openlab.Common.Model;
 
 namespace HouseClient
 {

@@ -7,7 +7,6 @@ using System.IO;
 using HouseCommon;
 using Openlab.Utils.Html;
 using Newtonsoft.Json;
-using HousePost;
 using System.Web;
 namespace HouseClient
 {

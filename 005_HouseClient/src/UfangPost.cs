@@ -1,6 +1,3 @@
-using Openlab.Common;
-using Openlab.Common.Logging;
-using Openlab.Common.Util;
 using Openlab.Utils.Html;
 using System;
 using System.Collections.Generic;
@@ -9,10 +6,7 @@ using System.Web;
 using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using HouseCommon.Model;
-using HouseCommon.Util;
 using HouseCommon;
-using HouseCommon.Service;
 
 namespace HouseClient
 {

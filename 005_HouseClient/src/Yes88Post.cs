@@ -5,13 +5,8 @@ using System.Text;
 using System.Drawing;
 using System.IO;
 using System.Web;
-using HouseCommon.Utils;
-using HouseClient.CrawlUtils;
-using HouseClient.Utils;
-using Openlab.Utils.Logging;
 using Openlab.Utils;
 using Openlab.Utils.Html;
-using Openlab.Utils.Web;
 using Newtonsoft.Json;
  
 

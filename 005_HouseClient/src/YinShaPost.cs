@@ -1,8 +1,4 @@
-using Openlab.Common;
-using Openlab.Common.CrawlPage;
-using Openlab.Common.DAL;
 using Openlab.Utils.Html;
-using Openlab.Common.Web;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,12 +1,10 @@
 using Newtonsoft.Json;
-using Openlab.Common;
 using Openlab.Utils.Html;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
 using System.IO;
-using System.Parallel.Net;
 using System.Text;
 using System.Web;
 

@@ -7,7 +7,6 @@ using System.IO;
 using System.Drawing;
 using HouseClient;
 using Newtonsoft.Json;
-using Openlab.Common.Web;
 using Openlab.Utils.Html;
 
 namespace HouseClient

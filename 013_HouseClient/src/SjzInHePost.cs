@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Openlab.Common;
 using System.Collections;
 using System.Net;
 using Openlab.Utils.Html;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using Openlab.Common.Logging;
-using Openlab.Utils.BLL;
 using Openlab.Utils.Html;
 using System.Text.RegularExpressions;
 using System.Net;
@@ -557,7 +555,7 @@ namespace HouseClient
                     postparams["type"] = type;
 
                     postparams["hid"] = houseId;
-                    postparams["housetype"] = CurrentHouseData.DataType == Openlab.Utils.BLL.HouseDataType.Sell ? "sell" : "rent";
+                    postparams["housetype"] = CurrentHouseData.DataType == HouseDataType.Sell ? "sell" : "rent";
 
                     //减少误判    
                     Dictionary<string, string> headers = new Dictionary<string, string>();

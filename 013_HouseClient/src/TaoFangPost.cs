@@ -339,7 +339,7 @@ namespace HouseClient
                                 // villa listings then also tick their type-specific list on the
                                 // same row.
                                 curPage.SelectedCheckboxByNextText(inputs[0], this.CurrentHouseData.RentData.HouseHave);
-                                string have = null;
+                                List<string> have = null;
                                 if (CurrentHouseData.SubType == HouseDataSubType.OFFICE_BUILD)
                                 {
                                     have = CurrentHouseData.OfficeData.BaseService;

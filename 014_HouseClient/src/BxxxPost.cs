@@ -8,7 +8,6 @@ using Openlab.Utils;
 using System.IO;
 using HousePostCommon;
 using Openlab.Utils.Html;
-using Lib58;
 
 namespace HouseClient
 {
@@ -212,7 +211,7 @@ namespace HouseClient
                             RepairSelect(sels[0]);
                             // The mortgage option is chosen only when the 可按揭 flag is set in the
                             // combined flags.
-                            HouseExtType et = CurrentHouseData.HouseExtType & HouseExtType.可按揭;
+                            HouseExtType et = (HouseExtType)CurrentHouseData.HouseExtType & HouseExtType.可按揭;
                             curPage.SetSelectByText(sels[0],
                                       et == HouseExtType.可按揭 ? "按揭贷款" : "无贷款", 1);
                         }

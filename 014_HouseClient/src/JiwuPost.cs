@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Threading;
-using HouseCommon.Model;
 using HousePostCommon;
-using HouseCommon.DBUtility;
 using System.Web;
-using HouseClient.HouseImageUtils;
 using HouseCommon;
 using System.Net;
-using HouseClient.Helper;
-using HouseCommon.Service;
 using System.Drawing.Imaging;
 using Openlab.Utils.Html;
 

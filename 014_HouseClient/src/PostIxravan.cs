@@ -4,11 +4,7 @@ using System.Collections;
 using System.Linq;
 using System.Text;
 using System.Web;
-using Openlab.Common;
 using System.IO;
-using Openlab.Common.Web;
-using Openlab.Utils.Helper;
-using Openlab.Common.Web.Js;
 using Openlab.Utils.Html;
 
 

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using System.Text;
-using House.BLL;
-using House.Entity;
 using Openlab.Utils.Html;
 using HouseCommon;
-using HousePost.Framework;
 
 namespace HouseClient
 {

@@ -301,7 +301,15 @@ namespace HouseClient
             post.MobileNo = HouseGlobal.CurrentUser.MobileNO;
             post.DisplayName = HouseGlobal.CurrentUser.DisplayName;
             post.CityId = HouseGlobal.CurrentUser.City;
-            post.CurDataRefId = task.Action == PostAction.Normal ? string.Empty : GetRefId(task);
+            try
+            {
+                post.CurDataRefId = task.Action == PostAction.Normal ? string.Empty : GetRefId(task);
+            }
+            catch (Exception ex)
+            {
+                LogManager.Error("PostHouseDataManager.GetRefId", ex);
+                post.CurDataRefId = string.Empty;
+            }
 
             HousePostContinueType type = HousePostContinueType.TypePost;
             if (task.Action == PostAction.Refresh)
@@ -387,7 +395,9 @@ namespace HouseClient
 
         #region 发布记录
 
-        /// <summary>删除、刷新用的站点房源编号：高级刷新带来的 RefreshId，否则取发布记录。</summary>
+        /// <summary>
+        /// 删除、刷新用的站点房源编号：高级刷新带来的 RefreshId，否则从该账号在该站点最近一次发布记录的房源地址取。
+        /// </summary>
         private static string GetRefId(HouseTaskInfo task)
         {
             if (!string.IsNullOrEmpty(task.Data.RefreshId))
@@ -399,10 +409,12 @@ namespace HouseClient
             {
                 return string.Empty;
             }
-            HousePostItem item = HouseDbHelper.GetPostItem(task.Data.DbId, site.SiteId, task.User.UserName);
-            return item == null ? string.Empty : item.DataId;
+            object url = DbHelper.ExecuteScalar("SELECT [Url] FROM [HousePostTable] WHERE [HouseId]=@p0 AND [SiteId]=@p1 AND [AccountName]=@p2 ORDER BY [PostTime] DESC, [Id] DESC LIMIT 1",
+                task.Data.DbId, site.SiteId, task.User.UserName);
+            return HouseIdHelper.GetHouseIdFromSourceUrl(task.User.SiteName, url as string);
         }
 
+        /// <summary>成功的发布记入发布记录表。</summary>
         private static void SavePostItem(HouseTaskInfo task)
         {
             try
@@ -417,8 +429,7 @@ namespace HouseClient
                 item.Url = task.Message;
                 item.DataId = task.RefId;
                 item.PostTime = HouseGlobal.SrvDateTime;
-                task.Data.PostItem = item;
-                HouseDbHelper.SavePostItem(item);
+                HouseDbHelper.AddPostHistory(item.HouseId, item.SiteId, item.Title, item.Url, item.AccountName, item.PostTime);
             }
             catch (Exception ex)
             {

@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using HouseClient;
+using HouseClient.Tests.Globals;
 using Stubs;
 using Xunit;
 
@@ -13,15 +15,16 @@ namespace HouseClient.Tests.Posting
     /// <summary>
     /// Posting against the website stand-in with the pages in Sites/ (a fangwy-like member area).
     /// </summary>
+    [Collection("HouseGlobal")]
     public class PostingTests : IDisposable
     {
+        private readonly UserScope _user = new UserScope();
         private readonly string _root;
         private readonly SiteStandIn _site;
 
         public PostingTests()
         {
-            string here = Path.GetDirectoryName(typeof(PostingTests).Assembly.Location);
-            string src = Path.GetFullPath(Path.Combine(here, "../../../Posting/Sites"));
+            string src = Path.Combine(SourceDir(), "Sites");
             _root = Path.Combine(Path.GetTempPath(), "posting-" + Guid.NewGuid().ToString("N"));
             foreach (string file in Directory.GetFiles(src, "*", SearchOption.AllDirectories))
             {
@@ -34,11 +37,17 @@ namespace HouseClient.Tests.Posting
             HttpClient.ProxyAddress = _site.ProxyAddress;
         }
 
+        private static string SourceDir([System.Runtime.CompilerServices.CallerFilePath] string file = "")
+        {
+            return Path.GetDirectoryName(file);
+        }
+
         public void Dispose()
         {
             HttpClient.ProxyAddress = null;
             _site.Dispose();
             Directory.Delete(_root, true);
+            _user.Dispose();
         }
 
         private string SitePage(string path)
@@ -135,6 +144,9 @@ namespace HouseClient.Tests.Posting
                         ? "<script>alert(\"密码错误\")</script>" : "您已顺利登录");
                 }
             };
+            HouseGlobal.CurrentUser.MobileNO = "13800000000";
+            DbHelper.Initial();
+            HouseDbHelper.InitTalbe();
             PostHouseDataManager.CreatePostHandler = key => key == "fangwy" ? new FangwyPost() : null;
             PostHouseDataManager manager = PostHouseDataManager.Instance;
             manager.UserInputImageCode = args => args.HousePost.InputImageCodeCallback("1234", (ok, msg) => { });
@@ -161,6 +173,9 @@ namespace HouseClient.Tests.Posting
             Assert.Equal("http://member.fangwy.com/esf/5501.html", done.Message);
             Assert.Equal(2, refreshed);
             Assert.Single(_site.Requests, r => r.Url.EndsWith("/esf_detail.aspx/save"));
+            DataTable history = DbHelper.ExecuteQueryDataSet("SELECT [AccountName],[Url] FROM [HousePostTable] WHERE [HouseId]=@p0", data.DbId).Tables[0];
+            Assert.Equal(1, history.Rows.Count);
+            Assert.Equal(new object[] { "agent1", done.Message }, history.Rows[0].ItemArray);
             manager.Clear();
         }
     }

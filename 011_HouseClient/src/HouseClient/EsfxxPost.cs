@@ -4,13 +4,9 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Drawing;
 using System.Web;
-using Openlab.Common;
-using House.Common;
-using Openlab.Common.Logging;
 using HouseCommon;
 using Openlab.Utils;
 using Openlab.Utils.Html;
-using Openlab.Common.Image;
 
 namespace HouseClient
 {

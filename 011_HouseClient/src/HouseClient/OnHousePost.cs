@@ -89,7 +89,7 @@ namespace HouseClient
             callback(ReGetImageCode());
         }
 
-        public override void InputImageCodeCallback(string imageCode, System.Action<bool, string> callback)
+        public override void InputImageCodeCallback(string imageCode, Action<bool, string> callback)
         {
             // The handler reports the code-entry result to the prompt. It is called at most once
             // and then cleared. _isLogin decides whether the code belongs to the login or to the

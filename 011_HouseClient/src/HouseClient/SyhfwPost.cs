@@ -10,7 +10,6 @@ using Openlab.Utils.Http;
 using Openlab.Utils.Html;
 
 using HouseCommon;
-using Openlab.Capture;
 
 namespace HouseClient
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Drawing;
-using Openlab.Utils.Extensions;
-using CrawlCore;
 using Openlab.Utils.Html;
 using System.Collections;
 

@@ -1,8 +1,5 @@
-using Openlab.Common;
-using Openlab.Plugin;
 using Openlab.Utils;
 using Openlab.Utils.Html;
-using Openlab.Web;
 using System;
 using System.Collections;
 using System.Collections.Generic;

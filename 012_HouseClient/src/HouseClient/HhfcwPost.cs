@@ -3,10 +3,6 @@ using System.Drawing;
 using System.Net;
 using System.Text;
 using HouseCommon;
-using HouseCommon.Client;
-using HouseCommon.Domain;
-using Openlab.Common.Logging;
-using Openlab.SgLib.Crawl;
 using Openlab.Utils.Html;
 namespace HouseClient
 {

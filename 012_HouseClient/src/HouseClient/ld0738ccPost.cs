@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Collections.Generic;
-using HouseClient.CrawlerResult;
 using System.IO;
 using HouseClient;
 using Openlab.Utils.Html;
