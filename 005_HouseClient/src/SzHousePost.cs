@@ -107,8 +107,8 @@ namespace HouseClient
 
                         // If the error mentions the captcha and a code was already typed, the
                         // failure goes back through the pending callback. If none was typed, the
-                        // user is asked for a code. LoginCallback is not called on this path, so
-                        // the login result waits for that input.
+                        // user is asked for a code. This class has no submit for the code, so the
+                        // base ends the login as failed when the code arrives.
                         if (msg.Contains("验证码"))
                         {
                             if (InputImageCodeCallbackHandler != null)

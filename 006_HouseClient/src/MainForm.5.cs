@@ -244,6 +244,7 @@ namespace HouseClient
             tmPrint.ImageIndex = 4;
 
             AdvanceRefreshForm.CreateSiteHandler = CreateManager.Create;
+            PostHouseDataManager.CreatePostHandler = CreateManager.Create;
         }
 
         private void imgChangeTitle_Click(object sender, EventArgs e)

@@ -186,7 +186,8 @@ namespace HouseClient
         }
 
         /// <summary>
-        /// 用户提交验证码。未重写时交给 AutoYzmEx 登记的处理方法。
+        /// 用户提交验证码。未重写时交给 AutoYzmEx 登记的处理方法；没有时（站点类不能提交验证码）
+        /// 关闭输入框并以失败结束当前的登录或房源，不让结果一直等下去。
         /// </summary>
         public virtual void InputImageCodeCallback(string imageCode, Action<bool, string> callback)
         {
@@ -200,6 +201,7 @@ namespace HouseClient
             {
                 InputImageCodeCallbackHandler = null;
                 callback(true, string.Empty);
+                EndWithoutResult("暂不支持该网站的验证码");
             }
         }
 

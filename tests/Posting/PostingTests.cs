@@ -155,8 +155,13 @@ namespace HouseClient.Tests.Posting
 
             SiteUserInfo bad = new SiteUserInfo { SiteName = "fangwy", UserName = "agent2", Password = "wrong" };
             SiteUserInfo good = new SiteUserInfo { SiteName = "fangwy", UserName = "agent1", Password = "pw1" };
+            SiteUserManager.Instance.AppendUserInfo(bad);
+            SiteUserManager.Instance.AppendUserInfo(good);
             HouseData data = SaleListing();
+            HouseDbHelper.SaveHouseData(data);
             manager.AddPostInfo(new List<SiteUserInfo> { bad, good }, new List<HouseData> { data });
+            // Queued work is on record for resuming after an interrupted run, until each item ends.
+            Assert.Equal(data.DbId, LasterPostStatus.Instance.GetLastInfo().Values.Single().Single().DbId);
             manager.Start();
             for (int i = 0; i < 600 && manager.IsRun; i++)
             {
@@ -173,6 +178,7 @@ namespace HouseClient.Tests.Posting
             Assert.Equal("http://member.fangwy.com/esf/5501.html", done.Message);
             Assert.Equal(2, refreshed);
             Assert.Single(_site.Requests, r => r.Url.EndsWith("/esf_detail.aspx/save"));
+            Assert.Empty(LasterPostStatus.Instance.GetLastInfo().Values.SelectMany(list => list));
             DataTable history = DbHelper.ExecuteQueryDataSet("SELECT [AccountName],[Url] FROM [HousePostTable] WHERE [HouseId]=@p0", data.DbId).Tables[0];
             Assert.Equal(1, history.Rows.Count);
             Assert.Equal(new object[] { "agent1", done.Message }, history.Rows[0].ItemArray);
