@@ -12,8 +12,6 @@ namespace HouseClient.Tests.Web
     /// A poster's round through the program's web client against the website stand-in: log in through the
     /// site's form, keep the session cookie, follow the redirect, fill the listing form and upload a photo.
     /// </summary>
-    // HttpClient.ProxyAddress is process-wide: runs apart from the posting tests, which also set it.
-    [Collection("HouseGlobal")]
     public class WebClientTests : IDisposable
     {
         private const string Site = "http://www.test-site.com";
