@@ -34,11 +34,6 @@ namespace HouseClient
             return TrySubString(source, start, end, ref result);
         }
 
-        public static bool TrySubString1(string source, string start, string end, out string result, bool outForm = true)
-        {
-            return FFHelper.Cut(source, start, 0, end, out result);
-        }
-
         /// <summary>同 TrySubString。</summary>
         public static bool TrySubString2(string source, string start, string end, ref string result)
         {

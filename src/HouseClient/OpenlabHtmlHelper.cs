@@ -87,7 +87,7 @@ namespace HouseClient
                     return value.Length > 0 && e.CssClass.IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0;
                 case TryGetHEByTagEnum.InnerText:
                     return value.Length > 0 && e.Text.Contains(value);
-                case TryGetHEByTagEnum.AttributeContains:
+                case TryGetHEByTagEnum.属性值中包含:
                     foreach (var attr in e.Node.Attributes)
                     {
                         if (value.Length > 0 && e.GetAttributeString(attr.Name, string.Empty).IndexOf(value, StringComparison.OrdinalIgnoreCase) >= 0)

@@ -32,9 +32,8 @@ namespace HouseClient
         TagNameWithCssStyle = Attribute,
 
         /// <summary>某个属性的值中含有 value。</summary>
-        AttributeContains = 4,
-        属性值中包含 = AttributeContains, Tag_Name_Class_idLike = AttributeContains, ContainsId = AttributeContains,
-        CssIdContain = AttributeContains,
+        属性值中包含 = 4,
+        Tag_Name_Class_idLike = 属性值中包含, ContainsId = 属性值中包含, CssIdContain = 属性值中包含,
 
         /// <summary>元素的文本中含有 value。</summary>
         InnerText = 5,

@@ -95,11 +95,6 @@ namespace Openlab.Utils.Html
             }
         }
 
-        public override string ToString()
-        {
-            return HTML;
-        }
-
         private static bool IsBlock(string name)
         {
             switch (name)

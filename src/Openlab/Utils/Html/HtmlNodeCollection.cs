@@ -15,16 +15,6 @@ namespace Openlab.Utils.Html
             _owner = owner;
         }
 
-        public int Count
-        {
-            get { return _owner.Node.ChildNodes.Count; }
-        }
-
-        public HtmlNode this[int index]
-        {
-            get { return HtmlNode.Wrap(_owner.Node.ChildNodes[index]); }
-        }
-
         /// <summary>把节点的一份拷贝加为最后一个子节点。</summary>
         public void Add(HtmlNode node)
         {
