@@ -99,7 +99,7 @@ namespace HouseClient.Tests.Html
         public void Element_text_and_html_are_what_a_browser_gives()
         {
             HtmlDocument doc = HtmlDocument.Create("<body><div id='x'> 总价：<b>120</b>&nbsp;万<br>三室  两厅<script>var a=1;</script>"
-                + "<table><tr><td>楼层</td><td>5/18</td></tr></table><p>a &amp; b</p></div></body>");
+                + "<table><tr><td>楼层</td> <td> 5/18</td></tr></table><p>a &amp; b</p></div></body>");
             HtmlElement div = doc.GetElementById("x");
             Assert.Equal("总价：120\u00A0万\r\n三室 两厅\r\n楼层\t5/18\r\na & b", div.Text);
             Assert.StartsWith("<div id='x'> 总价：<b>120</b>", div.HTML);

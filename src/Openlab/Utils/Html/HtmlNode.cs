@@ -156,7 +156,11 @@ namespace Openlab.Utils.Html
             {
                 var prev = node.PreviousSibling;
                 while (prev != null && prev.NodeType != Hap.HtmlNodeType.Element) prev = prev.PreviousSibling;
-                if (prev != null) sb.Append('\t');
+                if (prev != null)
+                {
+                    while (sb.Length > 0 && sb[sb.Length - 1] == ' ') sb.Length--;
+                    sb.Append('\t');
+                }
             }
             foreach (var child in node.ChildNodes)
             {
