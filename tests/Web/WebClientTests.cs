@@ -11,7 +11,9 @@ namespace HouseClient.Tests.Web
     /// <summary>
     /// A poster's round through the program's web client against the website stand-in: log in through the
     /// site's form, keep the session cookie, follow the redirect, fill the listing form and upload a photo.
+    /// HttpClient.ProxyAddress is process-wide: tests that set it share this collection so they do not run at once.
     /// </summary>
+    [Collection("WebProxy")]
     public class WebClientTests : IDisposable
     {
         private const string Site = "http://www.test-site.com";
@@ -85,7 +87,7 @@ namespace HouseClient.Tests.Web
             string photo = Path.Combine(_root, "room.jpg");
             byte[] bytes = { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 0, 13, 10, 0xFF, 0xD9 };
             File.WriteAllBytes(photo, bytes);
-            form.AddField(new TextField("photo", photo, TextFieldType.File));
+            form.AddField(new FileTextField(null, new HouseImage { LocalImage = photo }, "photo", "image/pjpeg"));
             string result = null;
             post.UploadImages(Site + "/member/save.php", post.Url, form, null, ref result);
 
@@ -96,7 +98,7 @@ namespace HouseClient.Tests.Web
             SiteStandIn.PostedFile file = save.Files.Single();
             Assert.Equal("photo", file.Field);
             Assert.Equal("room.jpg", file.FileName);
-            Assert.Equal("image/jpeg", file.ContentType);
+            Assert.Equal("image/pjpeg", file.ContentType);
             Assert.Equal(bytes, file.Data);
         }
 

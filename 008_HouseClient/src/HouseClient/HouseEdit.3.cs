@@ -1,11 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Melrovik.Client.Controls;
-using Melrovik.Client.Utils;
+using Gipmis.Client.Controls;
+using Gipmis.Client.Utils;
 using HouseCommon;
 using Protobuf;
-using HouseResource = global::HouseResource.Resource;
 using System.Runtime.InteropServices;
 using HouseClient.CouldAres;
 using ThoughtWorks.QRCode.Codec;
@@ -194,7 +193,7 @@ namespace HouseClient
                     if (_houseImageControl == null)
                         _houseImageControl = new List<ImageControl>();
                     selectFileList = ofd.FileNames;
-                    BuilderImages(10, _houseImageList, _houseImageControl, btnHousePhoto, spHouseImage, true, HouseImageEnum.House);
+                    BuilderImages(10, _houseImageList, _houseImageControl, btnHousePhoto, spHouseImage, true, HouseImageEnum.Normal);
                 }
             }
         }
