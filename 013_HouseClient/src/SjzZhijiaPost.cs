@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using Openlab.Common.Logging;
 using Openlab.Utils.Html;
 using System.Text.RegularExpressions;
 using System.Net;

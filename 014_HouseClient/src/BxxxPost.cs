@@ -8,7 +8,6 @@ using Openlab.Utils;
 using System.IO;
 using HousePostCommon;
 using Openlab.Utils.Html;
-using Lib58;
 
 namespace HouseClient
 {

@@ -17,7 +17,6 @@ using HouseClientHelper.Api;
 using HouseClient.ControlTest;
 using System.IO;
 using HouseClientHelper.Common;
-using HouseData.WeChatHouseData;
 using System.Linq;
 using HouseClient.UI.Controls;
 using HouseClient.YJHCloud;
