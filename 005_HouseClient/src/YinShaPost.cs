@@ -1,8 +1,4 @@
-using Openlab.Common;
-using Openlab.Common.CrawlPage;
-using Openlab.Common.DAL;
 using Openlab.Utils.Html;
-using Openlab.Common.Web;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -348,7 +344,7 @@ namespace HouseClient
                                 // The upload reply is read as JSON. Only replies with a "name" key
                                 // add a pics[] / pic_titles[] pair, so failed uploads are skipped
                                 // and both lists stay the same length.
-                                Hashtable hash = com.Serial.JSON.JsonDecode(imgUploadBackStr) as Hashtable;
+                                Hashtable hash = JSON.JsonDecode(imgUploadBackStr) as Hashtable;
                                 if (hash != null && hash.ContainsKey("name"))
                                 {
                                     curPage.AddField(new TextField("pics[]", hash["name"].ToString()));

@@ -270,10 +270,10 @@ namespace HouseClient
                         // sale, and want/whole/shared for rent.
                         curPage.SelectRadioByNextText(list[0], text, 0);
                     }
-                    else if (rowText.Contains("房型："))
+                    else if (rowText.Contains("房型：") && item.GetElementsByTagName("select").Count < 5)
                     {
                         // Factory and other listings use radio buttons for the type here, while
-                        // homes use a drop-down.
+                        // homes use a drop-down. The room-count row (five drop-downs) goes below.
                         if (CurrentHouseData.IsOtherHouse)
                         {
                             List<HtmlElement> list = item.GetElementsByTagName("input");
@@ -287,8 +287,7 @@ namespace HouseClient
                     }
                     else if (rowText.Contains("房型："))
                     {
-                        // This block never runs, because the identical "房型：" test above always
-                        // matches first. Room counts are therefore not set.
+                        // The room-count row: rooms, halls, kitchens, toilets, balconies.
                         List<HtmlElement> list = item.GetElementsByTagName("select");
                         HouseType ty = CurrentHouseData.HouseType;
                         curPage.SetSelectByText(list[0], ty.RoomCount.ToString(), 0);

@@ -4,11 +4,7 @@ using System.Collections;
 using System.Linq;
 using System.Text;
 using System.Web;
-using Openlab.Common;
 using System.IO;
-using Openlab.Common.Web;
-using Openlab.Utils.Helper;
-using Openlab.Common.Web.Js;
 using Openlab.Utils.Html;
 
 
@@ -412,7 +408,7 @@ namespace HouseClient
                         }
                     }
 
-                    ItemPostStop(HousePostStatus.Create(true, this.GetContextUrl(this.loginUrl, detailUrl)));
+                    ItemPostStop(HousePostStatus.Create(true, GetContextUrl(this.loginUrl, detailUrl)));
                 }
                 else
                 {
