@@ -76,6 +76,10 @@ namespace HouseClient
         [ProtoMember(12)]
         public string TempFilePath;
 
+        /// <summary>导入时对应的发布记录（哪个账号、哪个站点、站点上的编号）；不随房源保存</summary>
+        [XmlIgnore]
+        public HousePostItem PostItem;
+
         #endregion
 
         #region 类型
