@@ -395,9 +395,7 @@ namespace HouseClient
 
         #region 发布记录
 
-        /// <summary>
-        /// 删除、刷新用的站点房源编号：高级刷新带来的 RefreshId，否则从该账号在该站点最近一次发布记录的房源地址取。
-        /// </summary>
+        /// <summary>删除、刷新用的站点房源编号：高级刷新带来的 RefreshId，否则取该账号在该站点最近一次的发布记录。</summary>
         private static string GetRefId(HouseTaskInfo task)
         {
             if (!string.IsNullOrEmpty(task.Data.RefreshId))
@@ -405,13 +403,8 @@ namespace HouseClient
                 return task.Data.RefreshId;
             }
             PostWebSite site = task.User.WebSite;
-            if (site == null)
-            {
-                return string.Empty;
-            }
-            object url = DbHelper.ExecuteScalar("SELECT [Url] FROM [HousePostTable] WHERE [HouseId]=@p0 AND [SiteId]=@p1 AND [AccountName]=@p2 ORDER BY [PostTime] DESC, [Id] DESC LIMIT 1",
-                task.Data.DbId, site.SiteId, task.User.UserName);
-            return HouseIdHelper.GetHouseIdFromSourceUrl(task.User.SiteName, url as string);
+            HousePostItem item = HouseDbHelper.GetPostItem(task.Data.DbId, site == null ? 0 : site.SiteId, task.User.UserName);
+            return item == null ? string.Empty : item.DataId;
         }
 
         /// <summary>成功的发布记入发布记录表。</summary>
@@ -429,7 +422,7 @@ namespace HouseClient
                 item.Url = task.Message;
                 item.DataId = task.RefId;
                 item.PostTime = HouseGlobal.SrvDateTime;
-                HouseDbHelper.AddPostHistory(item.HouseId, item.SiteId, item.Title, item.Url, item.AccountName, item.PostTime);
+                HouseDbHelper.SavePostItem(item);
             }
             catch (Exception ex)
             {

@@ -182,6 +182,16 @@ namespace HouseClient.Tests.Posting
             DataTable history = DbHelper.ExecuteQueryDataSet("SELECT [AccountName],[Url] FROM [HousePostTable] WHERE [HouseId]=@p0", data.DbId).Tables[0];
             Assert.Equal(1, history.Rows.Count);
             Assert.Equal(new object[] { "agent1", done.Message }, history.Rows[0].ItemArray);
+
+            // A later delete finds the site's listing id in the post record.
+            manager.AddDeleteInfo(new List<SiteUserInfo> { good }, new List<HouseData> { data });
+            manager.Start();
+            for (int i = 0; i < 600 && manager.IsRun; i++)
+            {
+                Thread.Sleep(100);
+            }
+            Assert.True(manager.TaskList.Last().IsSuccess);
+            Assert.Equal("5501", _site.Requests.Last(r => r.Method == "POST" && r.Url.EndsWith("/esf_list.aspx")).Field("chkid"));
             manager.Clear();
         }
     }
