@@ -1,14 +1,11 @@
 using System;
 using System.Windows.Forms;
-using HouseCommon.Domain;
 using HouseResource;
 using HouseCommon;
 using Gipmis.Client.Controls;
 using HousePostCommon;
 using System.Drawing;
 using HouseClientHelper;
-using ZdCaptureCodeHelper;
-using WorkerRemind;
 using DiskCommon;
 namespace HouseClient
 {

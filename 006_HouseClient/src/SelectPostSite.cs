@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Drawing;
-using HouseManage;
 using HouseCommon;
 using HouseClientHelper;
 

@@ -165,6 +165,16 @@ namespace HouseClient
             Save();
         }
 
+        /// <summary>
+        /// 保存允许发布的网站（发布网站设置窗体）
+        /// </summary>
+        public void UpdateSiteList(List<string> siteList, List<string> allSiteList)
+        {
+            _setting.SiteList = siteList;
+            _setting.AllSiteList = allSiteList;
+            Save();
+        }
+
         public int SellSearchType
         {
             get { return _setting.SellSearchType; }

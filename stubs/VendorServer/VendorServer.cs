@@ -206,6 +206,10 @@ namespace Stubs.Vendor
                     case "/handler/login.ashx":
                         return Proto(Login(Read<LoginArgs>(body)));
                     case "/handler/postwebsite.ashx":
+                        if (a == "saveuser" || a == "deluser")
+                        {
+                            return Proto(SiteUser(a, query, body));
+                        }
                         return Proto(SiteList());
                     case "/handler/templatemanager.ashx":
                         return Template(a, body, uid);
@@ -290,6 +294,47 @@ namespace Stubs.Vendor
                 list.Add(ws);
             }
             return list;
+        }
+
+        private DateTime _siteUserDay;
+        private int _siteUserChanges;
+
+        /// <summary>
+        /// 网站账号的保存（a=saveuser&amp;siteid=，报文为账号）和删除（a=deluser，报文为账号编号）：成功回 200；
+        /// 每天最多改 6 次，超过回 300；没有该网站或账号回 404。
+        /// </summary>
+        private int SiteUser(string action, Dictionary<string, string> query, byte[] body)
+        {
+            if (_siteUserDay != DateTime.Today)
+            {
+                _siteUserDay = DateTime.Today;
+                _siteUserChanges = 0;
+            }
+            if (_siteUserChanges >= 6)
+            {
+                return 300;
+            }
+            if (action == "deluser")
+            {
+                int id = Read<int>(body);
+                VendorSite owner = _config.Sites.Find(s => s.Accounts.Exists(u => u.Id == id));
+                if (owner == null) return 404;
+                owner.Accounts.RemoveAll(u => u.Id == id);
+            }
+            else
+            {
+                string siteText;
+                int siteId;
+                int.TryParse(query.TryGetValue("siteid", out siteText) ? siteText : "0", out siteId);
+                VendorSite site = _config.Sites.Find(s => s.SiteId == siteId);
+                PostWebSiteUser user = Read<PostWebSiteUser>(body);
+                if (site == null || user == null) return 404;
+                if (user.Id <= 0) user.Id = _nextId++;
+                else site.Accounts.RemoveAll(u => u.Id == user.Id);
+                site.Accounts.Add(user);
+            }
+            _siteUserChanges++;
+            return 200;
         }
 
         private byte[] Template(string action, byte[] body, int uid)

@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace HouseClient
+{
+    /// <summary>
+    /// 发布详情窗口：“发布状态”页列出发布队列（PostHouseDataManager.TaskList）中每个账号、每条房源的进度和结果；
+    /// “我的账号”页列出各发布网站和用户在其上的账号，可添加、修改、删除（EditSiteUser）。
+    /// Current 为最近打开的一个。
+    /// </summary>
+    public class ShowPostDataDetail : BaseForm
+    {
+        /// <summary>最近打开的发布详情窗口</summary>
+        public static ShowPostDataDetail Current { get; set; }
+
+        private readonly TabControl _tab;
+        private readonly TabPage _pageAccount;
+        private readonly DataGridView _gridTask;
+        private readonly DataGridView _gridAccount;
+
+        public ShowPostDataDetail()
+        {
+            Text = "发布详情";
+            StartPosition = FormStartPosition.CenterScreen;
+            ClientSize = new Size(760, 480);
+            _tab = new TabControl { Dock = DockStyle.Fill };
+
+            TabPage pageTask = new TabPage("发布状态");
+            _gridTask = CreateGrid(new string[] { "网站", "账号", "房源", "操作", "时间", "状态" });
+            pageTask.Controls.Add(_gridTask);
+
+            _pageAccount = new TabPage("我的账号");
+            _gridAccount = CreateGrid(new string[] { "网站", "账号", "服务期", "状态" });
+            _gridAccount.CellDoubleClick += (s, e) => { if (e.RowIndex >= 0) EditAccount(false); };
+            FlowLayoutPanel bar = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 34, Padding = new Padding(4) };
+            Button btnEdit = new Button { Text = "添加/修改账号", Width = 100 };
+            btnEdit.Click += (s, e) => EditAccount(false);
+            Button btnDelete = new Button { Text = "删除账号", Width = 80 };
+            btnDelete.Click += (s, e) => EditAccount(true);
+            Button btnRefresh = new Button { Text = "刷新", Width = 60 };
+            btnRefresh.Click += (s, e) => { PostWebSiteManager.Instance.Refresh(); BindAccounts(0); };
+            bar.Controls.AddRange(new Control[] { btnEdit, btnDelete, btnRefresh });
+            _pageAccount.Controls.Add(_gridAccount);
+            _pageAccount.Controls.Add(bar);
+
+            _tab.TabPages.Add(pageTask);
+            _tab.TabPages.Add(_pageAccount);
+            Controls.Add(_tab);
+            Current = this;
+            FormClosed += (s, e) => { if (Current == this) Current = null; };
+        }
+
+        private static DataGridView CreateGrid(string[] headers)
+        {
+            DataGridView grid = new DataGridView
+            {
+                Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, RowHeadersVisible = false,
+                SelectionMode = DataGridViewSelectionMode.FullRowSelect, MultiSelect = false,
+                AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill, BackgroundColor = Color.White
+            };
+            foreach (string header in headers)
+            {
+                grid.Columns.Add(header, header);
+            }
+            return grid;
+        }
+
+        /// <summary>
+        /// 打开（没有时新建）发布详情窗口的“我的账号”页；siteId 大于 0 时选中该网站
+        /// </summary>
+        public static void GotoEditMyAccount(int siteId = 0)
+        {
+            ShowPostDataDetail form = Current;
+            if (form == null || form.IsDisposed)
+            {
+                form = new ShowPostDataDetail();
+                form.ShowInTaskbar = true;
+            }
+            form._tab.SelectedTab = form._pageAccount;
+            form.BindAccounts(siteId);
+            form.Show();
+            form.Activate();
+        }
+
+        /// <summary>
+        /// 重新列出发布队列和账号
+        /// </summary>
+        public void ReBind()
+        {
+            ReLoad();
+            BindAccounts(0);
+        }
+
+        /// <summary>
+        /// 重新列出发布队列的进度
+        /// </summary>
+        public void ReLoad()
+        {
+            _gridTask.Rows.Clear();
+            foreach (HouseTaskInfo task in PostHouseDataManager.Instance.TaskList)
+            {
+                PostWebSite site = task.User == null ? null : task.User.WebSite;
+                int index = _gridTask.Rows.Add(
+                    site != null ? site.SiteName : (task.User == null ? string.Empty : task.User.SiteName),
+                    task.User == null ? string.Empty : task.User.UserName,
+                    task.Data == null ? string.Empty : task.Data.Title,
+                    GetActionName(task.Action),
+                    task.RunTime == DateTime.MinValue ? string.Empty : task.RunTime.ToString("MM-dd HH:mm"),
+                    GetStatus(task));
+                _gridTask.Rows[index].Tag = task;
+                if (task.IsEnd)
+                {
+                    _gridTask.Rows[index].DefaultCellStyle.ForeColor = task.IsSuccess ? Color.Green : Color.Red;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 清空列表
+        /// </summary>
+        public void Clear()
+        {
+            _gridTask.Rows.Clear();
+        }
+
+        private static string GetActionName(PostAction action)
+        {
+            switch (action)
+            {
+                case PostAction.Refresh:
+                    return "刷新";
+                case PostAction.Delete:
+                case PostAction.DeleteSiteHouse:
+                    return "删除";
+                default:
+                    return "发布";
+            }
+        }
+
+        private static string GetStatus(HouseTaskInfo task)
+        {
+            if (!task.IsEnd)
+            {
+                return "等待中";
+            }
+            return (task.IsSuccess ? "成功" : "失败") + (string.IsNullOrEmpty(task.Message) ? string.Empty : "：" + task.Message);
+        }
+
+        private void BindAccounts(int siteId)
+        {
+            _gridAccount.Rows.Clear();
+            foreach (PostWebSite site in PostWebSiteManager.Instance.WebSiteList)
+            {
+                List<string> names = new List<string>();
+                if (site.SiteUsers != null)
+                {
+                    foreach (PostWebSiteUser user in site.SiteUsers)
+                    {
+                        names.Add(user.UserName);
+                    }
+                }
+                string status = site.Free ? "免费" : (site.EnabledPost ? "可发布" : "请续费");
+                int index = _gridAccount.Rows.Add(site.SiteName, string.Join("，", names.ToArray()),
+                    site.Free || site.ServiceEndTime == DateTime.MinValue ? string.Empty : site.ServiceEndTime.ToString("yyyy-MM-dd"), status);
+                DataGridViewRow row = _gridAccount.Rows[index];
+                row.Tag = site;
+                if (siteId > 0 && site.SiteId == siteId)
+                {
+                    row.Selected = true;
+                    _gridAccount.FirstDisplayedScrollingRowIndex = index;
+                }
+            }
+        }
+
+        private void EditAccount(bool isDelete)
+        {
+            if (_gridAccount.SelectedRows.Count == 0)
+            {
+                ShowError("请选择网站", _gridAccount);
+                return;
+            }
+            PostWebSite site = _gridAccount.SelectedRows[0].Tag as PostWebSite;
+            if (isDelete && (site.SiteUsers == null || site.SiteUsers.Count == 0))
+            {
+                ShowInfo("该网站还没有账号");
+                return;
+            }
+            using (EditSiteUser form = new EditSiteUser())
+            {
+                form.Icon = Icon;
+                form.PostWebSite = site;
+                form.RefreshHanlder = () =>
+                {
+                    PostWebSiteManager.Instance.Refresh();
+                    BindAccounts(site.SiteId);
+                };
+                if (isDelete)
+                {
+                    form.SetIsDelete();
+                }
+                form.ShowDialog(this);
+            }
+        }
+    }
+}
