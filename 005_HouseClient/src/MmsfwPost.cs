@@ -319,10 +319,9 @@ namespace HouseClient
                     else if (txt.Contains("基础设施:"))
                     {
                         List<HtmlElement> inputArr = trel.GetElementsByTagName("input");
-                        List<string> finalHaves = CurrentHouseData.RentData.HouseHave;
-                        // Water and electricity are always ticked. They are added to
-                        // RentData.HouseHave itself, so the two facility rows below also receive
-                        // them.
+                        List<string> finalHaves = new List<string>(CurrentHouseData.RentData.HouseHave);
+                        // Water and electricity are always ticked. They are added to a copy, so
+                        // the listing's own facility list is left as it was.
                         finalHaves.Add("水");
                         finalHaves.Add("电");
                         // Checkbox matching starts from the row's second input.
