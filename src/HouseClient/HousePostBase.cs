@@ -128,6 +128,10 @@ namespace HouseClient
                     return;
                 }
                 _isLogin = isLogin;
+                if (isLogin)
+                {
+                    PostStatus = HousePostContinueType.TypePost;
+                }
                 if (callback != null)
                 {
                     callback(isLogin, msg ?? string.Empty);
