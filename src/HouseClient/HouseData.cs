@@ -464,12 +464,19 @@ namespace HouseClient
         }
 
         /// <summary>
-        /// 房源自己的全部图片。用户的默认图片（HouseUserHelper.DefaultImage）不在房源的列表里，
-        /// 由发布类在没有图片时自己加上，所以这里与 AllImages 相同。
+        /// 全部图片中除去用户的默认图片（HouseUserHelper.DefaultImage，同一对象或同一本地文件），
+        /// 下载、导出只处理房源自己的图片。
         /// </summary>
         public List<HouseImage> AllImagesWithoutDefault
         {
-            get { return AllImages; }
+            get
+            {
+                HouseImage def = HouseUserHelper.DefaultImage;
+                List<HouseImage> list = AllImages;
+                if (def != null)
+                    list.RemoveAll(img => img == def || (img != null && !string.IsNullOrEmpty(def.LocalImage) && img.LocalImage == def.LocalImage));
+                return list;
+            }
         }
 
         /// <summary>
@@ -632,8 +639,8 @@ namespace HouseClient
         }
 
         /// <summary>
-        /// 复制一份：各组成部分和图片列表都是新的，改副本不动原房源。
-        /// isDeep 为 true 时图片对象也复制（另存为新房源用）。
+        /// 复制一份：各组成部分、图片列表和图片都是新的，改副本不动原房源。
+        /// isDeep 为 true 时（另存为新房源）图片的库中编号清零，保存时当作新图片。
         /// 副本总是 HouseData 本身（采集类的实例复制后也能用 XmlSerializer / protobuf-net 保存）。
         /// </summary>
         public HouseData Clone(bool isDeep)
@@ -641,29 +648,50 @@ namespace HouseClient
             HouseData d = new HouseData();
             foreach (FieldInfo f in typeof(HouseData).GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 f.SetValue(d, f.GetValue(this));
-            d.HouseType = HouseType.Copy();
-            d.HouseFloor = new HouseFloor { ProFloor = HouseFloor.ProFloor, FloorNum = HouseFloor.FloorNum };
-            d.RentData = new RentData
+            if (HouseType != null)
+                d.HouseType = HouseType.Copy();
+            if (HouseFloor != null)
+                d.HouseFloor = new HouseFloor { ProFloor = HouseFloor.ProFloor, FloorNum = HouseFloor.FloorNum };
+            if (RentData != null)
             {
-                HouseHave = new List<string>(RentData.HouseHave ?? new List<string>()),
-                Payment = new HousePayment { PayNum = RentData.Payment.PayNum, DepositNum = RentData.Payment.DepositNum },
-                RentType = RentData.RentType,
-                Restrict = RentData.Restrict,
-                Room = RentData.Room,
-                YjhTitle = RentData.YjhTitle
-            };
-            d.VillaData = VillaData.Copy();
-            d.VillaData.HaveList = new List<string>(VillaData.HaveList ?? new List<string>());
-            d.ShopData = ShopData.Copy();
-            d.ShopData.BaseService = new List<string>(ShopData.BaseService ?? new List<string>());
-            d.ShopData.AimOperastion = new List<string>(ShopData.AimOperastion ?? new List<string>());
-            d.OfficeData = OfficeData.Copy();
-            d.OfficeData.BaseService = new List<string>(OfficeData.BaseService ?? new List<string>());
-            d.CustomerData = CustomerData.Copy();
+                d.RentData = new RentData
+                {
+                    HouseHave = CopyList(RentData.HouseHave),
+                    RentType = RentData.RentType,
+                    Restrict = RentData.Restrict,
+                    Room = RentData.Room,
+                    YjhTitle = RentData.YjhTitle
+                };
+                d.RentData.Payment = RentData.Payment == null ? null
+                    : new HousePayment { PayNum = RentData.Payment.PayNum, DepositNum = RentData.Payment.DepositNum };
+            }
+            if (VillaData != null)
+            {
+                d.VillaData = VillaData.Copy();
+                d.VillaData.HaveList = CopyList(VillaData.HaveList);
+            }
+            if (ShopData != null)
+            {
+                d.ShopData = ShopData.Copy();
+                d.ShopData.BaseService = CopyList(ShopData.BaseService);
+                d.ShopData.AimOperastion = CopyList(ShopData.AimOperastion);
+            }
+            if (OfficeData != null)
+            {
+                d.OfficeData = OfficeData.Copy();
+                d.OfficeData.BaseService = CopyList(OfficeData.BaseService);
+            }
+            if (CustomerData != null)
+                d.CustomerData = CustomerData.Copy();
             d.Images = CopyImages(Images, isDeep);
             d.HouseTypeImages = CopyImages(HouseTypeImages, isDeep);
             d.AreaImages = CopyImages(AreaImages, isDeep);
             return d;
+        }
+
+        static List<string> CopyList(List<string> list)
+        {
+            return list == null ? new List<string>() : new List<string>(list);
         }
 
         static List<HouseImage> CopyImages(List<HouseImage> list, bool isDeep)
@@ -673,9 +701,9 @@ namespace HouseClient
                 return copy;
             foreach (HouseImage img in list)
             {
-                copy.Add(isDeep && img != null
-                    ? new HouseImage { Id = img.Id, Image = img.Image, LocalImage = img.LocalImage, Title = img.Title, ImageType = img.ImageType }
-                    : img);
+                if (img == null)
+                    continue;
+                copy.Add(new HouseImage { Id = isDeep ? 0 : img.Id, Image = img.Image, LocalImage = img.LocalImage, Title = img.Title, ImageType = img.ImageType });
             }
             return copy;
         }

@@ -29,7 +29,7 @@ namespace HouseClient.Tests.Model
         {
             HouseData d = new CollectedListing();
             Copy(Complete(), d);
-            d.Images.Add(new HouseImage { Image = "http://h/1.jpg" });
+            d.Images.Add(new HouseImage { Id = 7, Image = "http://h/1.jpg" });
             d.RentData.HouseHave.Add("空调");
             d.RentData.Payment.PayNum = 3;
 
@@ -49,7 +49,10 @@ namespace HouseClient.Tests.Model
             Assert.Equal(2, d.HouseType.RoomCount);
             Assert.Equal(5, d.HouseFloor.ProFloor);
             Assert.Null(d.CustomerData.Customer);
-            Assert.Equal(isDeep, !ReferenceEquals(d.Images[0], c.Images[0]));
+            c.Images[0].Title = "改";
+            Assert.Null(d.Images[0].Title);
+            // 另存为新房源时图片当作新图片
+            Assert.Equal(isDeep ? 0 : 7, c.Images[0].Id);
             // 采集类的副本是 HouseData 本身，能保存
             Assert.Equal(typeof(HouseData), c.GetType());
             new XmlSerializer(typeof(HouseData)).Serialize(new MemoryStream(), c);
