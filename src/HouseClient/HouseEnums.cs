@@ -121,13 +121,13 @@ namespace HouseClient
         HouseTye = House, HOUSE = House, HouseType = House, HOUSE_TYPE = House, HouseTypeImage = House,
         HouseTypePic = House, House_Type_Image = House, HousTypeEnum = House, HuXing = House, HuXingTu = House,
         Layout = House, Plan = House, Home = House, Room = House, Avatar = House, Others = House,
-        户型图 = House, 房型图 = House, 房源户型图 = House, 小区户型图 = House,
+        户型图 = House, 房型图 = House, 房源户型图 = House,
 
         /// <summary>小区图</summary>
         Area = 2,
         AREA = Area, AreaEnum = Area, AreaImage = Area, House_Area_Image = Area, Community = Area, IdealArea = Area,
         SUBDISTRICT = Area, BriefImageInfo = Area, Location = Area, External = Area, OutDoor = Area, Wy = Area,
-        Xiao = Area, 小区图 = Area, 户外图 = Area, 效果图 = Area
+        Xiao = Area, 小区图 = Area, 小区户型图 = Area, 户外图 = Area, 效果图 = Area
     }
 
     /// <summary>
