@@ -68,15 +68,8 @@ namespace HouseClient.Tests.Model
                 f.SetValue(to, f.GetValue(from));
         }
 
-        [Fact]
-        public void CheckBaseInfoPassesACompleteListing()
-        {
-            var d = Complete();
-            Assert.True(d.CheckBaseInfo());
-            Assert.Null(d.LastMessage);
-        }
-
         [Theory]
+        [InlineData("", null)]
         [InlineData("wymc", "行政区域必须填")]
         [InlineData("price", "售价必须大于0")]
         [InlineData("room", "户型-室必须大于0")]
