@@ -12,22 +12,23 @@ namespace HouseClient
 		/// </summary>
 		void AddEvent()
 		{
-			if (!_isNewWindow)
-			{
-				SHDocVw.WebBrowser ie = webBrowser1.ActiveXInstance as SHDocVw.WebBrowser;
-				if (ie != null)
-				{
-					ie.NewWindow3 += new SHDocVw.DWebBrowserEvents2_NewWindow3EventHandler(HouseListForm_NewWindow3);
-					_isNewWindow = true;
-				}
-			}
-			if (_config == null || webBrowser1.Document == null)
-			{
-				return;
-			}
-			AddClickEvent(webBrowser1.Document);
 			try
 			{
+				if (!_isNewWindow)
+				{
+					// 没有 IE 时（如 Mono）取 ActiveXInstance 会抛出 NotSupportedException
+					SHDocVw.WebBrowser ie = webBrowser1.ActiveXInstance as SHDocVw.WebBrowser;
+					if (ie != null)
+					{
+						ie.NewWindow3 += new SHDocVw.DWebBrowserEvents2_NewWindow3EventHandler(HouseListForm_NewWindow3);
+						_isNewWindow = true;
+					}
+				}
+				if (_config == null || webBrowser1.Document == null)
+				{
+					return;
+				}
+				AddClickEvent(webBrowser1.Document);
 				foreach (HtmlWindow win in webBrowser1.Document.Window.Frames)
 				{
 					AddClickEvent(win.Document);
