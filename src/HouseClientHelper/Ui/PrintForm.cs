@@ -9,12 +9,12 @@ using HouseClient;
 namespace HouseClientHelper.Ui
 {
     /// <summary>
-    /// 打印一条房源：预览房源的基本信息和描述，点“打印”选打印机打印。
+    /// 打印一条房源：预览房源的基本信息和描述（一页 A4 的样子），点“打印”选打印机打印。
     /// </summary>
     public class PrintForm : Form
     {
         private readonly PrintDocument _document = new PrintDocument();
-        private readonly PrintPreviewControl _preview;
+        private readonly PictureBox _preview;
         private string _text = string.Empty;
         private int _printed;
 
@@ -23,14 +23,16 @@ namespace HouseClientHelper.Ui
             Text = "打印房源";
             StartPosition = FormStartPosition.CenterParent;
             ClientSize = new Size(600, 700);
-            _preview = new PrintPreviewControl { Dock = DockStyle.Fill, Document = _document, Zoom = 0.8 };
+            _preview = new PictureBox { SizeMode = PictureBoxSizeMode.AutoSize, BackColor = Color.White };
+            Panel page = new Panel { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Color.Gray };
+            page.Controls.Add(_preview);
             Panel bottom = new Panel { Dock = DockStyle.Bottom, Height = 40 };
             Button btnPrint = new Button { Text = "打印", Location = new Point(420, 8), Width = 75 };
             btnPrint.Click += btnPrint_Click;
             Button btnClose = new Button { Text = "关闭", Location = new Point(505, 8), Width = 75, DialogResult = DialogResult.Cancel };
             bottom.Controls.Add(btnPrint);
             bottom.Controls.Add(btnClose);
-            Controls.Add(_preview);
+            Controls.Add(page);
             Controls.Add(bottom);
             CancelButton = btnClose;
             _document.BeginPrint += (s, e) => _printed = 0;
@@ -44,7 +46,15 @@ namespace HouseClientHelper.Ui
         {
             _text = GetText(data);
             _document.DocumentName = data.Title ?? "房源";
-            _preview.InvalidatePreview();
+            // A4 纸（百分之一英寸）、四周留一英寸，与打印时的页边距相同
+            Bitmap bmp = new Bitmap(827, 1169);
+            using (Graphics g = Graphics.FromImage(bmp))
+            using (Font font = new Font("宋体", 11))
+            {
+                g.Clear(Color.White);
+                g.DrawString(_text, font, Brushes.Black, new RectangleF(100, 100, 627, 969), StringFormat.GenericTypographic);
+            }
+            _preview.Image = bmp;
         }
 
         /// <summary>
