@@ -58,9 +58,6 @@ namespace HouseClient
     /// </summary>
     public partial class MainForm : Form
     {
-        private ImageList _smallImageList = new ImageList();
-        private ImageList _bigImageList = new ImageList();
-        private Dictionary<string, System.Drawing.Image> _dictImageIndex;
         /// <summary>
         /// 客户端登录窗口
         /// </summary>
@@ -69,10 +66,6 @@ namespace HouseClient
             get;
             set;
         }
-        private Dictionary<string, List<string>> _dictAdvList = new Dictionary<string, List<string>>();
-
-        int advMaxId = int.MaxValue;
-
         private void AdvanceRefresh()
         {
             AdvanceRefreshForm advForm = new AdvanceRefreshForm();
@@ -854,7 +847,6 @@ namespace HouseClient
                 }
             }
         }
-        public Action NotifyHandler = null;
       
         private void MainForm_Load(object sender, EventArgs e)
         {
@@ -958,35 +950,5 @@ namespace HouseClient
             this.SetPostWebSiteImage();
             PostForAbnormalClose();
         }
-        private bool _isShow = false;
-        private TempRefreshForm tempRefreshForm = null;
-        
-        private TempDeleteForm tempDeleteForm = null;
-        private PersonalHouseNotifyForm personalHouseNotifyForm = null;
-        private WorkerRemindNotifyForm workerRemindNotifyForm = null;
-        private string _ShareMesage = string.Empty;
-       
-        private RenewNotifyForm renewNotifyForm = null;
-
-        private string deleteInfo = "您确认删除选择的数据？";
-    
-        /// <summary>
-        /// 列表数据改变的时候，噶住搜索动作。
-        /// </summary>
-        private bool _valueChangeSearch = true;
-
-        private bool _isSellSelectAll = false;
-
-        private bool _isRentSelectAll = false;
-        
-        /// <summary>
-        /// 鼠标双击时间事件记录
-        /// </summary>
-        private Dictionary<int, DateTime> _dictDbClick = new Dictionary<int, DateTime>();
-
-        int _rowIndex = 0;
-     
-
-        private object _saveObj = new object();
     }
 }

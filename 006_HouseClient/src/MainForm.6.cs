@@ -27,9 +27,6 @@ namespace HouseClient
         public static string NotifyCode = string.Empty;
         public static MainForm Instance = null;
 
-        private bool sellExpand;
-        private bool rentExpand;
-
         #region 初始数据
         private void ReSetGridRowValue(DataGridViewRow lastRow, HouseData data, bool isSave)
         {

@@ -45,11 +45,11 @@ namespace HouseClient
         private const string SmallImageAttribute = "smallimage";
 
         #region 私有变量
-        private ImageList _smallImageList;
-        private ImageList _bigImageList;
+        private ImageList _smallImageList = new ImageList();
+        private ImageList _bigImageList = new ImageList();
         private Dictionary<string, int> _dictImageIndex;
-        private Dictionary<string, List<string>> _dictAdvList;
-        int advMaxId = 0;
+        private Dictionary<string, List<string>> _dictAdvList = new Dictionary<string, List<string>>();
+        int advMaxId = int.MaxValue;
         private SelectPostSite curPostForm = null;
         //临时保存
         private List<HouseData> _tempPostList = null;
@@ -78,7 +78,7 @@ namespace HouseClient
         System.Threading.Timer remindTimer;
         public Action<string> ShowTipHandler;
         public Action<string> ShowNotiryWindowHandler;
-        private Action NotifyHandler;
+        private Action NotifyHandler = null;
         List<int> sellSelList;
         List<int> rentSelList;
         //临时房源编号
@@ -88,22 +88,22 @@ namespace HouseClient
         #endregion
 
         #region 初始化菜单
-        bool _isShow;
+        bool _isShow = false;
         private SelectPostSite tempRefreshForm;
         private SelectPostSite tempDeleteForm;
         MarqueeItem lastAddRemindItem;
         Gipmis.Client.Controls.NotifyWindow personalHouseNotifyForm;
         Gipmis.Client.Controls.NotifyWindow workerRemindNotifyForm;
         private HouseClient.WebInfoImport.WebInfoImportForm _webInfoImportForm;
-        private string _ShareMesage;
+        private string _ShareMesage = string.Empty;
         private Gipmis.Client.Controls.NotifyWindow renewNotifyForm;
-        private string deleteInfo;
-        private bool _valueChangeSearch;
-        private bool _isSellSelectAll;
-        private bool _isRentSelectAll;
-        private object _saveObj;
-        private int _rowIndex;
-        private Dictionary<int, DateTime> _dictDbClick;
+        private string deleteInfo = "您确认删除选择的数据？";
+        private bool _valueChangeSearch = true;
+        private bool _isSellSelectAll = false;
+        private bool _isRentSelectAll = false;
+        private object _saveObj = new object();
+        private int _rowIndex = 0;
+        private Dictionary<int, DateTime> _dictDbClick = new Dictionary<int, DateTime>();
         private bool sellExpand;
         private bool rentExpand;
         private void MenuInit() {
