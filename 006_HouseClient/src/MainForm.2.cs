@@ -930,9 +930,7 @@ namespace HouseClient
             // account. The saved state is cleared whether or not the user accepts.
             if (curSelText.Count > 0)
             {
-                PostConfirm showPostConfirm = new PostConfirm();
-                showPostConfirm.Icon = this.Icon;
-                if (showPostConfirm.ShowDialog() == DialogResult.Yes)
+                if (BaseForm.ShowConfirm("上次有异常关闭的发布任务，是否继续发布？") == DialogResult.Yes)
                 {
                     foreach (KeyValuePair<SiteUserInfo, List<HouseData>> tempPostList in curSelText)
                     {

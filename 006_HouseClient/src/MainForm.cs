@@ -400,6 +400,6 @@ namespace HouseClient
         }
         #endregion
 
-        private ClientLoginForm loginForm;
+        private BaseForm loginForm;
     }
 }
