@@ -301,7 +301,15 @@ namespace HouseClient
             post.MobileNo = HouseGlobal.CurrentUser.MobileNO;
             post.DisplayName = HouseGlobal.CurrentUser.DisplayName;
             post.CityId = HouseGlobal.CurrentUser.City;
-            post.CurDataRefId = task.Action == PostAction.Normal ? string.Empty : GetRefId(task);
+            try
+            {
+                post.CurDataRefId = task.Action == PostAction.Normal ? string.Empty : GetRefId(task);
+            }
+            catch (Exception ex)
+            {
+                LogManager.Error("PostHouseDataManager.GetRefId", ex);
+                post.CurDataRefId = string.Empty;
+            }
 
             HousePostContinueType type = HousePostContinueType.TypePost;
             if (task.Action == PostAction.Refresh)
@@ -387,7 +395,7 @@ namespace HouseClient
 
         #region 发布记录
 
-        /// <summary>删除、刷新用的站点房源编号：高级刷新带来的 RefreshId，否则取发布记录。</summary>
+        /// <summary>删除、刷新用的站点房源编号：高级刷新带来的 RefreshId，否则取该账号在该站点最近一次的发布记录。</summary>
         private static string GetRefId(HouseTaskInfo task)
         {
             if (!string.IsNullOrEmpty(task.Data.RefreshId))
@@ -395,14 +403,11 @@ namespace HouseClient
                 return task.Data.RefreshId;
             }
             PostWebSite site = task.User.WebSite;
-            if (site == null)
-            {
-                return string.Empty;
-            }
-            HousePostItem item = HouseDbHelper.GetPostItem(task.Data.DbId, site.SiteId, task.User.UserName);
+            HousePostItem item = HouseDbHelper.GetPostItem(task.Data.DbId, site == null ? 0 : site.SiteId, task.User.UserName);
             return item == null ? string.Empty : item.DataId;
         }
 
+        /// <summary>成功的发布记入发布记录表。</summary>
         private static void SavePostItem(HouseTaskInfo task)
         {
             try
@@ -417,7 +422,6 @@ namespace HouseClient
                 item.Url = task.Message;
                 item.DataId = task.RefId;
                 item.PostTime = HouseGlobal.SrvDateTime;
-                task.Data.PostItem = item;
                 HouseDbHelper.SavePostItem(item);
             }
             catch (Exception ex)
