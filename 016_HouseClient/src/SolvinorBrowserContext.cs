@@ -1,4 +1,3 @@
-using HouseCommon.DTO;
 using HouseClient.WebInfoExtracter;
 
 namespace HouseClient

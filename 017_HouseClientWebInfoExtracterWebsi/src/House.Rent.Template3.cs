@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using HouseClient;
-using HouseCommon.Info;
 using Openlab.Utils.Html;
 using System.Drawing.Imaging;
 using System.Drawing;

@@ -1,5 +1,4 @@
 using HouseClient;
-using HouseCommon.Info;
 using Openlab.Utils.Html;
 using System.Drawing.Imaging;
 using HouseClient.WebInfoExtracter;

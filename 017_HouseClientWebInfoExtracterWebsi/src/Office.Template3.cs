@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using HouseClient;
-using HouseCommon.Info;
 using Openlab.Utils.Html;
 using System.Drawing.Imaging;
 using HouseClient.WebInfoExtracter;
@@ -166,7 +165,7 @@ namespace HouseClient.WebInfoExtracter.Website
                         {
                             continue;
                         }
-                        HouseImage hi = HouseDataHelper.GetHouseImageByImageHE(imgHe);
+                        HouseImage hi = PerDataExtracter.ParseHouseImageByImageHtmlElement(imgHe);
                         data.AddPictureByHouseImage(hi);
                     }
                 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using HouseClient;
-using HouseCommon.Info;
 using Openlab.Utils.Html;
 using System.Drawing.Imaging;
 using System.Drawing;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Openlab.Utils.Html;
-using Openlab.Utils.DataImport;
-using HouseClient.Crawler;
 
 namespace HouseClient.WebInfoExtracter.Website
 {
@@ -338,7 +336,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     if (string.IsNullOrEmpty(onerrorString)){
                         continue;
                     }
-                    HouseImage image = HouseDataHelper.GetHouseImageByImageHE(imageElement );
+                    HouseImage image = PerDataExtracter.ParseHouseImageByImageHtmlElement(imageElement );
                     data.AddPictureByHouseImage(image);
                 }
 

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Openlab.Utils.Html;
-using Openlab.Utils.DataImport;
-using HouseClient.Crawler;
 
 namespace HouseClient.WebInfoExtracter.Website
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Openlab.Utils.Html;
-using Openlab.Utils.DataImport;
-using HouseClient.Crawler;
 
 namespace HouseClient.WebInfoExtracter.Website
 {

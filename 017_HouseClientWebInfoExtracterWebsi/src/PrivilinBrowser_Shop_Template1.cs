@@ -39,24 +39,24 @@ namespace HouseClient.WebInfoExtracter.Website
             // Rent up to 元 is tried first, and sale price up to 万 second, with the same price
             // parser for both.
             if (context.TrySubString1(r1, "金：", "元", out RentString))
-            { GovHelper.TryParsePrice(RentString, ref data); }
+            { PerDataExtracter.TryParsePrice(RentString, ref data); }
             else if (context.TrySubString1(r1, "价：", "万", out RentString))
             {
-                GovHelper.TryParsePrice(RentString, ref data);
+                PerDataExtracter.TryParsePrice(RentString, ref data);
             }
             #endregion
 
             #region 面积
             string AreaString = string.Empty;
             if (context.TrySubString1(r1, "面积：", "平", out AreaString))
-            { GovHelper.TryParseBuildArea(AreaString, ref data); }
+            { PerDataExtracter.TryParseBuildArea(AreaString, ref data); }
             #endregion
             string r2 = string.Empty;
             context.TrySubString1(html, "\"house\"", "</dl>", out r2);
             #region 楼层
             string FloorString = string.Empty;
             if (context.TrySubString1(r2, "层：", "</dd>", out FloorString))
-            { GovHelper.TryParseHouseFloor(FloorString, ref data); }
+            { PerDataExtracter.TryParseHouseFloor(FloorString, ref data); }
             #endregion
 
             #region 楼盘名
@@ -144,7 +144,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 // Build year is read only in browser mode, from the text between 年代： and 年.
                 if (context.TrySubString1(r2, "年代：", "年", out string_jlnd))
                 {
-                    data.HouseAge = GovHelper.ParseHouseYear(string_jlnd);
+                    data.HouseAge = PerDataExtracter.ParseHouseYear(string_jlnd);
                 }
                 #endregion
 
@@ -195,7 +195,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     var list = mapRoom.GetElementsByTagName("img");
                     foreach (var he in list)
                     {
-                        var images = GovHelper.ParseHouseImageByImageHtmlElement(he);
+                        var images = PerDataExtracter.ParseHouseImageByImageHtmlElement(he);
                         data.AddPictureByHouseImage(images);
 
                     }

@@ -51,27 +51,27 @@ namespace HouseClient.WebInfoExtracter.Website
                     // label (ending in 价：, up to 万) only as a fallback. Both go to the same price
                     // parser, so the unit depends on which label matched.
                     if (context.TrySubString1(r1, "金：", "元", out RentString))
-                    { GovHelper.TryParsePrice(RentString, ref data); }
+                    { PerDataExtracter.TryParsePrice(RentString, ref data); }
                     else if (context.TrySubString1(r1, "价：", "万", out RentString))
                     {
-                        GovHelper.TryParsePrice(RentString, ref data);
+                        PerDataExtracter.TryParsePrice(RentString, ref data);
                     }
                 #endregion
 
                 #region 面积
                     string AreaString = string.Empty;
                     if (context.TrySubString1(r1, "</span>型：", "</dd>", out AreaString))
-                    { GovHelper.TryParseHouseType1(AreaString, ref data); }
+                    { PerDataExtracter.TryParseHouseType1(AreaString, ref data); }
 
                     string AreaString2 = string.Empty;
                     if (context.TrySubString1(r1, "积：", "</dd>", out AreaString2))
-                    {GovHelper.TryParseBuildArea(AreaString2, ref data);}
+                    {PerDataExtracter.TryParseBuildArea(AreaString2, ref data);}
                 #endregion
 
                 #region 楼层
                     string FloorString = string.Empty;
                     if (context.TrySubString1(r1, "层：", "</dd>", out FloorString))
-                    { GovHelper.TryParseHouseFloor(FloorString, ref data); }
+                    { PerDataExtracter.TryParseHouseFloor(FloorString, ref data); }
                 #endregion
 
                 #region 楼盘名
@@ -142,7 +142,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     string string_jlnd = string.Empty;
                     if (context.TrySubString1(r1, "代：", "年", out string_jlnd))
                     {
-                        data.HouseAge = GovHelper.ParseHouseYear(string_jlnd);
+                        data.HouseAge = PerDataExtracter.ParseHouseYear(string_jlnd);
                     }
                     #endregion
                     #region 朝向
@@ -190,7 +190,7 @@ namespace HouseClient.WebInfoExtracter.Website
                             continue;
                         }
 
-                        var image = HouseDataHelper.GetHouseImageByImageHE(he);
+                        var image = PerDataExtracter.ParseHouseImageByImageHtmlElement(he);
                         data.AddPictureByHouseImage(image);
 
                     }

@@ -10,7 +10,7 @@ namespace HouseClient.WebInfoExtracter.Website
 {
     /// <summary>
     /// Page reader for one listing site that delegates all extraction to the free-listing reader;
-    /// the three template methods below are never called from the code shown.
+    /// SinalejufreeSpiderForBrowser picks one of the three template methods below by page layout.
     /// </summary>
     public class SinalejuSpiderForBrowser : HouseData
     {
@@ -46,7 +46,7 @@ namespace HouseClient.WebInfoExtracter.Website
         /// Reads one page layout. Every field is optional: a marker that is not found leaves that
         /// field as it was, so partial pages still yield partial data.
         /// </summary>
-        private static void GetDataOfHouseTemplate5(CollectContext context, HouseData data)
+        internal static void GetDataOfHouseTemplate5(CollectContext context, HouseData data)
         {
             // Rent or sale is decided from the URL alone, not from the page content.
             if (context.PageUrl.Contains("zufang"))
@@ -202,7 +202,7 @@ namespace HouseClient.WebInfoExtracter.Website
             }
         }
 
-        private static void GetDataOfHouseTemplate2(CollectContext context, HouseData data)
+        internal static void GetDataOfHouseTemplate2(CollectContext context, HouseData data)
         {
             if (context.PageUrl.Contains("zufang"))
             {
@@ -419,7 +419,7 @@ namespace HouseClient.WebInfoExtracter.Website
             }
         }
 
-        private static void GetDataOfHouseTemplate1(CollectContext context, HouseData data)
+        internal static void GetDataOfHouseTemplate1(CollectContext context, HouseData data)
         {
             if (context.PageUrl.Contains("zufang"))
             {

@@ -7,7 +7,6 @@ using System.Text;
 using Openlab.Utils.Html;
 
 using HouseClient;
-using HouseClient.Collector.ListPager;
 using HouseCommon;
 
 namespace HouseClient.WebInfoExtracter.Website

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Openlab.Utils.Html;
 using HouseClient;
-using Openlab.Common;
 using HouseClient.WebInfoExtracter.Website;
 using Openlab.Utils;
 

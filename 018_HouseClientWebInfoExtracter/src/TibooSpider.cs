@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Openlab.Utils.Html;
 using HouseClient;
-using Openlab.Common;
 using HouseClient.WebInfoExtracter.Website;
 using Openlab.Utils;
 

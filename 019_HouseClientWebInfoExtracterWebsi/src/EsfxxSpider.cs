@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Openlab.Common;
 using HouseClient;
 using System.Web;
 using Openlab.Utils;

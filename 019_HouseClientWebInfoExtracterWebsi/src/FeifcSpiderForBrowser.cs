@@ -1,4 +1,3 @@
-using Openlab.Common;
 using Openlab.Utils;
 using System;
 using System.Linq;

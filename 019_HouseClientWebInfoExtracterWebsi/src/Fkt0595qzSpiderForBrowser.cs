@@ -1,5 +1,4 @@
 using System.Text;
-using OpenLabTools.BaseClass.Data;
 using HouseClient;
 using HouseClient.WebInfoExtracter;
 using Openlab.Utils;

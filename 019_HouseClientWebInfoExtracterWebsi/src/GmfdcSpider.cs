@@ -6,7 +6,6 @@ using Openlab.Utils;
 using Openlab.Utils.Html;
 
 using HouseClient;
-using HouseClient.Properties;
 
 namespace HouseClient.WebInfoExtracter.Website
 {

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Openlab.Common;
 using HouseClient;
 using System.Web;
 using Openlab.Utils;
 using Openlab.Utils.Html;
-using Openlab.Utils.HttpRequest;
 
 namespace HouseClient.WebInfoExtracter.Website
 {

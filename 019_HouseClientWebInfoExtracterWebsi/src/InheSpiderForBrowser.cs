@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Text;
-using Openlab.Common;
 using Openlab.Utils;
 using HouseClient;
 using Openlab.Utils.Html;

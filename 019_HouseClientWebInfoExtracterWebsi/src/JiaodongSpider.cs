@@ -81,7 +81,7 @@ namespace HouseClient.WebInfoExtracter.Website
                             if (FFHelper.TrySubString1(timeStr, "[", "", out timeStr))
                             {
                                 timeStr = FFHelper.ClearStrings(timeStr, "发布");
-                                if (PerDataExtracter.TryParseTime(timeStr, out info))
+                                if (PerDataExtracter.TryParseTime(timeStr, ref info))
                                 {
                                     results.Add(info);
                                 }

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using webLib = System.Web;
-using Openlab.Core.Win;
-using Openlab.Common;
 using Openlab.Utils.Html;
 using HouseClient;
-using HouseClient.CollectStrategy;
 
 namespace HouseClient.WebInfoExtracter.Website
 {

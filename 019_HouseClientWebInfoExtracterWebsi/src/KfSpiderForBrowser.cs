@@ -4,8 +4,6 @@ using System.Text;
 using System.IO;
 using HouseClient;
 using Openlab.Utils.Html;
-using HouseLib.Post;
-using Openlab.Com;
 
 using webLib = System.Web;
 

@@ -5,7 +5,6 @@ using Openlab.Utils;
 using Openlab.Utils.Html;
 
 using HouseClient;
-using HouseClient.Properties;
 
 namespace HouseClient.WebInfoExtracter.Website
 {
@@ -83,7 +82,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
                             string dateTimeString = string.Empty;
                             //<span>09-01</span>
-                            PerDataExtracter.TrySubString(div.HTML,
+                            FFHelper.TrySubString1(div.HTML,
                                 "<span>", "<",
                                 out dateTimeString);
 

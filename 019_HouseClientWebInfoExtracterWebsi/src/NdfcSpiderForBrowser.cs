@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using HouseClient.Http;
-using HouseClient.Http.Captcha;
-using Openlab.Utils.Log;
 using Openlab.Utils.Http;
 using Openlab.Utils.Html;
 

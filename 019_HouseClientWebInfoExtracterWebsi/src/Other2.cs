@@ -1,5 +1,4 @@
 using HouseClient;
-using OpenLab.Common;
 using Openlab.Utils.Html;
 using System;
 using System.Collections.Generic;

@@ -78,7 +78,7 @@ namespace HouseClient.WebInfoExtracter.Website
                         if (FFHelper.TrySubString1(timeStr, ">", "", out timeStr))
                         {
                             // Only listings with a post time that parses are returned.
-                            if (PerDataExtracter.TryParseTime(timeStr, out info))
+                            if (PerDataExtracter.TryParseTime(timeStr, ref info))
                             {
                                 results.Add(info);
                             }

@@ -1,6 +1,5 @@
 using System;
 using System.Text;
-using OpenLabTools.BaseClass.Data;
 using HouseClient;
 using HouseClient.WebInfoExtracter;
 using Openlab.Utils;

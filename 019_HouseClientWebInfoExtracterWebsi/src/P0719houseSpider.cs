@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Openlab.Common;
 using HouseClient;
 using System.Web;
 using Openlab.Utils;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using HouseClient.Web;
-using Openlab.Common;
 using Openlab.Utils.Html;
 using Openlab.Utils;
 

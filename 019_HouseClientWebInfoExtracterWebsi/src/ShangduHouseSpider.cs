@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using OpenLabTools.BaseClass.Data;
 using Openlab.Utils.Html;
 using Openlab.Utils;
-using Openlab.Utils.Net;
 using HouseClient.WebInfoExtracter;
 
 namespace HouseClient.WebInfoExtracter.Website

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using HouseClient.Web;
 using Openlab.Utils.Html;
-using Openlab.Common;
 using Openlab.Utils;
 
 namespace HouseClient.WebInfoExtracter.Website

@@ -1,4 +1,3 @@
-using Openlab.Common;
 using Openlab.Utils;
 using Openlab.Utils.Html;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using OpenLabTools.BaseClass.Data;
 using HouseClient;
 using HouseClient.WebInfoExtracter;
 using Openlab.Utils;

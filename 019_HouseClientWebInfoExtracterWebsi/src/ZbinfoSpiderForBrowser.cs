@@ -3,10 +3,7 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Openlab.Utils.Html;
-using Openlab.Utils.Log;
-using HouseClient.Http.Captcha;
 using HouseClient;
-using HouseClient.Http;
 using Openlab.Utils.Http;
 using HouseClient.WebInfoExtracter;
 namespace HouseClient.WebInfoExtracter.Website

@@ -73,9 +73,8 @@ namespace HouseClient.WebInfoExtracter.Website
                         {
                             if (FFHelper.TrySubString1(timeStr, ">", "", out timeStr))
                             {
-                                // TryParseTime replaces info through its out parameter, so the URL
-                                // and title set above carry over only if it keeps them.
-                                if (PerDataExtracter.TryParseTime(timeStr, out info))
+                                // Passed by ref (was out, which dropped the URL and title set above).
+                                if (PerDataExtracter.TryParseTime(timeStr, ref info))
                                 {
                                     results.Add(info);
                                 }

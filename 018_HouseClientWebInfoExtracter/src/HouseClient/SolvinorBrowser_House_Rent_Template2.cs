@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using HouseClient.WebInfoExtracter;
-using Openlab.HousePostCommon;
 using Openlab.Utils.Html;
 
 namespace HouseClient

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using HouseClient;
 using System.Windows.Forms;
-using SpiderCommon;
 using Openlab.Utils.Html;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;
 

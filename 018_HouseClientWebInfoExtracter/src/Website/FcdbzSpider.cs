@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using HappyCode;
 using Openlab.Utils.Html;
 using HouseClient;
 using HouseClient.WebInfoExtracter;

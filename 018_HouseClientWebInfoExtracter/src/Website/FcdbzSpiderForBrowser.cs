@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using HouseClient;
-using Openlab.Common;
 using System.Windows.Forms;
 using Openlab.Utils.Html;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using HouseClient;
 using System.Windows.Forms;
-using SpiderCommon;
 using Openlab.Utils.Html;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;
 

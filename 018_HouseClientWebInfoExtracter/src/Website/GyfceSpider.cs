@@ -1,4 +1,3 @@
-using Openlab.Common;
 using Openlab.Utils.Html;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using HouseClient;
-using Openlab.Common;
 using Openlab.Utils.Html;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using HappyCode;
 using HouseClient.WebInfoExtracter;
 using HouseClient;
 using Openlab.Utils.Html;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using HappyCode;
 
 using HouseClient;
 using Openlab.Utils.Html;

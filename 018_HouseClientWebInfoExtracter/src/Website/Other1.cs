@@ -548,6 +548,7 @@ namespace HouseClient.WebInfoExtracter.Website
         }
     }
 }
+#if ABSENT_SITES // JiadingSpiderForBrowser, its detail reader, is in no file
 namespace HouseClient.WebInfoExtracter.Website
 {
     public class JiadingSpider : Spider
@@ -647,6 +648,7 @@ namespace HouseClient.WebInfoExtracter.Website
         }
     }
 }
+#endif
 namespace HouseClient.WebInfoExtracter.Website
 {
     /// <summary>

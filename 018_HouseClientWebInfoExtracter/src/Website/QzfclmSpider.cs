@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using HouseCommon.DB;
 using Openlab.Utils.Html;
 using HouseClient.WebInfoExtracter.Website;
 

@@ -1,8 +1,6 @@
 using System.Text;
 using HouseClient;
-using HouseClient.WebInfoExtracter.SpecialWebsite;
 using System.Windows.Forms;
-using SpiderCommon;
 using System.Drawing;
 
 namespace HouseClient.WebInfoExtracter.Website

@@ -1,6 +1,5 @@
 using System.Text;
 using HouseClient;
-using Openlab.Common;
 using System.Windows.Forms;
 using Openlab.Utils.Html;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;

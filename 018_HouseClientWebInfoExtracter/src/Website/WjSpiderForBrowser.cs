@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using HouseClient;
 using System.Windows.Forms;
-using SpiderCommon;
 
 namespace HouseClient.WebInfoExtracter.Website
 {

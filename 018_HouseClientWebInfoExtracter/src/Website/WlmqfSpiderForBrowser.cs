@@ -4,7 +4,6 @@ using System.Text;
 using Openlab.Utils.Html;
 using HouseClient;
 using System.Windows.Forms;
-using SpiderCommon;
 
 namespace HouseClient.WebInfoExtracter.Website
 {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using HouseClient;
-using Openlab.Common;
 using Openlab.Utils.Html;
 using System.Windows.Forms;
-using SpiderCommon;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;
 
 namespace HouseClient.WebInfoExtracter.Website

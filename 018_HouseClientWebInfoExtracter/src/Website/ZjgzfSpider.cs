@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using Openlab.Utils.Html;
-using Openlab.Common;
 using HouseClient;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;
 

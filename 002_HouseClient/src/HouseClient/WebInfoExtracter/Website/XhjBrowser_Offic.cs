@@ -1,5 +1,4 @@
 using HouseClient.WebInfoExtracter;
-using HouseClient.WebInfoExtracter.Website.XhjExtracter;
 
 namespace HouseClient.WebInfoExtracter.Website
 {

@@ -1,7 +1,4 @@
 using HouseClient.WebInfoExtracter;
-using HouseClient.WebInfoExtracter.SpiderContexts;
-using HouseClient.WebInfoExtracter.Website.XhjExtracter;
-using Openlab.Common;
 using Openlab.Utils.Html;
 using System;
 using System.Text;
