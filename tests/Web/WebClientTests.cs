@@ -12,6 +12,7 @@ namespace HouseClient.Tests.Web
     /// A poster's round through the program's web client against the website stand-in: log in through the
     /// site's form, keep the session cookie, follow the redirect, fill the listing form and upload a photo.
     /// </summary>
+    [Collection("HouseGlobal")] // HttpClient.ProxyAddress is process-wide; the crawl tests set it too
     public class WebClientTests : IDisposable
     {
         private const string Site = "http://www.test-site.com";
