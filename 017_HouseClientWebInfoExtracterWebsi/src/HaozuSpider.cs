@@ -94,9 +94,8 @@ namespace HouseClient.WebInfoExtracter.Website
                 case HouseClient.HouseDataSubType.Shop:
                     break;
             }
-            // Every combination other than apartment rent reaches this throw. The message has no
-            // placeholder.
-            throw new Exception("Unsupport type".FormatStr(listpager.Key.SpiderType));
+            // Every combination other than apartment rent reaches this throw.
+            throw new Exception("Unsupport type {0}".FormatStr(listpager.Key.SpiderType));
         }
         protected override RemindHouseInfo GetInfo(RemindHouseInfo data)
         {
@@ -116,7 +115,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case HouseClient.HouseDataSubType.Shop:
                     break;
             }
-            throw new Exception("Unsupport type".FormatStr(data.ListpagerKey.SpiderType));
+            throw new Exception("Unsupport type {0}".FormatStr(data.ListpagerKey.SpiderType));
         }
 
         bool IsAd(string html)
@@ -240,10 +239,10 @@ namespace HouseClient.WebInfoExtracter.Website
                 {
                     if (contactString.TrySubString1("(", ")", out contactString))
                     {
-                        double tellValue = contactString.SubLastDoubleFromString();
-                        // The phone is stored as a parsed double converted back to text, so
-                        // leading zeros and non-digit characters are lost.
-                        data.ContacterTelNO = tellValue.ToString();
+                        // The last number is kept as written (it was parsed to a double, which
+                        // dropped leading zeros).
+                        var tels = System.Text.RegularExpressions.Regex.Matches(contactString, @"\d+");
+                        data.ContacterTelNO = tels.Count == 0 ? "0" : tels[tels.Count - 1].Value;
                         contactString.TrySubString1("", data.ContacterTelNO, out contactString);
                         data.Contacter = contactString;
                     }

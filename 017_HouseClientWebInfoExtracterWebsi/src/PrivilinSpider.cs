@@ -248,7 +248,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     break;
             }
 
-            throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+            throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
         }
 
         /// <summary>

@@ -66,13 +66,13 @@ namespace HouseClient.WebInfoExtracter.Website
                         }
                         else
                         {
-                            RemindLogManager.Error("NextpageInit-58-{0}-{1} not find comm:{2} url:{3}".FormatStr(listpager.Key.SubType, listpager.Key.SpiderType, listpager.Key.Comm, listpager.ListPageStartUrl));
+                            RemindLogManager.Error("NextpageInit-sinalejufree-{0}-{1} not find comm:{2} url:{3}".FormatStr(listpager.Key.SubType, listpager.Key.SpiderType, listpager.Key.Comm, listpager.ListPageStartUrl));
                         }
                     }
                 }
                 else
                 {
-                    RemindLogManager.Error("NextpageInit-fccs-{0}-{1} not find wymc:{2} url:{3}".FormatStr(listpager.Key.SubType, listpager.Key.SpiderType, listpager.Key.Wymc, listpager.ListPageStartUrl));
+                    RemindLogManager.Error("NextpageInit-sinalejufree-{0}-{1} not find wymc:{2} url:{3}".FormatStr(listpager.Key.SubType, listpager.Key.SpiderType, listpager.Key.Wymc, listpager.ListPageStartUrl));
                 }
             }
         }
@@ -92,9 +92,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
-                    // The message has no placeholder, so the spider type is not shown in the
-                    // exception text.
-                    throw new Exception("Unsupport type".FormatStr(listpager.Key.SpiderType));
+                    throw new Exception("Unsupport type {0}".FormatStr(listpager.Key.SpiderType));
             }
 
         }

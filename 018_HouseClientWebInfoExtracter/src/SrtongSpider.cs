@@ -52,7 +52,7 @@ namespace HouseClient.WebInfoExtracter
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

@@ -59,9 +59,7 @@ namespace HouseClient.WebInfoExtracter
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
-                    // string.Format has no placeholder, so the type value is not included in the
-                    // message.
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

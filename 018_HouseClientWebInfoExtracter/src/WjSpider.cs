@@ -26,9 +26,8 @@ namespace HouseClient.WebInfoExtracter
             switch (listpager.Key.SpiderType)
             {
                 case SpiderType.Rent:
-                    // Both types start from the same sale list URL, so the rent run collects sale
-                    // posts as well.
-                    listpager.ListPageStartUrl = "http://www.wjfcw.com/sale/list-0-0-0-0-0-0-0-0-0-1-1.html";
+                    // The rent list (was the sale list, so the rent run collected sale posts).
+                    listpager.ListPageStartUrl = "http://www.wjfcw.com/rent/list-0-0-0-0-0-0-0-0-0-1-1.html";
                     break;
                 case SpiderType.Sell:
                     listpager.ListPageStartUrl = "http://www.wjfcw.com/sale/list-0-0-0-0-0-0-0-0-0-1-1.html";
@@ -52,7 +51,7 @@ namespace HouseClient.WebInfoExtracter
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

@@ -51,7 +51,8 @@ namespace HouseClient.WebInfoExtracter.Website
         protected override string GetNextPageUrl(Listpager listpager)
         {
             //http://www.esfxx.com/rent/index_p2.html
-            string nextpageUrl = Listpagers.GetNextPageUrl(listpager.ListPageStartUrl, "p", 1);
+            // From the current page (was ListPageStartUrl, which gave page 2 every time).
+            string nextpageUrl = Listpagers.GetNextPageUrl(listpager.CurrPageUrl, "p", 1);
             return nextpageUrl;
         }
 

@@ -51,7 +51,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.出售:
                     return GetSellResults(listpager);
                 default:
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

@@ -76,7 +76,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return GetSellResults(listpager);
                 default:
                     // Only rent and sale are handled; any other type throws here.
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

@@ -60,8 +60,7 @@ namespace HouseClient.WebInfoExtracter.Website
         case SpiderType.Sell:
           return GetSellResults(listpager);
         default:
-          // The format string has no placeholder, so the type value is not shown in the message.
-          throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+          throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
       }
 
     }

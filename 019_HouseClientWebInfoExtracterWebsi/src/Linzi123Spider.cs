@@ -56,9 +56,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.出售:
                     return GetSellResults(listpager);
                 default:
-                    // The format string has no placeholder, so the spider type does not appear in
-                    // the message.
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

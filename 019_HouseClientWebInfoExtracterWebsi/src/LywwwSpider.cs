@@ -47,7 +47,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell: // 出售
                     return GetSellResults(listpager);
                 default:
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

@@ -213,7 +213,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return GetSellResults(listpager);
 
                 default:
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 
@@ -375,7 +375,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return GetSellResults(listpager);
 
                 default:
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 
@@ -494,7 +494,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return GetSellResults(listpager);
 
                 default:
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 
@@ -597,7 +597,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return GetSellResults(listpager);
 
                 default:
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

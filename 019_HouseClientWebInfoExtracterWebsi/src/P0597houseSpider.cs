@@ -53,8 +53,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
             }
-            // The type is not part of the message, because the format string has no placeholder.
-            throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+            throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
         }
 
         public List<RemindHouseInfo> GetRentResults(Listpager listpager)

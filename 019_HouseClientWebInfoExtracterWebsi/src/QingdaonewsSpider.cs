@@ -76,7 +76,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell: // 出售
                     return GetSellResults(listpager);
                 default:
-                    throw new ArgumentException(String.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(String.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

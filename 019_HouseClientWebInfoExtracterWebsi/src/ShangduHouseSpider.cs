@@ -50,7 +50,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 default:
                     // Any type other than RentList or SellList is not supported and stops
                     // collection with an exception.
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

@@ -32,12 +32,12 @@ namespace HouseClient.WebInfoExtracter.Website
         }
 
         /// <summary>
-        /// Pages are counted from ListPageStartUrl through the "page" query parameter. Paging state
-        /// is presumably kept by Listpagers, since the start URL itself never changes here.
+        /// The next page adds 1 to the "page" query parameter of the current page (it was counted
+        /// from ListPageStartUrl, which gave page 2 every time).
         /// </summary>
         protected override string GetNextPageUrl(Listpager listpager)
         {
-            string str = Listpagers.GetNextPageUrl(listpager.ListPageStartUrl, "page", 1);//出租
+            string str = Listpagers.GetNextPageUrl(listpager.CurrPageUrl, "page", 1);//出租
             return str;
         }
 
@@ -50,9 +50,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     return this.GetSellResults(listpager);
             }
-            // The format string has no placeholder, so the spider type does not appear in the
-            // message.
-            throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+            throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
         }
 
         public List<RemindHouseInfo> GetRentResults(Listpager listpager)

@@ -59,7 +59,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
             }
-            throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+            throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
         }
 
         public List<RemindHouseInfo> GetRentResults(Listpager listpager)

@@ -81,7 +81,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     return this.GetSellResults(listpager);
             }
-            throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+            throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
         }
 
         public List<RemindHouseInfo> GetRentResults(Listpager listpager)

@@ -1019,7 +1019,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.出售:
                     return GetSellResults(listpager);
                 default:
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

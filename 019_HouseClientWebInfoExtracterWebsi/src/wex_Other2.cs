@@ -47,7 +47,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.t_Sell:
                     return this.GetSellResults(listpager);
                 default:
-                    throw new Exception(string.Format("Unsupport type",
+                    throw new Exception(string.Format("Unsupport type {0}",
                         listpager.Key.SpiderType));
             }
         }
@@ -165,7 +165,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return this.GetSellResults(listpager);
                 default:
                     throw new ArgumentException(string.Format(
-                       "Unsupport type", listpager.Key.SpiderType));
+                       "Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 
@@ -433,7 +433,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return this.GetSellResults(listpager);
                 default:
                     throw new ArgumentException(string.Format(
-                       "Unsupport type", listpager.Key.SpiderType));
+                       "Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 
@@ -801,7 +801,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.t_Sell:
                     return this.GetSellResults(listpager);
                 default:
-                    throw new Exception(string.Format("Unsupport type",
+                    throw new Exception(string.Format("Unsupport type {0}",
                         listpager.Key.SpiderType));
             }
         }

@@ -218,8 +218,8 @@ namespace HouseClient
          
         /// <summary>
         /// Scans a script text for each "big":" entry and adds the quoted value with backslashes
-        /// removed. The loop stops when no further key is found after j. If an opening quote has no
-        /// closing quote, j becomes -1, the search restarts at 0, and the loop never ends.
+        /// removed. The loop stops when no further key is found after j, or at an opening quote with
+        /// no closing quote.
         /// </summary>
         private static void LoadImageType(string imgJS, HouseImageEnum houseImageEnum, ref HouseData data)
         {
@@ -238,6 +238,10 @@ namespace HouseClient
                         string value = imgJS.Substring(i + p0.Length, j - i - p0.Length);
                         value = FFHelper.ClearStrings(value, "\\");
                         LoadImageItem(value, houseImageEnum, ref data);
+                    }
+                    else
+                    {
+                        break;
                     }
                 }
             }

@@ -44,9 +44,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.SellData:
                     return GetSellResults(listpager);
                 default:
-                    // The format string has no placeholder, so the spider type never appears in
-                    // the message.
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
             
            

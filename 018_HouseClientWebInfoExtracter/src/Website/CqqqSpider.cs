@@ -58,9 +58,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.租房: return GetRentResults(listpager);
                 case SpiderType.二手房出售: return GetSellResults(listpager);
                 default:
-                    // The format string has no placeholder, so the type is not included in the
-                    // message.
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

@@ -72,7 +72,7 @@ namespace HouseClient.WebInfoExtracter.Website
         case SpiderType.Sell:
           return GetSellResults(listpager);
         default:
-          throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+          throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
       }
     }
 

@@ -50,7 +50,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.租房: return GetRentResults(listpager);
                 case SpiderType.二手房出售: return GetSellResults(listpager);
                 default:
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

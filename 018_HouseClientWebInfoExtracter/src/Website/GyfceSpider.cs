@@ -48,9 +48,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.租房: return GetRentResults(listpager);
                 case SpiderType.二手房出售: return GetSellResults(listpager);
                 default:
-                    // The format string has no placeholder, so the SpiderType value does not
-                    // appear in the message.
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

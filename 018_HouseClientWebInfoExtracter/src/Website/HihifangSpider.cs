@@ -52,9 +52,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.SellData:
                     return GetSellResults(listpager);
                 default:
-                    // The format string has no placeholder, so the type is not shown in the
-                    // message.
-                    throw new Exception(string.Format("Unsupport type"
+                    throw new Exception(string.Format("Unsupport type {0}"
                         , listpager.Key.SpiderType));
             }
         }

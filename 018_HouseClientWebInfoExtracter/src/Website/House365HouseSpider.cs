@@ -199,7 +199,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return GetSellResults(listpager);
             }
             // Only Rent and Sell are handled; any other SpiderType ends in this exception.
-            throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+            throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
         }
 
         public List<RemindHouseInfo> GetRentResults(Listpager listpager)

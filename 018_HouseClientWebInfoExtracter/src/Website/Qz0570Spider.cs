@@ -50,9 +50,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sale:
                     return GetSellResults(listpager);
                 default:
-                    // The format string has no placeholder, so the spider type does not appear in
-                    // the message.
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             } 
         }
 

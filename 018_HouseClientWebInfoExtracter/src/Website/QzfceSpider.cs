@@ -46,7 +46,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.SellData:
                     return GetSellResults(listpager);
                 default:
-                    throw new Exception(string.Format("Unsupport type"
+                    throw new Exception(string.Format("Unsupport type {0}"
                         , listpager.Key.SpiderType));
             }
         }

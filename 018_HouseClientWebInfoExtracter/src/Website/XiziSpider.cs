@@ -45,7 +45,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return GetSellResults(listpager);
                 default:
                     // Only Rent and Sell are supported; any other type throws.
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

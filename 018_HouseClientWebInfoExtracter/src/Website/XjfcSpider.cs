@@ -60,9 +60,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.SellData:
                     return GetSellResults(listpager);
                 default:
-                    // The format string has no placeholder, so the type value never appears in the
-                    // message.
-                    throw new ArgumentException(string.Format("Unsupport type"
+                    throw new ArgumentException(string.Format("Unsupport type {0}"
                         , listpager.Key.SpiderType));
             }
         }

@@ -45,9 +45,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return this.GetRentResults(listpager);
                 case SpiderType.Sell:
                     return this.GetSellResults(listpager);
-                // The format string has no placeholder, so the spider type does not appear in the
-                // message.
-                default: throw new Exception(string.Format("Unsupport type",listpager.Key.SpiderType));
+                default: throw new Exception(string.Format("Unsupport type {0}",listpager.Key.SpiderType));
             }
         }
         /// <summary>
