@@ -54,11 +54,11 @@ namespace HouseClient.Tests.Crawl
             Directory.Delete(_root, true);
         }
 
-        void Page(string path, string html)
+        void Page(string path, string html, string host = "www.byfcw.cn")
         {
-            string file = Path.Combine(_root, "www.byfcw.cn", path);
+            string file = Path.Combine(_root, host, path);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllBytes(file, Gb.GetBytes(html));
+            File.WriteAllBytes(file, (host == "www.byfcw.cn" ? Gb : Encoding.UTF8).GetBytes(html));
         }
 
         static string ListPage(params string[] rows)
@@ -103,6 +103,23 @@ namespace HouseClient.Tests.Crawl
             int requests = _server.Requests.Count;
             Assert.Equal(0, SpiderManager.Instance.RunOnce(null));
             Assert.DoesNotContain(_server.Requests.Skip(requests), r => r.Url.Contains("rentsearch_2") || r.Url.Contains("/rent/"));
+        }
+    
+        [Fact]
+        public void PageNumberIsTheNextPagesWhenItsUrlIsAsked()
+        {
+            // xiaomayi builds each list URL from CurrPageNO alone
+            string now = DateTime.Now.ToString("yyyy-MM-dd HH:mm");
+            for (int page = 1; page <= 3; page++)
+            {
+                string row = page < 3 ? "<tr><td><a href='/t/" + page + ".html'>个人出租 " + page + "</a></td><td><span title='" + now + "'>新</span></td></tr>" : "";
+                Page("zufang/" + page + "_0_0_0_0_1_1/index.html", "<table id='threadlist'>" + row + "</table>", "xinxi.xiaomayi.net");
+            }
+            Spider spider = SpiderManager.GetWebsite("xiaomayi").CreateSpider(new SpiderKey("扬州", SpiderType.Rent, HouseDataSubType.House));
+
+            List<RemindHouseInfo> rows = spider.Crawl(null, null);
+
+            Assert.Equal(new[] { "http://www.xiaomayi.net/t/1.html", "http://www.xiaomayi.net/t/2.html" }, rows.Select(r => r.PageURL));
         }
     }
 }
