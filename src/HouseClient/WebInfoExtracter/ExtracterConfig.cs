@@ -131,7 +131,7 @@ namespace HouseClient.WebInfoExtracter
             set { EnsureLoaded(); _keywords = value ?? new List<string>(); }
         }
 
-        /// <summary>选中的网站（站点标识）。</summary>
+        /// <summary>选中的网站：站点标识，或“站点标识|房源子类型”（见 SpiderManager.TryParseSite）。</summary>
         public static List<string> UserRemindSites
         {
             get { EnsureLoaded(); return _userRemindSites; }

@@ -6,7 +6,8 @@ using System.Threading;
 namespace HouseClient.WebInfoExtracter
 {
     /// <summary>
-    /// 个人房源提醒：在后台按用户的设置（ExtracterConfig）采集选中网站的出租、出售个人房源，新的存进本地库（DataAccess）。
+    /// 个人房源提醒：在后台按用户的设置（ExtracterConfig）采集选中网站（及其住宅、商铺、写字楼）的出租、出售个人房源，
+    /// 新的存进本地库（DataAccess）。
     /// 每个网站的采集器由站点表（站点标识 → Spider 子类）建立，与 CreateManager 为读取页面建立 HouseData 的方式相同。
     /// </summary>
     public class SpiderManager
@@ -260,14 +261,15 @@ namespace HouseClient.WebInfoExtracter
         {
             int count = 0;
             DateTime since = ExtracterConfig.WithinTime.GetDateTime();
-            foreach (string siteKey in ExtracterConfig.UserRemindSites)
+            foreach (string entry in ExtracterConfig.UserRemindSites)
             {
                 SpiderWebsite site;
-                if (!Websites.TryGetValue(siteKey, out site))
+                HouseDataSubType subType;
+                if (!TryParseSite(entry, out site, out subType))
                 {
                     continue;
                 }
-                foreach (SpiderKey key in CreateKeys())
+                foreach (SpiderKey key in CreateKeys(subType))
                 {
                     if (stop != null && stop.WaitOne(0))
                     {
@@ -296,8 +298,29 @@ namespace HouseClient.WebInfoExtracter
             return count;
         }
 
+        /// <summary>
+        /// 设置中的一个网站：“站点标识”（住宅）或“站点标识|房源子类型”（如 "fccs|Shop"、"fccs|写字楼"，设置窗体的商铺、写字楼页）。
+        /// 站点不在站点表中或子类型认不出时 false。
+        /// </summary>
+        public static bool TryParseSite(string entry, out SpiderWebsite site, out HouseDataSubType subType)
+        {
+            site = null;
+            subType = HouseDataSubType.House;
+            string[] parts = (entry ?? string.Empty).Split('|');
+            if (parts.Length > 2 || !Websites.TryGetValue(parts[0].Trim(), out site))
+            {
+                return false;
+            }
+            if (parts.Length == 2 && !Enum.TryParse(parts[1].Trim(), out subType))
+            {
+                site = null;
+                return false;
+            }
+            return true;
+        }
+
         /// <summary>按设置列出采集条件：出租、出售 × 各区域（或地段、关键字）；没有选区域或关键字时为全城。</summary>
-        static List<SpiderKey> CreateKeys()
+        static List<SpiderKey> CreateKeys(HouseDataSubType subType)
         {
             string city = HouseGlobal.CurrentUser == null ? null : HouseGlobal.CurrentUser.City;
             List<SpiderKey> keys = new List<SpiderKey>();
@@ -310,13 +333,13 @@ namespace HouseClient.WebInfoExtracter
                     {
                         if (p.Value == null || p.Value.Count == 0)
                         {
-                            part.Add(new SpiderKey(city, type, HouseDataSubType.House) { Wymc = p.Key });
+                            part.Add(new SpiderKey(city, type, subType) { Wymc = p.Key });
                         }
                         else
                         {
                             foreach (string comm in p.Value)
                             {
-                                part.Add(new SpiderKey(city, type, HouseDataSubType.House) { Wymc = p.Key, Comm = comm });
+                                part.Add(new SpiderKey(city, type, subType) { Wymc = p.Key, Comm = comm });
                             }
                         }
                     }
@@ -325,12 +348,12 @@ namespace HouseClient.WebInfoExtracter
                 {
                     foreach (string keyword in ExtracterConfig.Keywords)
                     {
-                        part.Add(new SpiderKey(city, type, HouseDataSubType.House) { Keyword = keyword });
+                        part.Add(new SpiderKey(city, type, subType) { Keyword = keyword });
                     }
                 }
                 if (part.Count == 0)
                 {
-                    part.Add(new SpiderKey(city, type, HouseDataSubType.House));
+                    part.Add(new SpiderKey(city, type, subType));
                 }
                 keys.AddRange(part);
             }
