@@ -3,9 +3,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using HouseClient;
 using HouseCommon;
-using HouseCommon.Domain;
 using System.Drawing;
-using HouseCommon.Script;
 using Gipmis.Client.Controls;
 
 
@@ -909,6 +907,7 @@ namespace HouseClient
             this.Pic_ImageCode.SizeMode = System.Windows.Forms.PictureBoxSizeMode.StretchImage;
             this.Pic_ImageCode.TabIndex = 6;
             this.Pic_ImageCode.TabStop = false;
+            this.Pic_ImageCode.Click += new System.EventHandler(this.Pic_ImageCode_Click);
             // 
             // But_Submit
             // 

@@ -176,9 +176,9 @@ namespace HouseClient
             }
             finally
             {
-                // If the constructor threw, conn is still null here and this line throws. Errors
-                // during reading are swallowed, so the result can be partial or empty.
-                if (conn.State == ConnectionState.Open)
+                // conn is null if the constructor threw. Errors during reading are swallowed, so
+                // the result can be partial or empty.
+                if (conn != null && conn.State == ConnectionState.Open)
                 {
                     conn.Close();
                     adapter.Dispose();
@@ -257,7 +257,11 @@ namespace HouseClient
             var finds = new List<HouseData>();
             // This counts rows despite its name, and it bounds the row loop.
             var colCount = dt.Rows.Count;
-            // Row 0 is read even when the table is empty, so an empty table throws here.
+            // An empty table has no header row and no listings.
+            if (colCount == 0)
+            {
+                return finds;
+            }
             var header = dt.Rows[0];
             for (var i = start; i < colCount; i++)
             {
@@ -300,11 +304,12 @@ namespace HouseClient
                             case "租金":
                             case "报价":
                                 var price = 0f;
-                                // A failed parse gives 0 rather than keeping an earlier value. So
-                                // when two price columns are present, the later one wins even if
-                                // it is blank or unreadable.
-                                float.TryParse(row[colIndex].ToString(), out price);
-                                data.Price = price;
+                                // Only a readable value is taken, so when two price columns are
+                                // present a later blank or unreadable one keeps the earlier price.
+                                if (float.TryParse(row[colIndex].ToString(), out price))
+                                {
+                                    data.Price = price;
+                                }
                                 break;
                             case "小区":
                             case "楼盘名称":
@@ -563,10 +568,10 @@ namespace HouseClient
         {
             if (!string.IsNullOrEmpty(s))
             {
-                // Cuts the text at the first '<' so that markup cannot enter the cell. A '<' in
-                // the first position is kept, because the check needs an index above 0.
+                // Cuts the text at the first '<' so that markup cannot enter the cell, also when
+                // the text starts with it.
                 var sIndex = s.IndexOf('<');
-                if (sIndex > 0)
+                if (sIndex >= 0)
                 {
                     s = s.Substring(0, sIndex);
                 }
@@ -595,9 +600,9 @@ namespace HouseClient
         public static void ExportExcel(List<HouseData> ret, string fileName)
         {
             StringBuilder build = new StringBuilder();
-            // The price header follows the first listing only, and an empty list throws here. Any
-            // type other than sale is labelled as monthly rent.
-            var priceName = ret[0].DataType == HouseDataType.Sell ? "总价" : "月租";
+            // The price header is "总价" when every listing is a sale, "月租" when every one is a
+            // rental, and the neutral "价格" for a mixed list.
+            var priceName = ret.TrueForAll(h => h.DataType == HouseDataType.Sell) ? "总价" : ret.TrueForAll(h => h.DataType != HouseDataType.Sell) ? "月租" : "价格";
             var columns = "编号\t小区\t标题\t" + priceName + "\t钥匙\t户型\t楼层\t面积\t朝向\t装修\t年代\t状态\t区县\t板块\t小区地址\t房源类型\t业主\t业主手机\t备注\t产权\t支付方式\t结构\t添加时间";
             // The mso-number-format '\@' style makes Excel treat every cell as text, so codes and
             // phone numbers keep their leading zeros.
@@ -700,7 +705,7 @@ namespace HouseClient
                 build.Append("<td style='width:70px'>联系人</td>");
                 build.Append("</tr>");
                 build.Append("<tr style='min-height:20px;'>");
-                build.Append("<td>" + data.HouseCode + "</td>");
+                build.Append("<td>" + data.UserDefineCode + "</td>");
                 build.Append("<td>" + (data.Wymc + data.CommName) + "</td>");
                 build.Append("<td>" + data.SubTypeName + "</td>");
                 build.Append("<td>" + data.AreaName + "</td>");

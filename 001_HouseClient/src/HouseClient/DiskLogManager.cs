@@ -26,12 +26,11 @@ namespace HouseClient
             Error(tag, ex, null);
         }
         /// <summary>
-        /// The two-argument call binds to Error(tag, ex), so the message is logged in the tag
-        /// position.
+        /// Logs the message in the message position, with no tag and no exception.
         /// </summary>
         public static void Error(string msg)
         {
-            Error(msg, null);
+            Error(null, null, msg);
         }
         public static void Error(string tag, Exception ex, string msg)
         {

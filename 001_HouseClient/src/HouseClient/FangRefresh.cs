@@ -15,6 +15,24 @@ namespace HouseClient
 
         HousePostData imgHelper = null;
 
+        /// <summary>
+        /// 已读页数最多的选项卡的页数
+        /// </summary>
+        public override int MaxPage
+        {
+            get { return maxPage; }
+        }
+        /// <summary>
+        /// 最后读到的一页是否有下一页
+        /// </summary>
+        public override bool IsHaveNextPage
+        {
+            get { return haveNextPage; }
+        }
+        int pageCount = 0, maxPage = 0;
+        bool haveNextPage = false;
+
+
         public override void GetList()
         {
             sellUrl = HousePostBase.GetContextUrl(PostBase.PostHelper.Url, "/magent/house/houselist.aspx?businesstype=cs");
@@ -27,6 +45,7 @@ namespace HouseClient
             imgHelper.BrowseModel.Cookies = PostBase.PostHelper.BrowseModel.Cookies;
 
             GetSubList(sellUrl, "/chushou/", 0, sellUrls, HouseDataType.Old, HouseDataSubType.None);
+            pageCount = 0;
             GetSubList(rentUrl, "/chuzu/", 1, rentUrls, HouseDataType.New, HouseDataSubType.None);
         }
         /// <summary>
@@ -86,7 +105,7 @@ namespace HouseClient
                     pos2 = h.Address.LastIndexOf('/');
                     pos2--;
                     pos = h.Address.LastIndexOf('/', pos2) + 1;
-                    string newPath = Path.Combine(tempPath, Path.GetFileName(h.Address.Substring(pos, pos2 - pos)));
+                    string newPath = Path.Combine(tempPath, Path.GetFileName(h.Address.Substring(pos, pos2 - pos + 1)));
                     if (!File.Exists(newPath))
                     {
                         //没有这个文件
@@ -104,6 +123,8 @@ namespace HouseClient
             }
 
             UpdateHandler.Invoke(tabKey, list);
+            maxPage = Math.Max(maxPage, ++pageCount);
+            haveNextPage = nextPage != null;
 
             if (nextPage != null)
             {

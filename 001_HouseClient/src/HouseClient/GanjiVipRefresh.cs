@@ -16,6 +16,23 @@ namespace HouseClient
             get { return new string[] { "民宅买卖", "民宅租赁", "商铺", "写字楼", "厂房" }; }
         }
 
+        /// <summary>
+        /// 已读页数最多的选项卡的页数
+        /// </summary>
+        public override int MaxPage
+        {
+            get { return maxPage; }
+        }
+        /// <summary>
+        /// 最后读到的一页是否有下一页
+        /// </summary>
+        public override bool IsHaveNextPage
+        {
+            get { return haveNextPage; }
+        }
+        int pageCount = 0, maxPage = 0;
+        bool haveNextPage = false;
+
         public override void GetList()
         {
             string[] scopeItem = new string[] { "4", "3", "6", "7", "5" };
@@ -49,6 +66,7 @@ namespace HouseClient
                         subType = HouseDataSubType.Factory;
                         break;
                 }
+                pageCount = 0;
                 GetSubList(searchUrl, curTabKey, urlList, type, subType);
                 curTabKey++;
             }
@@ -56,6 +74,7 @@ namespace HouseClient
         }
         private void GetSubList(string url, int tabKey, List<string> urlList, HouseDataType type, HouseDataSubType subType)
         {
+            if (!_isRunning) return;
             string html = PostBase.PostHelper.DownloadString(url);
 
             html = PostBase.PostHelper.DownloadString("http://fangvip.ganji.com/premier.php", url);
@@ -118,6 +137,8 @@ namespace HouseClient
             }
 
             UpdateHandler.Invoke(tabKey, list);
+            maxPage = Math.Max(maxPage, ++pageCount);
+            haveNextPage = !String.IsNullOrEmpty(nextPage);
 
             if (!String.IsNullOrEmpty(nextPage)
                 && HouseHelper.Instance.GetUrlParamByName(url, "page") != HouseHelper.Instance.GetUrlParamByName(nextPage, "page"))

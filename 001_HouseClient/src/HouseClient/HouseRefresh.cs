@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using HouseCommon.Domain;
 using System.Windows.Forms;
 using HouseCommon;
 
@@ -25,7 +24,7 @@ namespace HouseClient
         public HousePostBase PostBase = null;
         /// <summary>
         /// Starts true and no member here sets it back. Once stopped, a helper stays stopped;
-        /// GetList implementations are meant to check it.
+        /// every GetList implementation checks it before each page.
         /// </summary>
         protected bool _isRunning = true;
 

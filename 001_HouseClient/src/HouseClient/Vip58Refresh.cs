@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PostBase;
 
 namespace HouseClient
 {
@@ -18,6 +17,23 @@ namespace HouseClient
                 return new string[] { "二手房", "租房", "写字楼", "商铺/生意", "厂房/仓库/土地" };
             }
         }
+
+        /// <summary>
+        /// 已读页数最多的选项卡的页数
+        /// </summary>
+        public override int MaxPage
+        {
+            get { return maxPage; }
+        }
+        /// <summary>
+        /// 最后读到的一页是否有下一页
+        /// </summary>
+        public override bool IsHaveNextPage
+        {
+            get { return haveNextPage; }
+        }
+        int pageCount = 0, maxPage = 0;
+        bool haveNextPage = false;
 
         public override void GetList()
         {
@@ -49,6 +65,7 @@ namespace HouseClient
                         subType = HouseDataSubType.SellReservoirArea;
                         break;
                 }
+                pageCount = 0;
                 GetSubList(url, index, uList, type, subType);
                 index++;
             }
@@ -60,7 +77,8 @@ namespace HouseClient
         /// </summary>
         private void GetSubList(string url,int tabKey,List<string> urlList, HouseDataType type, HouseDataSubType subType)
         {
-            var html = PostHelper.DownloadString(url);
+            if (!_isRunning) return;
+            var html = PostBase.PostHelper.DownloadString(url);
             List<HouseData> dataList = new List<HouseData>();
             string nextPageUrl = string.Empty;
             if (!string.IsNullOrEmpty(html))
@@ -117,6 +135,8 @@ namespace HouseClient
             // Each page is reported before the next one is fetched, so one tab can receive several
             // batches.
             UpdateHandler(tabKey, dataList);
+            maxPage = Math.Max(maxPage, ++pageCount);
+            haveNextPage = !string.IsNullOrEmpty(nextPageUrl);
             if (!string.IsNullOrEmpty(nextPageUrl))
             {
                 GetSubList(nextPageUrl, tabKey, urlList, type, subType);

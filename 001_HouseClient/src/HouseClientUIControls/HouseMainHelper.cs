@@ -99,8 +99,11 @@ namespace HouseClientUIControls
         {
             var copyStr = CreateHouseInfo(houseList, tags);
             // Clipboard.SetText needs an STA thread such as the UI thread. It rejects an empty
-            // string, so an empty list or empty tags make it throw.
-            Clipboard.SetText(copyStr);
+            // string, so nothing is copied for an empty list or empty tags.
+            if (!string.IsNullOrEmpty(copyStr.Trim()))
+            {
+                Clipboard.SetText(copyStr);
+            }
         }
         /// <summary>
         /// Builds one line per listing, with fields in tag order joined by single spaces. For a
