@@ -32,7 +32,6 @@ namespace HouseClient
         int pageCount = 0, maxPage = 0;
         bool haveNextPage = false;
 
-
         public override void GetList()
         {
             sellUrl = HousePostBase.GetContextUrl(PostBase.PostHelper.Url, "/magent/house/houselist.aspx?businesstype=cs");
