@@ -1,8 +1,4 @@
-using Openlab.Util.WindowSite;
 
-using NetRube.Community.Components.Data;
-using HouseCommon.Client;
-using Openlab.Util.WindowSite.DynamicControls;
 
 namespace HouseClient
 {
