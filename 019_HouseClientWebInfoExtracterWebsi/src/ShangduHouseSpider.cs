@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using OpenLabTools.BaseClass.Data;
 using Openlab.Utils.Html;
 using Openlab.Utils;
-using Openlab.Utils.Net;
 using HouseClient.WebInfoExtracter;
 
 namespace HouseClient.WebInfoExtracter.Website
@@ -52,7 +50,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 default:
                     // Any type other than RentList or SellList is not supported and stops
                     // collection with an exception.
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 
