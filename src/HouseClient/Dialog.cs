@@ -1,0 +1,18 @@
+using System.Windows.Forms;
+
+namespace HouseClient
+{
+    /// <summary>
+    /// 提示对话框
+    /// </summary>
+    public static class Dialog
+    {
+        /// <summary>
+        /// 显示一条提示信息
+        /// </summary>
+        public static void ShowTipInfo(string message)
+        {
+            MessageBox.Show(message, "提示", MessageBoxButtons.OK, MessageBoxIcon.Information);
+        }
+    }
+}
