@@ -58,13 +58,13 @@ namespace HouseClient
             this.pbWaiting.Image = ResourceManager.GetImage("Images.Loading.gif");
             this.btnSetWater.Image = ResourceManager.GetImage("Images.Nav.refresh.png");
             this.pnlWaiting.Visible = false;
-            // Every control on the panel is added. Anything that is not a CheckBox is added as
-            // null.
+            // Only the check boxes on the panel are added; other controls are skipped.
             rbSellList = new List<CheckBox>(this.pnlSell.Controls.Count);
             foreach (Control item in this.pnlSell.Controls)
             {
                var cb= item as CheckBox;
-               rbSellList.Add(cb);
+               if (cb != null)
+                   rbSellList.Add(cb);
             }
 
             //加载年代
@@ -441,7 +441,7 @@ namespace HouseClient
             }
 
             // Listings without a user-defined code get a new number: "ES" plus the counter for a
-            // sale, and "CS" plus the counter for a rent. _isUpdateNo marks that a number was
+            // sale, and "CZ" plus the counter for a rent. _isUpdateNo marks that a number was
             // handed out.
             if (CurrentData == null || string.IsNullOrEmpty(CurrentData.UserDefineCode))//新建
             {
@@ -452,7 +452,7 @@ namespace HouseClient
                 }
                 else
                 {
-                    txtUserDefine.Text = "CS" + PostEnableSiteManage.Instance.HouseNo;
+                    txtUserDefine.Text = "CZ" + PostEnableSiteManage.Instance.HouseNo;
                 }
 
                 //录入上次的小区名称

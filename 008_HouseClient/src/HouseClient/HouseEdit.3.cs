@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Gipmis.Client.Controls;
 using Gipmis.Client.Utils;
 using HouseCommon;
-using Protobuf;
 using System.Runtime.InteropServices;
 using HouseClient.CouldAres;
 using ThoughtWorks.QRCode.Codec;
@@ -12,16 +11,11 @@ using System.Drawing;
 using HouseClientHelper.Ui;
 using System.Windows;
 using HouseClientHelper;
-using HouseClientHelper.Api;
-using HouseClient.ControlTest;
 using System.IO;
 using HouseClientHelper.Common;
-using HouseData.WeChatHouseData;
 using System.Linq;
 using HouseClient.UI.Controls;
-using HouseClient.YJHCloud;
 using HouseClient.UI;
-using HouseCommon.ANJIAMT;
 
 namespace HouseClient
 {
@@ -587,8 +581,10 @@ namespace HouseClient
             CurrentData.IsHaveKey = this.cbHaveKey.Checked;
             CurrentData.IsOtherAgent = this.cbOtherAgent.Checked;
             CurrentData.Traffic = GetTags(lbTags);
-            // This overwrites the RDQY text box value assigned above with the area tags.
-            CurrentData.RDQY = GetTags(lbAreaTags);
+            // The area tags replace the RDQY text box value assigned above when any are filled.
+            string areaTags = GetTags(lbAreaTags);
+            if (areaTags.Length > 0)
+                CurrentData.RDQY = areaTags;
 
             List<string> houseHaveList = new List<string>(rbHaveList.Count);
             // If neither sell nor rent is checked, DataType keeps its previous value.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using Guifreaks.NavigationBar;
 using System.IO;
 using Gipmis.Client.Utils;
 using HouseCommon;
@@ -11,17 +10,11 @@ using HouseClientHelper.Common;
 using HouseClient;
 using HouseClient.UI.Controls;
 using System.Diagnostics;
-using HouseLinkHelperLib;
-using SXP.UI.Controls.ManagedWindow.Docking;
 using Gipmis.Client.Controls;
 using System.Web;
 using ThoughtWorks.QRCode.Codec;
 using System.Drawing;
 using System.Xml.Linq;
-using HousePostCommon.Model.Client;
-using HousePostCommon.Model.Server;
-using HousePostCommon.Common;
-using HouseCLR;
 namespace HouseClient
 {
     /// <summary>
@@ -407,7 +400,7 @@ namespace HouseClient
                     bargainArray[0] = 1f;
                     bargainArray[1] = 3f;
                 }
-                else if (txtbuildArea.FloatValue < 140)
+                else if (txtbuildArea.FloatValue < builderSize)
                 {
                     bargainArray[0] = 1.5f;
                     bargainArray[1] = 3f;

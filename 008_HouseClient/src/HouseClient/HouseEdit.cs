@@ -5,14 +5,11 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.CodeDom.Compiler;
 
-using HouseCommon.Domain;
 using HousePostCommon;
-using HouseCommon.Business;
 using HouseClient.UI.Controls;
 using HouseResource;
 using Gipmis.Client.Utils;
 using Gipmis.Client.Controls;
-using HouseCommon.Util;
 namespace HouseClient
 {
     /// <summary>
@@ -22,11 +19,9 @@ namespace HouseClient
     {
 
         /// <summary>
-        /// The field is static, so every HouseEdit form shares this one editor. ReloadHtmlEditor
-        /// replaces it for all open forms, and any form still holding the old one is left with a
-        /// disposed control.
+        /// Each form has its own editor. ReloadHtmlEditor replaces only this form's editor.
         /// </summary>
-        private static HtmlEditor htmlEditor1;//概况编辑器
+        private HtmlEditor htmlEditor1;//概况编辑器
         private ComboBox txtWymc;
         private Panel panel2;
         private Label label12;
@@ -413,7 +408,6 @@ namespace HouseClient
         private System.Drawing.Point htmlOldLocation;
         private System.Drawing.Size htmlOldSize;
 
-        private System.ComponentModel.IContainer components;
 
 
         /// <summary>

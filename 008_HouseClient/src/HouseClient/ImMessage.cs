@@ -44,7 +44,7 @@ namespace HouseClient
             this.refUrl = "http://webim.ganji.com/jsonpproxy.html";
             // An existing uuid cookie is reused so polling stays tied to the same browser
             // identity. Otherwise a random one is built and stored.
-            Cookie cookie = post.PostHelper.FindCookie("http://www.ganji.com/", "uuid");
+            Cookie cookie = post.PostHelper.FindCookie("http://www.ganji.com/", "ganji_uuid");
             if (cookie != null)
             {
                 this.uuid = cookie.Value;
@@ -132,9 +132,9 @@ namespace HouseClient
                             var item = msgItem as Hashtable;
                             Hashtable fuser = item["fromUser"] as Hashtable; var formname= fuser["name"].ToString();
 
-                            // formname now holds the toUser name. Backlog items are labelled and
-                            // keyed by it, and their UserId is toUser's id.
-                            Hashtable tuser = item["toUser"] as Hashtable; formname = tuser["name"].ToString();
+                            // Backlog items are labelled and keyed by the sender (fromUser), and
+                            // their UserId is the sender's id, so replies go to the sender.
+                            Hashtable tuser = item["toUser"] as Hashtable;
                             Hashtable talk = item["talk"] as Hashtable;
                           
                             Hashtable post = item["post"] as Hashtable;
@@ -159,7 +159,7 @@ namespace HouseClient
                                 folk.UpdateTime = item2["updateTime"].ToString();
                                 folk.Url = post["url"].ToString();
 
-                                folk.UserId = tuser["id"].ToString();
+                                folk.UserId = fuser["id"].ToString();
                                 folk.UserName = formname;
                                 folk.Message = item2["content"].ToString();
                                 uid = folk.LastMsgId;

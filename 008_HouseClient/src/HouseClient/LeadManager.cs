@@ -4,12 +4,8 @@ using System.Web;
 using System.Xml.XPath;
 using ThoughtWorks.QRCode.Codec;
 using Gipmis.Client.Utils;
-using HouseClient.CheckHouse;
-using HouseClient.UploadHouse;
-using Guifreaks.NavigationBar;
 using Openlab.Utils;
 using HouseCommon;
-using HouseClient.Crawler;
 
 namespace HouseClient
 {
@@ -37,6 +33,7 @@ namespace HouseClient
                     }
                     if (!bHasAccount)
                     {
+                        result = true;
                         if (record)
                         {
                             // The empty file only serves as a marker for today. It is written only

@@ -355,14 +355,14 @@ namespace HouseClient
             ToUserId = 0;
             string mobileno = txtToUserMobileNo.Text;
 
-            // With the length fixed at 11, the unanchored pattern still covers the whole input: a
-            // leading 1, one digit from the set, then nine digits, e.g. "13912345678".
+            // With the length fixed at 11, the pattern covers the whole input: a leading 1, one
+            // digit from 3 to 8, then nine digits, e.g. "13912345678".
             if (txtToUserMobileNo.Text.Length != 11)
             {
                 throw new Exception("[共享给手机号] 输入错误，请重新输入");
             }
             if (!Regex.IsMatch(mobileno,
-                 @"^[1]+[3,4,5,6,7,8]+\d{9}"))
+                 @"^1[345678]\d{9}$"))
             {
                 throw new Exception("[共享给手机号] 请输入正确的手机号码！");
             }

@@ -306,9 +306,8 @@ namespace HouseClientHelper
             {
                 QRCodeEncoder qre = new QRCodeEncoder();
                 // The generated code is a MECARD contact built from the display name, the mobile
-                // number (given twice) and the Weixin id as a note, encoded as UTF-8 so Chinese
-                // names survive.
-                Bitmap bitmap = qre.Encode("MECARD:N:" + s.DispalyName + ";TEL:" + s.MobileNo + ";TEL:" + s.MobileNo + ";NOTE:微信号" + s.Weixin + ";EMAIL;ORG;TIL;URL:;ADR;T:WPA;", System.Text.Encoding.UTF8);
+                // number and the Weixin id as a note, encoded as UTF-8 so Chinese names survive.
+                Bitmap bitmap = qre.Encode("MECARD:N:" + s.DispalyName + ";TEL:" + s.MobileNo + ";NOTE:微信号" + s.Weixin + ";EMAIL;ORG;TIL;URL:;ADR;T:WPA;", System.Text.Encoding.UTF8);
                 map = ImageDeal.Scale(bitmap, new Size(mapSize, mapSize));
             }
             return map;

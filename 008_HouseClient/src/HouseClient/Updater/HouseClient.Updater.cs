@@ -123,8 +123,8 @@ namespace HouseClient.Updater
             startupArgs.DBConnection = string.Empty ;
             startupArgs.AuthoritiesDownloadUrl = StringResource.AuthoritiesDownloadUrl;
             startupArgs.ClientVersion = setting.ClientVersion;
-            // True when the "Debug" setting is missing or empty.
-            startupArgs.Debug = string.IsNullOrEmpty(ConfigurationManager.AppSettings["Debug"]);
+            // True only when the "Debug" setting is given.
+            startupArgs.Debug = !string.IsNullOrEmpty(ConfigurationManager.AppSettings["Debug"]);
             startupArgs.UpdateUrl = UpgradeServerManager.GetUpgradeUrl(HttpUtility.UrlEncode(setting.ClientVersion.ToString()));
             return StringHelper.ToHexString(Encoding.Default.GetBytes(startupArgs.ToString()));
         }
