@@ -1,18 +1,27 @@
 namespace HouseClient.FormTemplate
 {
     /// <summary>
-    /// 模板类型（“帮我写”的标题/内容，模板管理的短模板）。Render_*2 是同一类型的另一种写法。
+    /// “帮我写”模板的种类。编辑窗体传 RentTitle…SellDesc，模板窗体按 Render_…2 判断，是同一组值。
     /// </summary>
     public enum TemplateType
     {
-        RentTitle,
-        SellTitle,
-        RentDesc,
-        SellDesc,
-        ShortTemplate,
+        /// <summary>出租标题</summary>
+        RentTitle = 0,
         Render_RentTitle2 = RentTitle,
-        Render_RentContent2 = RentDesc,
+
+        /// <summary>出售标题</summary>
+        SellTitle = 1,
         Render_SellTitle2 = SellTitle,
-        Render_SellContent2 = SellDesc
+
+        /// <summary>出租描述</summary>
+        RentDesc = 2,
+        Render_RentContent2 = RentDesc,
+
+        /// <summary>出售描述</summary>
+        SellDesc = 3,
+        Render_SellContent2 = SellDesc,
+
+        /// <summary>短模板（描述）</summary>
+        ShortTemplate = 4
     }
 }
