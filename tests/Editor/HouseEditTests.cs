@@ -156,16 +156,15 @@ namespace HouseClient.Tests.Editor
     }
 
     /// <summary>
-    /// 模板管理 (btnTemplate) against the vendor stand-in: the user's short template, fetched from the server,
-    /// filled in for the listing and saved as its description.
+    /// The editor's jobs that go through the vendor's server (the stand-in): templates and cloud saving.
     /// </summary>
     [Collection("HouseGlobal")]
-    public class HouseEditTemplateTests : IDisposable
+    public class HouseEditVendorTests : IDisposable
     {
         private readonly VendorServer _server;
         private readonly UserScope _previous = new UserScope();
 
-        public HouseEditTemplateTests()
+        public HouseEditVendorTests()
         {
             VendorConfig config = new VendorConfig();
             config.Account = new VendorUser { UserId = 5, UserName = "t_" + Guid.NewGuid().ToString("N"), Password = "pw", City = "杭州", DisplayName = "李经理", MobileNO = "13812345678" };
@@ -226,6 +225,36 @@ namespace HouseClient.Tests.Editor
 
                 Assert.True(form.IsSave);
                 Assert.Equal("杭州翠苑一区，260万元，2005年，联系李经理 138-1234-5678", form.CurrentData.Content);
+            }
+        }
+
+        /// <summary>
+        /// Cloud mode (a member still within the grace days): 保存 sends the listing to the server and takes its id.
+        /// </summary>
+        [Fact]
+        public void CloudModeSavesToTheServer()
+        {
+            HouseGlobal.CurrentUser.SaveModel = HouseCommon.HouseSaveMode.Net;
+            HouseGlobal.CurrentUser.VipUserExpires = 7;
+            using (HouseEdit form = new HouseEdit())
+            {
+                CouldHelper.InvokeControl = form;
+                form.BindHouseData(HouseEditTests.Listing(HouseDataType.Rent));
+                form.Show();
+                Application.DoEvents();
+                Field.Get<Button>(form, "btnOK").PerformClick();
+                DateTime until = DateTime.Now.AddSeconds(20);
+                while (!form.IsDisposed && DateTime.Now < until)
+                {
+                    Application.DoEvents();
+                    System.Threading.Thread.Sleep(10);
+                }
+                CouldHelper.InvokeControl = null;
+
+                Assert.True(form.IsSave);
+                HouseData saved = Assert.Single(_server.Houses);
+                Assert.Equal(saved.DbId, form.CurrentData.DbId);
+                Assert.Equal(new object[] { HouseDataType.Rent, "翠苑一区南北通透三房", 3500f }, new object[] { saved.DataType, saved.Title, saved.Price });
             }
         }
     }
