@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Openlab.Common;
 using Openlab.Utils;
 using Openlab.Utils.Html;
 
@@ -50,7 +49,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     return this.GetSellResults(listpager);
             }
-            throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+            throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
         }
 
         public List<RemindHouseInfo> GetRentResults(Listpager listpager)

@@ -42,9 +42,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
-                    // The format string has no placeholder, so the spider type is not shown in the
-                    // message.
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 
@@ -73,9 +71,8 @@ namespace HouseClient.WebInfoExtracter.Website
                         {
                             if (FFHelper.TrySubString1(timeStr, ">", "", out timeStr))
                             {
-                                // TryParseTime replaces info through its out parameter, so the URL
-                                // and title set above carry over only if it keeps them.
-                                if (PerDataExtracter.TryParseTime(timeStr, out info))
+                                // Passed by ref (was out, which dropped the URL and title set above).
+                                if (PerDataExtracter.TryParseTime(timeStr, ref info))
                                 {
                                     results.Add(info);
                                 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Openlab.Common;
 using Openlab.Utils;
 using Openlab.Utils.Html;
 using Partner.Perhouse.Task.Common;
@@ -82,7 +81,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     return this.GetSellResults(listpager);
             }
-            throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+            throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
         }
 
         public List<RemindHouseInfo> GetRentResults(Listpager listpager)
