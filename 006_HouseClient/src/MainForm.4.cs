@@ -5,7 +5,6 @@ using HouseClient.HouseManage.HasRentedHouse.UI;
 using HouseClient.UI;
 using HouseClient.WebInfoExtracter;
 using HouseClient.WebInfoExtracter.UI;
-using HouseClient.WebInfoExtracter.UploadJJR91;
 using HouseClient.WebInfoImport;
 using HouseClient.WorkerRemind;
 using HouseClient.WorkerRemind.UI;

@@ -6,23 +6,16 @@ using System.Threading;
 using System.Drawing;
 
 using Gipmis.Client.Controls;
-using wex.Capture;
-using HouseClientHelper.Controls;
 using HouseClient.CouldAres;
 using HouseClient.HouseManage.HasRentedHouse.UI;
 using HouseClient.UI;
 using HouseClient.UI.Controls;
 using HouseClientHelper.Common;
 using HouseCommon;
-using HouseCommon.Utility;
 using HousePostBaseManager;
-using HousePostBaseManager.PostBase;
 
 using HouseResource;
-using HouseClient.Template;
 using DiskCommon;
-using WorkerRemind;
-using ClientCommon;
 
 namespace HouseClient
 {

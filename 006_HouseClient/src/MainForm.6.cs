@@ -4,21 +4,12 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Gipmis.Client.Controls;
-using HouseClient.BusinessLogic;
 using HouseClient.CouldAres;
 using HouseClient.UI.Controls;
 using HouseCommon;
 using HousePostBaseManager;
 using HousePostCommon;
 using HouseResource;
-using WorkerRemind;
-using wxb;
-using wxf;
-using HouseClientUIControls.HouseSecrect;
-using wex.Service;
-using com.util;
-using PostDeleteHouse.Model;
-using wex.Software;
 namespace HouseClient
 {
     public partial class MainForm : Form

@@ -10,27 +10,13 @@ using Gipmis.Client.Controls;
 using Gipmis.Client.Controls.TreeList;
 
 using HouseCommon;
-using HouseCommon.RMI;
-using HouseCommon.DTO;
-using HouseCommon.Functions.HouseSite;
 using HouseClientHelper;
 using HouseClient.UI;
-using HouseCommon.Functions;
-using HouseCommon.HouseDataBase;
-using HouseCommon.Functions.Captcha;
 using HouseResource;
-using HousePost;
 using HouseClient.WebInfoExtracter;
 using HouseClient.WebInfoExtracter.UI;
 using HouseClient.WorkerRemind.UI;
-using HouseManage.Function;
-using HouseManage.Sale_Manage.modifyHouse;
-using HouseManage.Function.OperationFollowUp;
-using HouseManage.Function.HouseManage;
 using HouseClient.HouseManage.HasRentedHouse.UI;
-using HouseCommon.Mobile;
-using HouseCommon.Esf;
-using HouseManage.Hotline;
 using System.Web;
 
 namespace HouseClient

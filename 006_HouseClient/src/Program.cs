@@ -9,7 +9,6 @@ using System.Text;
 using Microsoft.Win32;
 using System.Diagnostics;
 using System.Threading;
-using HouseClient.Houses;
 
 namespace HouseClient
 {
