@@ -3,6 +3,7 @@ using Openlab.Utils.Html;
 using System;
 using System.Text;
 using System.Web;
+using HouseListForm = HouseClient.WebInfoExtracter.UI.Collection.HouseListPageForm;
 
 namespace HouseClient.WebInfoExtracter
 {
@@ -200,7 +201,7 @@ namespace HouseClient.WebInfoExtracter
                     // the last row. Markup that followed the last row then sits outside the table.
                     eleHTML = eleHTML.Replace("</table>", "");
                     int idx = eleHTML.LastIndexOf("</tr>");
-                    eleHTML = eleHTML.Insert(idx + "</tr>".Length, "</table>");
+                    if (idx >= 0) eleHTML = eleHTML.Insert(idx + "</tr>".Length, "</table>");
                     eleHTML = eleHTML.Replace("submit", "button");
                     eleHTML = eleHTML.Replace("href", "href=\"#\" dddhref");
                     dddHTML.Append(eleHTML);
@@ -406,8 +407,9 @@ namespace HouseClient.WebInfoExtracter
                         System.Windows.Forms.HtmlElement aEle = item;
                         aEle.SetAttribute("pvalue", aEle.GetAttribute("dddhref"));
                         aEle.SetAttribute("href", "#");
-                        // Handlers are added on every call. Calling this twice on the same
-                        // document makes each click run the search twice.
+                        // Handlers are added on every call, so the old one is taken off first and
+                        // each click runs the search once.
+                        aEle.Click -= Selection_Click;
                         aEle.Click += Selection_Click;
                     }
                 }
@@ -421,6 +423,7 @@ namespace HouseClient.WebInfoExtracter
                         System.Windows.Forms.HtmlElement aEle = item;
                         aEle.SetAttribute("pvalue", aEle.GetAttribute("dddhref"));
                         aEle.SetAttribute("href", "#");
+                        aEle.Click -= Selection_Click;
                         aEle.Click += Selection_Click;
                     }
                 }
@@ -446,18 +449,21 @@ namespace HouseClient.WebInfoExtracter
                 System.Windows.Forms.HtmlElement searchButton = null;
                 if (DotNetHtmlHelper.TryGetTopElementByClass(webBrowser.Document, "a", "btn-s", ref searchButton))
                 {
+                    searchButton.Click -= SelectionButton_Click;
                     searchButton.Click += SelectionButton_Click;
                 }
 
                 //list
                 var listELe = webBrowser.Document.GetElementById("list");
-                // List links get pvalue, but their href is left unchanged.
+                // List links get pvalue and href "#" like the filter links, so a click only reloads.
                 if (listELe != null)
                 {
                     foreach (System.Windows.Forms.HtmlElement item in listELe.GetElementsByTagName("a"))
                     {
                         System.Windows.Forms.HtmlElement aEle = item;
                         aEle.SetAttribute("pvalue", aEle.GetAttribute("dddhref"));
+                        aEle.SetAttribute("href", "#");
+                        aEle.Click -= Selection_Click;
                         aEle.Click += Selection_Click;
                     }
                 }

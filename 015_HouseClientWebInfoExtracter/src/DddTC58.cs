@@ -7,6 +7,7 @@ using System.Web;
 using System.Windows.Forms;
 using HtmlDocument = Openlab.Utils.Html.HtmlDocument;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;
+using HouseListForm = HouseClient.WebInfoExtracter.UI.Collection.HouseListPageForm;
 
 namespace HouseClient.WebInfoExtracter
 {
@@ -117,7 +118,7 @@ namespace HouseClient.WebInfoExtracter
             stringBuilder.Append("<body youdao=\"bind\" style=\"padding-left: 60px;\">");
             HtmlElement htmlElement4 = null;
             // The header is found by class. TryBuildListPageEvent later looks it up by the id
-            // "header" and does not check the result for null.
+            // "header" and skips it when there is none.
             if (OpenlabHtmlHelper.TryGetHtmlElement(this.HtmlDocument, TryGetHEByTagEnum.ByClass, "div", "header", ref htmlElement4))
             {
                 stringBuilder.Append(htmlElement4.HTML);
@@ -274,11 +275,10 @@ namespace HouseClient.WebInfoExtracter
                     string text = htmlElement5.HTML;
                     // The shop filter block has its table closing tags removed and one re-inserted
                     // after the last row. This leaves a single table closed after the final row.
-                    // If the markup has no "</tr>", LastIndexOf returns -1 and the tag is inserted
-                    // at position -1 + 5 = 4.
+                    // If the markup has no "</tr>", no tag is inserted.
                     text = text.Replace("</table>", "");
                     int num = text.LastIndexOf("</tr>");
-                    text = text.Insert(num + "</tr>".Length, "</table>");
+                    if (num >= 0) text = text.Insert(num + "</tr>".Length, "</table>");
                     text = text.Replace("submit", "button");
                     text = text.Replace("href", "href=\"#\" dddhref");
                     stringBuilder.Append(text);
@@ -476,7 +476,7 @@ namespace HouseClient.WebInfoExtracter
                     // when they fire.
                     this._webBrowser = webBrowser;
                     System.Windows.Forms.HtmlElement htmlElement = webBrowser.Document.GetElementById("header");
-                    foreach (object obj in htmlElement.GetElementsByTagName("a"))
+                    if (htmlElement != null) foreach (object obj in htmlElement.GetElementsByTagName("a"))
                     {
                         System.Windows.Forms.HtmlElement htmlElement2 = (System.Windows.Forms.HtmlElement)obj;
                         htmlElement2.SetAttribute("href", "#");
@@ -630,9 +630,9 @@ namespace HouseClient.WebInfoExtracter
                             foreach (object obj in htmlElement.GetElementsByTagName("img"))
                             {
                                 System.Windows.Forms.HtmlElement htmlElement2 = (System.Windows.Forms.HtmlElement)obj;
-                                // Here lazy_src is copied without checking for emptiness, so an
-                                // image without it ends up with an empty src.
-                                htmlElement2.SetAttribute("src", htmlElement2.GetAttribute("lazy_src"));
+                                // lazy_src is copied only when present, so an image without it keeps
+                                // its src.
+                                if (!string.IsNullOrEmpty(htmlElement2.GetAttribute("lazy_src"))) htmlElement2.SetAttribute("src", htmlElement2.GetAttribute("lazy_src"));
                                 htmlElement2.Click += new HtmlElementEventHandler(ThumbImage_Click);
                             }
                         }

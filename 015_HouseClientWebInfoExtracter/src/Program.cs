@@ -1,13 +1,9 @@
 using System;
 using System.Windows.Forms;
 using HouseClient.WebInfoExtracter.UI;
-using Openlab.Common;
-using HouseCommon.Resource;
 using HouseClient.WebInfoExtracter.Website;
-using HouseClient.UI.Reg;
 using System.Windows.Forms.VisualStyles;
 using HouseCommon;
-using HouseClient.WebInfoExtracter.Utils;
 
 namespace HouseClient.WebInfoExtracter
 {

@@ -9,21 +9,11 @@ using System.Web;
 using System.Windows.Forms;
 using HouseClient.UI.Controls;
 using HouseCommon;
-using HouseCommon.BLL;
-using HouseCommon.DDD;
-using HouseCommon.DDDTC58;
-using HouseCommon.Helper;
-using HouseCommon.Model;
-using HouseCommon.UI;
 using HouseResource;
 using Application = System.Windows.Forms.Application;
 using Clipboard = System.Windows.Forms.Clipboard;
-using HouseClient.Controls;
-using HouseClient.Helper;
-using HouseClient.Model;
-using Openlab.WinformExtented;
-using HousePostCommon.Controls;
 using Openlab.Utils;
+using HouseListForm = HouseClient.WebInfoExtracter.UI.Collection.HouseListPageForm;
 
 namespace HouseClient.WebInfoExtracter.UI
 {
@@ -415,8 +405,8 @@ namespace HouseClient.WebInfoExtracter.UI
             }
 
             // Forms are appended in Create, so index 0 is always the oldest; pruning disposes from
-            // the front and re-reads the shrinking count on each pass.
-            for (int i = 0; i < (_List.Count - _MaxCount); i++)
+            // the front until the cap is met.
+            while (_List.Count > _MaxCount)
             {
                 _List[0].Dispose1();
                 _List.RemoveAt(0);

@@ -8,13 +8,12 @@ using HouseClient;
 using Gipmis.Client.Controls;
 using HouseCommon;
 using System.Collections.Generic;
-using DotNet4.Utilities;
 using Openlab.Utils;
 using System.Threading;
 using System.Text;
 using System.Drawing.Imaging;
 using HouseClient.WebInfoExtracter;
-using HouseHunter;
+using HouseListForm = HouseClient.WebInfoExtracter.UI.Collection.HouseListPageForm;
 
 
 namespace HouseClient.WebInfoExtracter.UI
@@ -176,6 +175,7 @@ namespace HouseClient.WebInfoExtracter.UI
             }
             browser.DocumentCompletedHandler += () => 
             {
+                DocumentCompleted(null, null);
             };
             browser.NewWindowHander += (string openUrl, string parentUrl, ref bool cancel) =>
             {
@@ -248,8 +248,9 @@ namespace HouseClient.WebInfoExtracter.UI
 
         public void Nav()
         {
-            // Each call appends the browser type number to the title.
-            this.Text = Text + "   " + ((int)browser.BrowserType).ToString();
+            // The browser type number is appended to the title once.
+            string typeText = "   " + ((int)browser.BrowserType).ToString();
+            if (!this.Text.EndsWith(typeText)) this.Text = Text + typeText;
             try
             {
                 if (FFHelper.ContainsString(_viewUrl, ".0595qz.") && FFHelper.ContainsString(_viewUrl, "info"))
@@ -375,7 +376,7 @@ namespace HouseClient.WebInfoExtracter.UI
         }
 
         public static void Show(string websiteKey, WebSiteType webSiteType,
-            string url, string parentUrl, string title, int showType)
+            string url, string parentUrl, string title, int showType = 1)
         {
             WebSiteUrl webSiteUrl = GetSiteUrl(websiteKey, webSiteType);
             Show(webSiteUrl, url, parentUrl, title, showType, null);
@@ -488,7 +489,7 @@ namespace HouseClient.WebInfoExtracter.UI
                 _List.Remove(viewForm);
             }
             //超过最大值则把第一个拿掉
-            for (var i = 0; i < _List.Count - _MaxCount; i++ )
+            while (_List.Count > _MaxCount)
             {
                 _List[0].Dispose();
                 _List.RemoveAt(0);

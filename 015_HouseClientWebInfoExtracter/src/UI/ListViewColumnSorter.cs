@@ -181,7 +181,7 @@ namespace HouseClient.WebInfoExtracter.UI
         /// <param name="colIndex"></param>
         public void SetSortColIndex(int colIndex, bool simulateClickToChangeSortOrder)
         {
-            if (colIndex < 0 && colIndex >= colTypes.Count)
+            if (colIndex < 0 || colIndex >= colTypes.Count)
                 throw new ArgumentException("Invalid column : " + colIndex);
             if (simulateClickToChangeSortOrder)//模拟点击方式改变排序方向
             {

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using HouseCommon;
-using HouseCommon.Resource.WorkQueue;
-using HouseCommon.Resource.Website;
 
 namespace HouseClient.WebInfoExtracter.UI
 {

@@ -1,11 +1,6 @@
 using System;
-using HouseCommon.Client;
-using HouseCommon.SVController;
 using System.Windows.Forms;
-using HouseCommon.Service;
 
-using HouseCommon.Model.Unit;
-using HouseCommon.Database;
 
 namespace HouseClient.WebInfoExtracter.UI
 {

@@ -769,13 +769,21 @@ namespace HouseClient.WebInfoExtracter.UI
                         }
                     }
 
+                    if (selectedList.Count == 0 && !selected)
+                    {
+                        // Unticking the last sub-area unticks the district (its ItemCheck removes
+                        // it), because an empty list would mean the whole district.
+                        checkedListBox_Wymc.SetItemChecked(checkedListBox_Wymc.SelectedIndex, false);
+                        BuildSelectedWymcCommString();
+                        return;
+                    }
+
                     //如果全选,方便后面的采集工作
                     if (strArray != null && strArray.Length == selectedList.Count)
                     {
                         // When every sub-area of the district is ticked, the list is cleared,
                         // because an empty list means the whole district. For example, 5 of 5
-                        // ticked is stored as []. Unticking the last one also leaves [], which
-                        // again means the whole district.
+                        // ticked is stored as [].
                         selectedList.Clear();
                     }
 

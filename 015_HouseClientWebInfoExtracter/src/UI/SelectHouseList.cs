@@ -6,15 +6,11 @@ using System.Windows.Forms;
 using System.Security.Cryptography;
 
 using Gipmis.Client.Controls;
-using Openlab.Common;
 using HouseCommon;
 using HouseClient;
 
-using HouseCommon.Model;
 using System.Web.Security;
-using HouseClient.HouseListForm;
-using Openlab.Common.Tool;
-using Openlab.Common.Logging;
+using static HouseClient.WebInfoExtracter.UI.Collection.HouseListPageForm;
 
 namespace HouseClient.WebInfoExtracter.UI
 {
@@ -351,6 +347,7 @@ namespace HouseClient.WebInfoExtracter.UI
                             HouseViewForm.GetHouseInfoFromBrowserHandler(viewForm);
                             Close();
                         };
+                        viewForm.Nav();
                     }
                 }
             }

@@ -1,4 +1,3 @@
-using HouseCommon.Resource.Website;
 
 namespace HouseClient.WebInfoExtracter.UI
 {

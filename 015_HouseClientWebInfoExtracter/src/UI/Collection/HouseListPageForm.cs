@@ -9,22 +9,14 @@ using System.Drawing;
 
 using SHDocVw;
 using HouseCommon;
-using HouseCommon.Helper;
-using HouseCommon.SVController;
 using HouseClient;
-using HouseClient.Common;
 
-using HousePostCommon.Object;
-using HouseCommon.SVController.Post;
-using HouseClient.Common.Post;
-using HouseClient.Common.BasicSite;
-using HouseClient.Common.Helper;
 
 namespace HouseClient.WebInfoExtracter.UI.Collection {
     /// <summary>
     /// 原始窗口
     /// </summary>
-    public class HouseListPageForm : Form {
+    public partial class HouseListPageForm : Form {
         #region 变量属性
 
         public Control InvokeControl;
@@ -191,7 +183,7 @@ namespace HouseClient.WebInfoExtracter.UI.Collection {
                             return;
                         }
                     }
-                });
+                }, null);
             }
         }
 
@@ -401,7 +393,7 @@ namespace HouseClient.WebInfoExtracter.UI.Collection {
 
         #region 安居客
 
-        private class Solvinor {
+        public class Solvinor {
             /// <summary>
             /// 把地图链接改为房源明细链接
             /// </summary>

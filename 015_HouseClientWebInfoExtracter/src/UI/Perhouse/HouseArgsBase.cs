@@ -50,12 +50,13 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
                         item.StartValue = b;
                         item.EndValue = e;
 
-                        // Only a positive bound makes the custom item active; negative bounds are
-                        // stored as 0 here, so "-5_100" becomes 0 to 100.
+                        // Only a positive bound makes the custom item active. A negative start is
+                        // stored as 0 and an end of 0 or less as open (-1), so "-5_100" becomes 0 to
+                        // 100 and "80_" becomes 80 and up.
                         if (b > 0 || e > 0)
                         {
                             item.StartValue = b < 0 ? 0 : b;
-                            item.EndValue = e < 0 ? 0 : e;
+                            item.EndValue = e <= 0 ? -1 : e;
                             _index = item.Index;
                         }
                     }

@@ -16,10 +16,10 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
         public HouseOfAreaArgs()
         {
             HtmlControlType = HtmlControlTypeEnum.A;
-            base.SupportedSpiderType.Add(SpiderType.NewHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.SecondhandHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.RentHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.SecondhandCommerceHouseInfo);
+            base.SupportedSpiderType.Add(SpiderType.TaoFangRent);
+            base.SupportedSpiderType.Add(SpiderType.TaoFangSell);
+            base.SupportedSpiderType.Add(SpiderType.FangGouRent);
+            base.SupportedSpiderType.Add(SpiderType.FangGouSell);
             // Index 0 has no bounds and means any area.
             _selectItemList.Add(new SelectItem()
             {
@@ -111,7 +111,8 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
             // IndexValue holds either an option number or "start_end" from the custom inputs.
             base.ExtractIndexValue(source, items, index);
             var arr = IndexValue.Split('_');
-            // Halves that cannot be parsed become 0, so "80_" gives 80 to 0.
+            // Halves that cannot be parsed become 0; SetCustomValue reads an end of 0 as open, so
+            // "80_" gives 80 and up.
             if (arr.Length == 2)
             {
                 int s = 0, e = 0;
@@ -169,7 +170,7 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
             sb.Append("        <input class=\"js-end\" id=\"txt_area_my_e\" value=\"" + (CustomSelectedItem.EndValue < 0 ? "" : CustomSelectedItem.EndValue.ToString()) + "\" type=\"text\" size=\"4\" maxlength=\"8\" style=\"margin-top: 2px;\">");
             sb.Append("    </label>");
             sb.Append("    <label class=\"input-unit\">");
-            sb.Append("        万");
+            sb.Append("        平米");
             sb.Append("    </label>");
             // {b}_{e} is replaced by the page with the typed values and returns as the custom
             // IndexValue.

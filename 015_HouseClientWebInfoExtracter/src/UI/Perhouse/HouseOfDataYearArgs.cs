@@ -83,10 +83,10 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
         public HouseOfDataYearArgs()
         {
             HtmlControlType = HtmlControlTypeEnum.Select;
-            base.SupportedSpiderType.Add(SpiderType.NewHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.SecondhandHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.RentHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.SecondhandCommerceHouseInfo);
+            base.SupportedSpiderType.Add(SpiderType.TaoFangRent);
+            base.SupportedSpiderType.Add(SpiderType.TaoFangSell);
+            base.SupportedSpiderType.Add(SpiderType.FangGouRent);
+            base.SupportedSpiderType.Add(SpiderType.FangGouSell);
         }
 
         private List<OtherArgsItem> _houseOfDataYearArgsargs = null;
@@ -101,9 +101,8 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
             foreach (var item in _houseOfDataYearArgsargs)
             {
                 year = 0;
-                // Values beginning with "s=" as produced by GetArgs do not parse as numbers, so
-                // they take the server's current year.
-                if (int.TryParse(item.Value, out year))
+                // The year is the option's text; its value is the "s=" search that GetArgs keeps.
+                if (int.TryParse(item.Text, out year))
                 {
                     _selectItemList.Add(new SelectItem()
                     {

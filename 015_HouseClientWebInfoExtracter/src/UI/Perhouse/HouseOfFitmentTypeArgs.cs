@@ -16,8 +16,8 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
         public HouseOfFitmentTypeArgs()
         {
             HtmlControlType = HtmlControlTypeEnum.Select;
-            base.SupportedSpiderType.Add(SpiderType.NewHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.SecondhandHouseInfo);
+            base.SupportedSpiderType.Add(SpiderType.TaoFangRent);
+            base.SupportedSpiderType.Add(SpiderType.TaoFangSell);
             // Index 0 is the placeholder and leaves fit-out unfiltered.
             _selectItemList.Add(new SelectItem()
             {

@@ -15,10 +15,10 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
         public HouseOfFloorArgs()
         {
             HtmlControlType = HtmlControlTypeEnum.Select;
-            base.SupportedSpiderType.Add(SpiderType.NewHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.SecondhandHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.RentHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.SecondhandCommerceHouseInfo);
+            base.SupportedSpiderType.Add(SpiderType.TaoFangRent);
+            base.SupportedSpiderType.Add(SpiderType.TaoFangSell);
+            base.SupportedSpiderType.Add(SpiderType.FangGouRent);
+            base.SupportedSpiderType.Add(SpiderType.FangGouSell);
             // Index 0 is the placeholder with no bounds.
             _selectItemList.Add(new SelectItem()
             {

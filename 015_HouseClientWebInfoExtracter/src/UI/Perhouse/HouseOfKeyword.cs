@@ -1,4 +1,3 @@
-using HouseClient.WebInfoExtracter.Utils;
 using System;
 using System.Linq;
 using System.Net;
@@ -17,10 +16,10 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
             // Null because this filter renders neither links nor a select list; OutputHtml writes
             // the input box itself.
             this.HtmlControlType = HtmlControlTypeEnum.Null;
-            this.SupportedSpiderType.Add(SpiderType.Rent);
-            this.SupportedSpiderType.Add(SpiderType.Sell);
-            this.SupportedSpiderType.Add(SpiderType.ToHire);
-            this.SupportedSpiderType.Add(SpiderType.ToBuy);
+            this.SupportedSpiderType.Add(SpiderType.TaoFangRent);
+            this.SupportedSpiderType.Add(SpiderType.TaoFangSell);
+            this.SupportedSpiderType.Add(SpiderType.FangGouRent);
+            this.SupportedSpiderType.Add(SpiderType.FangGouSell);
         }
 
         public override void ExtractIndexValue(string source, string[] items, int index)

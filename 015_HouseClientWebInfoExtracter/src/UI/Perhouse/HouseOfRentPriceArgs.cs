@@ -16,8 +16,8 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
         public HouseOfRentPriceArgs()
         {
             HtmlControlType = HtmlControlTypeEnum.A;
-            base.SupportedSpiderType.Add(SpiderType.NewHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.RentHouseInfo);
+            base.SupportedSpiderType.Add(SpiderType.TaoFangRent);
+            base.SupportedSpiderType.Add(SpiderType.FangGouRent);
             // Index 0 has no bounds set, so it means no restriction.
             _selectItemList.Add(new SelectItem()
             {
@@ -162,7 +162,7 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
             sb.Append("        <input class=\"js-end\" id=\"txt_rent_price_my_e\" value=\"" + (CustomSelectedItem.EndValue < 0 ? "" : CustomSelectedItem.EndValue.ToString()) + "\" type=\"text\" size=\"4\" maxlength=\"8\" style=\"margin-top: 2px;\">");
             sb.Append("    </label>");
             sb.Append("    <label class=\"input-unit\">");
-            sb.Append("        万");
+            sb.Append("        元");
             sb.Append("    </label>");
             // The page fills {b} and {e} from the two boxes before navigating, which gives the
             // "b_e" form parsed in ExtractIndexValue.

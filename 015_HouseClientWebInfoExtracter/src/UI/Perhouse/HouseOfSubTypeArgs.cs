@@ -16,10 +16,10 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
         public HouseOfSubTypeArgs()
         {
             HtmlControlType = HtmlControlTypeEnum.Select;
-            base.SupportedSpiderType.Add(SpiderType.NewHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.SecondhandHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.RentHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.SecondhandCommerceHouseInfo);
+            base.SupportedSpiderType.Add(SpiderType.TaoFangRent);
+            base.SupportedSpiderType.Add(SpiderType.TaoFangSell);
+            base.SupportedSpiderType.Add(SpiderType.FangGouRent);
+            base.SupportedSpiderType.Add(SpiderType.FangGouSell);
             _selectItemList.Add(new SelectItem()
             {
                 Index = 0,

@@ -20,10 +20,10 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
         public HouseOfWebsiteArgs(HouseCommon.CityItem city)
         {
             HtmlControlType = HtmlControlTypeEnum.Select;
-            base.SupportedSpiderType.Add(SpiderType.NewHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.SecondhandHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.RentHouseInfo);
-            base.SupportedSpiderType.Add(SpiderType.SecondhandCommerceHouseInfo);
+            base.SupportedSpiderType.Add(SpiderType.TaoFangRent);
+            base.SupportedSpiderType.Add(SpiderType.TaoFangSell);
+            base.SupportedSpiderType.Add(SpiderType.FangGouRent);
+            base.SupportedSpiderType.Add(SpiderType.FangGouSell);
             _city = city;
             // A city with no website entry leaves only the placeholder option.
             _cityWebsite = CityWebsite.GetCityWebsite(_city.Text);

@@ -133,9 +133,9 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
         public override void ExtractIndexValue(string source, string[] items, int index)
         {
             base.ExtractIndexValue(source, items, index);
-            // The value has the form "area" or "area_subarea", for example "3_2".
-            // RemoveEmptyEntries makes "_2" read as area "2".
-            string[] values = this.IndexValue.Split(new char[] { '_' }, StringSplitOptions.RemoveEmptyEntries);
+            // The value has the form "area" or "area_subarea", for example "3_2". "_2" has no
+            // area, so it reads as area 0.
+            string[] values = this.IndexValue.Split('_');
             int s = 0;
             if (values.Length > 0)
             {

@@ -80,8 +80,8 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
                 strPage += ((this.PageIndex != i) ? "&nbsp;&nbsp;<a name=\"Pager\" href=\"#top\" pageindex=\"" + i + "\" ><span>" + i + "</span></a>" : "&nbsp;&nbsp;<a class=\"c linkOn\"><span>" + i + "</span></a>");
             }
 
-            // Next and last links are hidden only when PageIndex equals TotalPage.
-            strPage += ((this.PageIndex == pageTotal) ? "" : "&nbsp;&nbsp;<a name=\"Pager\" href=\"#top\" pageindex=\"" + (pageNext) + "\" ><span>下一页</span></a>" + "&nbsp;&nbsp;<a name=\"Pager\" href=\"#top\" pageindex=\"" + (pageTotal) + "\" ><span>末页</span></a>");
+            // Next and last links are hidden on the last page, and when there are no pages.
+            strPage += ((this.PageIndex >= pageTotal) ? "" : "&nbsp;&nbsp;<a name=\"Pager\" href=\"#top\" pageindex=\"" + (pageNext) + "\" ><span>下一页</span></a>" + "&nbsp;&nbsp;<a name=\"Pager\" href=\"#top\" pageindex=\"" + (pageTotal) + "\" ><span>末页</span></a>");
 
             return strPage;
         }

@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Text;
+using System.Web;
+using System.Windows.Forms;
+using HouseClient.WebInfoExtracter.UI.Perhouse;
+using HouseCommon;
+
+namespace HouseClient.WebInfoExtracter.UI
+{
+    /// <summary>
+    /// 个人房源（客户端版）：本地库里采集到的个人房源，上面是条件栏（Perhouse 的查询条件），下面分页列出；
+    /// “设置”打开个人房源设置，“导出”把房源导出为一个网页。主窗体把 MainPanel 放进一个标签页。
+    /// </summary>
+    public class PersonalHouseListForm : Form
+    {
+        public Panel MainPanel;
+        private Panel _toolPanel;
+        private Button _btnRefresh;
+        private Button _btnExport;
+        private Button _btnConfig;
+        private Label _lblInfo;
+        private WebBrowser _browser;
+
+        private readonly PerhouseSearchArgs _args;
+        private int _lastNewHouseCount;
+
+        public PersonalHouseListForm()
+        {
+            InitializeComponent();
+            _args = PerhouseSearchArgs.Create(GetCity(), new PerRegion());
+            _args.PagerArgs.ReSet();
+            _lastNewHouseCount = SpiderManager.Instance.NewHouseCount;
+            ShowData();
+        }
+
+        private void InitializeComponent()
+        {
+            MainPanel = new Panel { Dock = DockStyle.Fill, Name = "MainPanel" };
+            _toolPanel = new Panel { Dock = DockStyle.Top, Height = 30 };
+            _btnRefresh = new Button { Text = "刷新", Left = 5, Top = 3, Width = 60 };
+            _btnExport = new Button { Text = "导出", Left = 70, Top = 3, Width = 60 };
+            _btnConfig = new Button { Text = "设置", Left = 135, Top = 3, Width = 60 };
+            _lblInfo = new Label { Left = 205, Top = 8, AutoSize = true };
+            _browser = new WebBrowser { Dock = DockStyle.Fill, ScriptErrorsSuppressed = true };
+            _btnRefresh.Click += (s, e) => ShowData();
+            _btnExport.Click += BtnExport_Click;
+            _btnConfig.Click += SpiderConfig_Click;
+            _browser.DocumentCompleted += Browser_DocumentCompleted;
+            _toolPanel.Controls.AddRange(new Control[] { _btnRefresh, _btnExport, _btnConfig, _lblInfo });
+            MainPanel.Controls.Add(_browser);
+            MainPanel.Controls.Add(_toolPanel);
+            Controls.Add(MainPanel);
+            ClientSize = new Size(800, 560);
+            Text = "个人房源";
+        }
+
+        /// <summary>当前用户的城市（City.txt 中没有时只有名称）</summary>
+        private static CityItem GetCity()
+        {
+            return CityManager.GetCity(PerHouseGlobal.City) ?? new CityItem { Text = PerHouseGlobal.City, ChildList = new List<CityItem>() };
+        }
+
+        /// <summary>
+        /// 上次问过以来新采集到的房源条数（主窗体定时问，有新房源时提醒）；有新的时刷新列表。
+        /// </summary>
+        public int GetNewHouseCount()
+        {
+            int now = SpiderManager.Instance.NewHouseCount;
+            int count = now - _lastNewHouseCount;
+            _lastNewHouseCount = now;
+            if (count > 0 && IsHandleCreated)
+            {
+                BeginInvoke(new Action(ShowData));
+            }
+            return count;
+        }
+
+        /// <summary>“设置”：打开个人房源设置，关闭后重新列出</summary>
+        public void SpiderConfig_Click(object sender, EventArgs e)
+        {
+            using (PersonalHouseRemindCfgForm form = new PersonalHouseRemindCfgForm())
+            {
+                form.Icon = Icon;
+                form.ShowDialog();
+            }
+            ShowData();
+        }
+
+        /// <summary>条件栏所选信息类型在本地库中的类型</summary>
+        public static SpiderType ToLocalSpiderType(SpiderType type)
+        {
+            switch (type)
+            {
+                case SpiderType.TaoFangSell: return SpiderType.Sell;
+                case SpiderType.FangGouRent: return SpiderType.ToHire;
+                case SpiderType.FangGouSell: return SpiderType.ToBuy;
+                default: return SpiderType.Rent;
+            }
+        }
+
+        /// <summary>按条件栏的类型、关键字、来源网站和页码查询本地库</summary>
+        private List<RemindHouseInfo> Query(int pageIndex)
+        {
+            HouseList.SearchArgs args = new HouseList.SearchArgs();
+            args.SpiderTypeArgs.SpiderType = ToLocalSpiderType(_args.SpiderTypeArgs.SpiderType);
+            _args.HouseOfKeyword.OutputValue(out args.HouseArgs.Keyword);
+            _args.HouseOfWebsiteArgs.OutputValue(out args.HouseArgs.Website);
+            args.PagerArgs.PageIndex = pageIndex;
+            args.PagerArgs.PageSize = _args.PagerArgs.PageSize;
+            return DataAccess.GetHouseInfoList(args);
+        }
+
+        /// <summary>重新列出（条件栏、当前页的房源、分页）</summary>
+        public void ShowData()
+        {
+            try
+            {
+                int pageIndex = Math.Max(1, _args.PagerArgs.PageIndex);
+                List<RemindHouseInfo> list = Query(pageIndex);
+                bool hasNext = list.Count == _args.PagerArgs.PageSize && Query(pageIndex + 1).Count > 0;
+                _args.PagerArgs.PageIndex = pageIndex;
+                _args.PagerArgs.TotalPage = list.Count == 0 && pageIndex == 1 ? 0 : (hasNext ? pageIndex + 1 : pageIndex);
+                _browser.DocumentText = BuildHtml(list);
+                _lblInfo.Text = string.Format("第 {0} 页，{1} 条", pageIndex, list.Count);
+            }
+            catch (Exception ex)
+            {
+                RemindLogManager.Error("PersonalHouseListForm.ShowData", ex);
+                _lblInfo.Text = "读取个人房源失败：" + ex.Message;
+            }
+        }
+
+        private string BuildHtml(List<RemindHouseInfo> list)
+        {
+            string keyword;
+            _args.HouseOfKeyword.OutputValue(out keyword);
+            StringBuilder html = new StringBuilder();
+            html.Append("<html><head><meta http-equiv=\"Content-Type\" content=\"text/html; charset=utf-8\" />");
+            html.Append("<style>body{font-size:12px} a{color:#0066cc} a.cur{color:red;font-weight:bold} dl{margin:4px 0} dt{float:left;width:50px} table{width:100%;font-size:12px;border-bottom:1px solid #ddd}</style>");
+            html.Append("</head><body><a name=\"top\"></a>");
+            html.Append(_args.OutputHtml());
+            foreach (RemindHouseInfo info in list)
+            {
+                info.CreateKeywordEx(keyword);
+                html.Append("<table><tr>");
+                html.AppendFormat("<td style=\"width:40%\"><a name=\"HouseTitle\" style=\"cursor:pointer\" url=\"{0}\">{1}</a></td>",
+                    HttpUtility.HtmlAttributeEncode(info.PageURL), info.KeywordEx.TitleHTML);
+                html.AppendFormat("<td style=\"width:20%\">{0}</td><td style=\"width:25%\">{1}</td><td>{2}</td>",
+                    info.KeywordEx.HouseInfoHTML, info.KeywordEx.AddressHTML, HttpUtility.HtmlEncode(info.PublishTime.ToString("yyyy-MM-dd HH:mm")));
+                html.AppendFormat("<td><font color=\"Gray\">{0}</font></td></tr>", HttpUtility.HtmlEncode(info.SpiderWebsite == null ? string.Empty : info.SpiderWebsite.WebsiteName));
+                html.AppendFormat("<tr><td colspan=\"5\">联系人: {0} 电话: {1}</td></tr></table>",
+                    HttpUtility.HtmlEncode(info.Contacter), HttpUtility.HtmlEncode(info.ContacterTelNO));
+            }
+            html.Append("<div>" + _args.PagerArgs.ToHtml() + "</div>");
+            html.Append("</body></html>");
+            return html.ToString();
+        }
+
+        private void Browser_DocumentCompleted(object sender, WebBrowserDocumentCompletedEventArgs e)
+        {
+            if (_browser.Document == null)
+            {
+                return;
+            }
+            foreach (HtmlElement a in _browser.Document.GetElementsByTagName("a"))
+            {
+                a.Click += Link_Click;
+            }
+            foreach (HtmlElement select in _browser.Document.GetElementsByTagName("select"))
+            {
+                HtmlElement current = select;
+                current.AttachEventHandler("onchange", (s, args) => Search(current.GetAttribute("value")));
+            }
+        }
+
+        private void Link_Click(object sender, HtmlElementEventArgs e)
+        {
+            HtmlElement a = (HtmlElement)sender;
+            string pvalue = a.GetAttribute("pvalue");
+            string pageIndex = a.GetAttribute("pageindex");
+            string urlFormat = a.GetAttribute("searchargsurlformat");
+            if (a.Name == "HouseTitle")
+            {
+                HouseViewForm.Show((WebSiteUrl)null, a.GetAttribute("url"), string.Empty, a.InnerText, 0, null);
+            }
+            else if (!string.IsNullOrEmpty(pvalue))
+            {
+                Search(pvalue);
+            }
+            else if (!string.IsNullOrEmpty(pageIndex))
+            {
+                int.TryParse(pageIndex, out _args.PagerArgs.PageIndex);
+                ShowData();
+            }
+            else if (!string.IsNullOrEmpty(urlFormat))
+            {
+                HtmlElement box = _browser.Document.GetElementById("txt_keyword");
+                string keyword = box == null ? string.Empty : box.GetAttribute("value");
+                Search(urlFormat.Replace("{keyword}", HttpUtility.UrlEncode(keyword)));
+            }
+        }
+
+        /// <summary>按条件（s=…&amp;r=… 形式）重新查询，从第一页起</summary>
+        private void Search(string pvalue)
+        {
+            _args.ReSet(pvalue ?? string.Empty);
+            _args.PagerArgs.ReSet();
+            ShowData();
+        }
+
+        private void BtnExport_Click(object sender, EventArgs e)
+        {
+            using (SaveFileDialog dialog = new SaveFileDialog { Filter = "网页 (*.html)|*.html", FileName = "个人房源.html" })
+            {
+                if (dialog.ShowDialog() != DialogResult.OK)
+                {
+                    return;
+                }
+                ExportThread.FileSavePath = dialog.FileName;
+            }
+            ExportThread.WithinTime = ExtracterConfig.WithinTime;
+            ExportThread.ExportSpiderTypeList = new List<SpiderType> { SpiderType.Rent, SpiderType.Sell, SpiderType.ToHire, SpiderType.ToBuy };
+            ExportThread.LoadDataOverHandler = dic => SetInfo("正在导出……");
+            ExportThread.ExportItemOverHandler = (type, all, over) => SetInfo(string.Format("正在导出{0}：{1}/{2}", ExportThread.GetSheetNameBySpiderType(type), over, all));
+            ExportThread.ExportOverHandler = ok => SetInfo(ok ? "导出完成：" + ExportThread.FileSavePath : "导出失败");
+            _btnExport.Enabled = false;
+            ExportThread.Start();
+        }
+
+        private void SetInfo(string text)
+        {
+            if (IsDisposed)
+            {
+                return;
+            }
+            BeginInvoke(new Action(() =>
+            {
+                _lblInfo.Text = text;
+                _btnExport.Enabled = !text.StartsWith("正在");
+            }));
+        }
+    }
+}
