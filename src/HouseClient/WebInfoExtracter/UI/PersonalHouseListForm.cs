@@ -30,6 +30,7 @@ namespace HouseClient.WebInfoExtracter.UI
         {
             InitializeComponent();
             _args = PerhouseSearchArgs.Create(GetCity(), new PerRegion());
+            LoadAreas(string.Empty);
             _args.PagerArgs.ReSet();
             _lastNewHouseCount = SpiderManager.Instance.NewHouseCount;
             ShowData();
@@ -60,6 +61,26 @@ namespace HouseClient.WebInfoExtracter.UI
         private static CityItem GetCity()
         {
             return CityManager.GetCity(PerHouseGlobal.City) ?? new CityItem { Text = PerHouseGlobal.City, ChildList = new List<CityItem>() };
+        }
+
+        /// <summary>
+        /// 按条件设置区域条件的选项：当前城市的区域，选了区域时再加它的地段（第一项为不限）
+        /// </summary>
+        private void LoadAreas(string pvalue)
+        {
+            List<string> areas = new List<string> { "不限" };
+            areas.AddRange(CityManager.Instance.GetAreaList());
+            _args.HouseOfWymcArgs.SetData(areas, new List<string>());
+            _args.ReSet(pvalue);
+            string area;
+            _args.HouseOfWymcArgs.OutputValue(out area);
+            if (!string.IsNullOrEmpty(area))
+            {
+                List<string> comms = new List<string> { "不限" };
+                comms.AddRange(CityManager.Instance.GetCommonList(area));
+                _args.HouseOfWymcArgs.SetData(null, comms);
+                _args.ReSet(pvalue);
+            }
         }
 
         /// <summary>
@@ -100,16 +121,39 @@ namespace HouseClient.WebInfoExtracter.UI
             }
         }
 
-        /// <summary>按条件栏的类型、关键字、来源网站和页码查询本地库</summary>
-        private List<RemindHouseInfo> Query(int pageIndex)
+        /// <summary>
+        /// 按条件栏查询本地库：类型、关键字、来源网站由 DataAccess 查，售价、租价、面积、区域（有关键字时不用）按各条件所选的范围筛选；
+        /// 与导出一样一次取出全部再分页。
+        /// </summary>
+        private List<RemindHouseInfo> Query()
         {
             HouseList.SearchArgs args = new HouseList.SearchArgs();
-            args.SpiderTypeArgs.SpiderType = ToLocalSpiderType(_args.SpiderTypeArgs.SpiderType);
+            SpiderType type = _args.SpiderTypeArgs.SpiderType;
+            args.SpiderTypeArgs.SpiderType = ToLocalSpiderType(type);
             _args.HouseOfKeyword.OutputValue(out args.HouseArgs.Keyword);
             _args.HouseOfWebsiteArgs.OutputValue(out args.HouseArgs.Website);
-            args.PagerArgs.PageIndex = pageIndex;
-            args.PagerArgs.PageSize = _args.PagerArgs.PageSize;
-            return DataAccess.GetHouseInfoList(args);
+            args.PagerArgs.PageSize = 99999;
+            string area = string.Empty;
+            if (string.IsNullOrEmpty(args.HouseArgs.Keyword) && _args.HouseOfWymcArgs.SupportedSpiderType.Contains(type))
+            {
+                _args.HouseOfWymcArgs.OutputValue(out area);
+            }
+            return DataAccess.GetHouseInfoList(args).FindAll(info =>
+                InRange(_args.HouseOfSellPriceArgs, type, info.Price)
+                && InRange(_args.HouseOfRentPriceArgs, type, info.Price)
+                && InRange(_args.HouseOfAreaArgs, type, info.BuildArea)
+                && (area.Length == 0 || (info.Address + " " + info.Wymc + " " + info.CommName).Contains(area)));
+        }
+
+        /// <summary>值在条件所选的范围内（-1 为不限）；条件不用于该类型时为 true</summary>
+        private static bool InRange(HouseArgsBase filter, SpiderType type, float value)
+        {
+            if (!filter.SupportedSpiderType.Contains(type))
+            {
+                return true;
+            }
+            SelectItem item = filter.SelectedItem;
+            return (item.StartValue < 0 || value >= item.StartValue) && (item.EndValue < 0 || value <= item.EndValue);
         }
 
         /// <summary>重新列出（条件栏、当前页的房源、分页）</summary>
@@ -117,13 +161,13 @@ namespace HouseClient.WebInfoExtracter.UI
         {
             try
             {
-                int pageIndex = Math.Max(1, _args.PagerArgs.PageIndex);
-                List<RemindHouseInfo> list = Query(pageIndex);
-                bool hasNext = list.Count == _args.PagerArgs.PageSize && Query(pageIndex + 1).Count > 0;
-                _args.PagerArgs.PageIndex = pageIndex;
-                _args.PagerArgs.TotalPage = list.Count == 0 && pageIndex == 1 ? 0 : (hasNext ? pageIndex + 1 : pageIndex);
+                List<RemindHouseInfo> all = Query();
+                int size = _args.PagerArgs.PageSize;
+                _args.PagerArgs.TotalPage = (all.Count + size - 1) / size;
+                _args.PagerArgs.PageIndex = Math.Max(1, Math.Min(_args.PagerArgs.PageIndex, _args.PagerArgs.TotalPage));
+                List<RemindHouseInfo> list = all.GetRange(Math.Min(all.Count, _args.PagerArgs.Offset), Math.Max(0, Math.Min(size, all.Count - _args.PagerArgs.Offset)));
                 _browser.DocumentText = BuildHtml(list);
-                _lblInfo.Text = string.Format("第 {0} 页，{1} 条", pageIndex, list.Count);
+                _lblInfo.Text = string.Format("共 {0} 条", all.Count);
             }
             catch (Exception ex)
             {
@@ -205,7 +249,7 @@ namespace HouseClient.WebInfoExtracter.UI
         /// <summary>按条件（s=…&amp;r=… 形式）重新查询，从第一页起</summary>
         private void Search(string pvalue)
         {
-            _args.ReSet(pvalue ?? string.Empty);
+            LoadAreas(pvalue ?? string.Empty);
             _args.PagerArgs.ReSet();
             ShowData();
         }
