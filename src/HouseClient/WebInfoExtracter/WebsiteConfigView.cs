@@ -5,8 +5,9 @@ using HouseClient.Common.WebConfig;
 namespace HouseClient.WebInfoExtracter
 {
     /// <summary>
-    /// 个人房源设置里的一张网站表：每行一个网站，列为 网站、出租、出售、求租、求购、全选、站点标识。
-    /// 个人房源采集（SpiderManager）按网站采集住宅，住宅表列出当前城市能采集的网站，其他类型的表为空。
+    /// 个人房源设置里一种房源（住宅、商铺、写字楼）的网站表：每行一个当前城市能采集的网站，
+    /// 列为 网站、出租、出售、求租、求购、全选、站点标识。勾选的网站记为“站点标识”（住宅）或“站点标识|子类型”
+    /// （SpiderManager.TryParseSite 读）。
     /// </summary>
     public class WebsiteConfigView
     {
@@ -16,6 +17,7 @@ namespace HouseClient.WebInfoExtracter
         private const int ColKey = 6;
 
         private DataGridView _dgv;
+        private HouseDataSubType _subType;
 
         /// <summary>勾选了网站时</summary>
         public event SelectedWebSiteHandler SelectedWebSiteHandler;
@@ -23,18 +25,37 @@ namespace HouseClient.WebInfoExtracter
         public void Init(HouseDataSubType subType, DataGridView dgv)
         {
             _dgv = dgv;
+            _subType = subType;
             _dgv.Rows.Clear();
             _dgv.Columns[ColKey].Visible = false;
-            if (subType == HouseDataSubType.House)
+            List<string> selected = new List<string>();
+            foreach (string entry in ExtracterConfig.UserRemindSites)
             {
-                List<string> selected = ExtracterConfig.UserRemindSites;
-                foreach (A.Website site in WebsiteConfig.GetCityWebsiteList(PerHouseGlobal.City))
+                SpiderWebsite site;
+                HouseDataSubType type;
+                if (SpiderManager.TryParseSite(entry, out site, out type) && type == subType)
                 {
-                    bool on = selected.Contains(site.WebsiteKey);
-                    _dgv.Rows.Add(site.WebsiteName, on, on, on, on, on, site.WebsiteKey);
+                    selected.Add(site.Key);
                 }
             }
+            foreach (A.Website site in WebsiteConfig.GetCityWebsiteList(PerHouseGlobal.City))
+            {
+                bool on = selected.Contains(site.WebsiteKey);
+                _dgv.Rows.Add(site.WebsiteName, on, on, on, on, on, site.WebsiteKey);
+            }
             _dgv.CellContentClick += Dgv_CellContentClick;
+        }
+
+        /// <summary>设置中记下的一个网站：住宅为站点标识，其他为“站点标识|子类型”</summary>
+        private string Entry(string key)
+        {
+            switch (_subType)
+            {
+                case HouseDataSubType.House: return key;
+                case HouseDataSubType.Shop: return key + "|商铺";
+                case HouseDataSubType.Office: return key + "|写字楼";
+                default: return key + "|" + (int)_subType;
+            }
         }
 
         private void Dgv_CellContentClick(object sender, DataGridViewCellEventArgs e)
@@ -73,7 +94,7 @@ namespace HouseClient.WebInfoExtracter
             return row.Cells[column].Value is bool && (bool)row.Cells[column].Value;
         }
 
-        /// <summary>勾选了（任一种信息的）网站的站点标识</summary>
+        /// <summary>勾选了（任一种信息的）网站</summary>
         public List<string> GetResult()
         {
             List<string> result = new List<string>();
@@ -87,7 +108,7 @@ namespace HouseClient.WebInfoExtracter
                 {
                     if (IsChecked(row, i))
                     {
-                        result.Add((string)row.Cells[ColKey].Value);
+                        result.Add(Entry((string)row.Cells[ColKey].Value));
                         break;
                     }
                 }
