@@ -1613,11 +1613,9 @@ namespace HousePostBaseManager
                 case "srtong":
                     houseData = new WebInfoExtracter.Website.SrtongSpiderForBrowser();
                     break;
-#if ABSENT_SITES
                 case "sinalejufree":
                     houseData = new WebInfoExtracter.Website.SinalejufreeSpiderForBrowser();
                     break;
-#endif
                 case "yes888":
                     houseData = new WebInfoExtracter.Website.Yes888SpiderForBrowser();
                     break;

@@ -757,6 +757,12 @@ namespace HouseClient
                 GetSellData(browser);
         }
 
+        /// <summary>从浏览器外壳读出：读它里面的 WinForms 浏览器。</summary>
+        public virtual void GetData(HouseDataType type, HouseClient.WebInfoExtracter.IDddWebBrowser browser)
+        {
+            GetData(type, browser.Kernel as WebBrowser);
+        }
+
         /// <summary>截取页面图片（如电话图）时的位置；默认不改。</summary>
         public virtual void GetCapturePostion(Image portrait, ref int x, ref int y)
         {
