@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Openlab.Utils.Html;
 using HouseClient;
-using Openlab.Common;
 using HouseClient.WebInfoExtracter.Website;
 using Openlab.Utils;
 
@@ -60,9 +59,7 @@ namespace HouseClient.WebInfoExtracter
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
-                    // string.Format has no placeholder, so the type value is not included in the
-                    // message.
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

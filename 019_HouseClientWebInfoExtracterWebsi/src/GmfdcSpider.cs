@@ -6,7 +6,6 @@ using Openlab.Utils;
 using Openlab.Utils.Html;
 
 using HouseClient;
-using HouseClient.Properties;
 
 namespace HouseClient.WebInfoExtracter.Website
 {
@@ -48,7 +47,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell: // 出售
                     return GetSellResults(listpager);
                 default:
-                    throw new ArgumentException(String.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(String.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

@@ -13,7 +13,7 @@ namespace HouseClient.Tests.Web
     /// site's form, keep the session cookie, follow the redirect, fill the listing form and upload a photo.
     /// HttpClient.ProxyAddress is process-wide: tests that set it share this collection so they do not run at once.
     /// </summary>
-    [Collection("WebProxy")]
+    [Collection("HouseGlobal")] // with the crawl tests, which set the proxy and the signed-in user
     public class WebClientTests : IDisposable
     {
         private const string Site = "http://www.test-site.com";
