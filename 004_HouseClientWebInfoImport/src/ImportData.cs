@@ -24,7 +24,7 @@ namespace HouseClient.WebInfoImport
                 {
                     // Returns null before the first TryImportNext (index -1) and when the index is
                     // past the list.
-                    if (SelectList.Count > currImportIndex)
+                    if (currImportIndex >= 0 && SelectList.Count > currImportIndex)
                     {
                         return SelectList[currImportIndex];
                     }

@@ -1,12 +1,9 @@
 using HouseClient.WebInfoExtracter;
-using HousePost;
-using Openlab.Common;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using System.Threading;
-using Openlab.Client.Controls;
 
 namespace HouseClient.WebInfoImport
 {
@@ -47,6 +44,16 @@ namespace HouseClient.WebInfoImport
             get
             {
                 return _housePost;
+            }
+        }
+        /// <summary>
+        /// 登录后的会话（HousePost 的 PostHelper，带着登录的 cookie），各网站用它下载列表页。
+        /// </summary>
+        protected HousePostData PostHelper
+        {
+            get
+            {
+                return _housePost.PostHelper;
             }
         }
         public ImportData ImportData;
@@ -225,6 +232,15 @@ namespace HouseClient.WebInfoImport
         #endregion
 
         protected abstract HouseData GetCurrentHouseData(string url, string html);
+
+        /// <summary>
+        /// 列表中链接文字整理成标题：去掉 HTML 和首尾空白；得到空标题时返回 false。
+        /// </summary>
+        protected bool GetDataTitle(string text, ref string title)
+        {
+            title = FFHelper.ClearHTML(text ?? string.Empty).Trim();
+            return !string.IsNullOrEmpty(title);
+        }
     }
 
 }

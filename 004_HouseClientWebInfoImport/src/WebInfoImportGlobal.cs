@@ -1,5 +1,4 @@
 using HouseClient.WebInfoExtracter;
-using HousePost;
 using System.Collections.Generic;
 using HouseCommon;
 

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using HouseClient.WebInfoImport;
 using HouseClient.WebInfoExtracter.Website;
-using HousePost;
 using Openlab.Utils.Html;
 using HouseClient.WebInfoExtracter;
 

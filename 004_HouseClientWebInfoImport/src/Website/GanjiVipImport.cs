@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Openlab.Common;
 using HouseClient.WebInfoExtracter;
 using System.IO;
 using HouseClient.WebInfoExtracter.Website;
 using System.Net;
 using Openlab.Communication;
 using Openlab.Utils.Html;
-using Openlab.Common.Logical;
 
 namespace HouseClient.WebInfoImport.Website
 {

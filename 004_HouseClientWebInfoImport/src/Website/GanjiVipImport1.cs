@@ -3,7 +3,6 @@ using System.Text;
 using Openlab.Utils.Html;
 using HouseClient.WebInfoExtracter;
 using HouseClient.WebInfoExtracter.Website;
-using HousePost;
 
 namespace HouseClient.WebInfoImport.Website
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using HouseClient.WebInfoImport;
 using HouseClient.WebInfoExtracter.Website;
-using HousePost;
 using Openlab.Utils.Html;
 using HouseClient.WebInfoExtracter;
 
@@ -100,9 +99,9 @@ namespace HouseClient.WebInfoImport.Website
                             }
 
                             HtmlElement typeElement = null;
-                            // The type link is looked up in the whole page, not in the row, so
-                            // every row gets the same type from the first "fc-000" link.
-                            if (!OpenlabHtmlHelper.TryGetHtmlElement(htmlDoc, TryGetHEByTagEnum.CssClass, "a", "fc-000", out typeElement))
+                            // The type link is looked up in the row, so each row gets its own type
+                            // from its "fc-000" link.
+                            if (!OpenlabHtmlHelper.TryGetHtmlElement(element, TryGetHEByTagEnum.CssClass, "a", "fc-000", out typeElement))
                             {
                                 continue;
                             }
@@ -131,8 +130,8 @@ namespace HouseClient.WebInfoImport.Website
 
                             //一个号码最多导入100条原始数据
                             _overDataCount++;
-                            // Returns once the count reaches dataMaxCount - 1; for example with
-                            // 100 the crawl stops after 99 items.
+                            // Returns once the count reaches dataMaxCount; for example with 100
+                            // the crawl stops after 100 items.
                             if (_overDataCount + 1 > dataMaxCount)
                             {
                                 return;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using HouseClient.WebInfoImport;
 using HouseClient.WebInfoExtracter.Website;
-using HousePost;
 using Openlab.Utils.Html;
 using HouseClient.WebInfoExtracter;
 

@@ -1,7 +1,5 @@
 using HouseClient.WebInfoExtracter;
 using HouseClient.WebInfoExtracter.Website;
-using Openlab.Common;
-using Openlab.Common.Logical;
 using Openlab.Utils.Html;
 using System;
 using System.Collections.Generic;

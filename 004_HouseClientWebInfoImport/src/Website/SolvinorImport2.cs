@@ -1,7 +1,5 @@
 using HouseClient.WebInfoExtracter;
 using HouseClient.WebInfoExtracter.Website;
-using Openlab.Common;
-using Openlab.Common.Logical;
 using Openlab.Utils.Html;
 using System;
 using System.Collections.Generic;
@@ -84,11 +82,11 @@ namespace HouseClient.WebInfoImport.Website
                                 continue;
                             }
                             HouseDataSubType subType = HouseDataSubType.House;
+                            HouseDataType rowType = dataType;
                             if (isShopOffice)
                             {
-                                // dataType is a parameter and keeps the last value set here for
-                                // later rows; a row without either tag is kept as House with that
-                                // value.
+                                // Each row starts from the list's type; a row without either tag
+                                // is kept as House with that type.
                                 if (FFHelper.ContainsString(url, "[铺"))
                                 {
                                     subType = HouseDataSubType.Shop;
@@ -96,11 +94,11 @@ namespace HouseClient.WebInfoImport.Website
                                     {
                                         if (FFHelper.ContainsString(url, "[铺售]"))
                                         {
-                                            dataType = HouseDataType.Sell;
+                                            rowType = HouseDataType.Sell;
                                         }
                                         else
                                         {
-                                            dataType = HouseDataType.Rent;
+                                            rowType = HouseDataType.Rent;
                                         }
                                     }
                                     else
@@ -115,11 +113,11 @@ namespace HouseClient.WebInfoImport.Website
                                     {
                                         if (FFHelper.ContainsString(url, "[楼售]"))
                                         {
-                                            dataType = HouseDataType.Sell;
+                                            rowType = HouseDataType.Sell;
                                         }
                                         else
                                         {
-                                            dataType = HouseDataType.Rent;
+                                            rowType = HouseDataType.Rent;
                                         }
                                     }
                                     else
@@ -130,7 +128,7 @@ namespace HouseClient.WebInfoImport.Website
                             }
 
                             ImportDataItem hdvData = new ImportDataItem();
-                            hdvData.ViewData = new ViewData() { Url = href, SimpleInfo = simple, SubType = subType, Type = dataType };
+                            hdvData.ViewData = new ViewData() { Url = href, SimpleInfo = simple, SubType = subType, Type = rowType };
                             ImportData.Add(hdvData);
                             GetNewViewDataHandler(hdvData);
                         }

@@ -1,6 +1,5 @@
 using HouseClient.WebInfoExtracter;
 using HouseClient.WebInfoExtracter.Website;
-using Openlab.Common;
 using Openlab.Utils.Html;
 using System;
 using System.Collections.Generic;

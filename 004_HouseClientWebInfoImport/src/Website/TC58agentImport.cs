@@ -1,6 +1,5 @@
 using HouseClient.WebInfoExtracter;
 using HouseClient.WebInfoExtracter.Website;
-using HousePost;
 using Openlab.Utils.Html;
 using System;
 using System.Text;
