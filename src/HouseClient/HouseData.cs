@@ -757,6 +757,12 @@ namespace HouseClient
                 GetSellData(browser);
         }
 
+        /// <summary>从内置浏览器读出：交给它里面的 WinForms 浏览器（Kernel）。</summary>
+        public virtual void GetData(HouseDataType type, WebInfoExtracter.IDddWebBrowser browser)
+        {
+            GetData(type, browser == null ? null : browser.Kernel as WebBrowser);
+        }
+
         /// <summary>截取页面图片（如电话图）时的位置；默认不改。</summary>
         public virtual void GetCapturePostion(Image portrait, ref int x, ref int y)
         {

@@ -44,6 +44,12 @@ namespace HouseClient.WebInfoExtracter
             SetHtml(html);
         }
 
+        /// <summary>取内置浏览器（IDddWebBrowser）里面的 WinForms 浏览器的当前页面。</summary>
+        public CollectContext(IDddWebBrowser browser, Encoding encoding)
+            : this(browser == null ? null : browser.Kernel as WebBrowser, encoding)
+        {
+        }
+
         /// <summary>
         /// 取采集到的一条信息的详情页：用 info.PageHtml（采集循环已下载）；为空时按 encoding 下载 info.PageURL。
         /// </summary>
