@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
@@ -8,16 +9,16 @@ using HouseClient.Tests.Globals;
 using HouseClient.WebInfoImport;
 using HouseClient.WebInfoImport.Website;
 using Website = HouseClient.WebInfoExtracter.Website;
+using HouseClient.CouldAres;
 using Stubs;
+using Stubs.Vendor;
 using Xunit;
 
 namespace HouseClient.Tests.Import
 {
     /// <summary>
-    /// 导入网络房源 with the focusagent importer against the website stand-in: the account logs in, its rent
-    /// list (two pages) and sale list fill the rows, and one chosen listing is read into a HouseData with its
-    /// photo and handed to the save hook. The site's poster is absent from the repo (CreateManager gives
-    /// null), so a small test poster logs in through HousePostBase.
+    /// 导入网络房源 (focusagent) against the website stand-in and the vendor stand-in. The site's poster is
+    /// absent from the repo (CreateManager gives null), so a small test poster logs in through HousePostBase.
     /// </summary>
     [Collection("HouseGlobal")]
     public class WebInfoImportTests : IDisposable
@@ -26,6 +27,7 @@ namespace HouseClient.Tests.Import
         readonly string _root = Path.Combine(Path.GetTempPath(), "import-" + Guid.NewGuid().ToString("N"));
         readonly UserScope _user = new UserScope("北京");
         readonly SiteStandIn _site;
+        readonly string _serverHost = StringResource.ServerHost;
 
         public WebInfoImportTests()
         {
@@ -41,7 +43,6 @@ namespace HouseClient.Tests.Import
                 "bj.esf.focus.cn");
             _site = new SiteStandIn(_root);
             _site.Start();
-            HttpClient.ProxyAddress = _site.ProxyAddress;
         }
 
         public void Dispose()
@@ -49,6 +50,8 @@ namespace HouseClient.Tests.Import
             WebInfoImportBase.DownloadImgAndSaveDBHandler = null;
             WebInfoImportBase.DownloadImgAndSaveDBHandlerControl = null;
             HttpClient.ProxyAddress = null;
+            StringResource.ServerHost = _serverHost;
+            PostWebSiteManager.Instance.ClearCachePostList();
             _site.Dispose();
             _user.Dispose();
             Directory.Delete(_root, true);
@@ -89,71 +92,99 @@ namespace HouseClient.Tests.Import
             }
         }
 
-        class FocusWithPoster : FocusImport
+        static object Field(object o, string name)
         {
-            public FocusWithPoster(HousePostBase post) : base("focusagent")
+            for (Type t = o.GetType(); t != null; t = t.BaseType)
             {
-                _housePost = post;
+                FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+                if (f != null)
+                {
+                    return f.GetValue(o);
+                }
             }
+            throw new MissingFieldException(name);
         }
 
-        [Fact]
-        public void Focus_LogsIn_ListsTwoRentPagesAndSales_ImportsChosenListingWithPhoto()
+        static void Pump(Func<bool> done)
         {
-            FocusWithPoster import = new FocusWithPoster(new StandInPost());
-            import.CurrentSiteUser = new SiteUserInfo { SiteName = "focusagent", UserName = "agent1", Password = "pw1" };
-            bool? loggedIn = null;
-            using (ManualResetEvent done = new ManualResetEvent(false))
+            for (int i = 0; i < 3000 && !done(); i++)
             {
-                import.HousePost.Login("agent1", "pw1", (ok, msg) => { loggedIn = ok; done.Set(); });
-                Assert.True(done.WaitOne(30000));
+                Application.DoEvents();
+                Thread.Sleep(20);
             }
-            Assert.True(loggedIn);
-            Assert.Equal("pw1", _site.Requests.Single(r => r.Url.EndsWith("/login/do")).Field("pwd"));
+            Assert.True(done());
+        }
 
-            int shown = 0, over = 0;
-            import.GetNewViewDataHandler = item => shown++;
-            import.LoadViewDataOverHandler = () => over++;
-            import.LoadViewList();
-            Assert.Equal(1, over);
-            Assert.Equal(4, shown);
-            Assert.Equal(new[] { "1001", "1002", "1003" }, import.ImportData.RentList.Select(i => Path.GetFileNameWithoutExtension(i.ViewData.Url)));
-            Assert.Equal("89平米 3000元/月", import.ImportData.RentList[0].ViewData.SimpleInfo.Trim());
-            Assert.Equal("2001", Path.GetFileNameWithoutExtension(import.ImportData.SellList.Single().ViewData.Url));
-            // The list pages were read with the logged-in session.
-            Assert.Contains("focus_sid=s77", _site.Requests.Single(r => r.Url.EndsWith("/rent/list/p2/")).Headers["Cookie"]);
-
-            HouseData saved = null;
-            ImportDataItem begun = null;
-            bool? ended = null;
-            int finished = 0;
-            using (Control ui = new Control())
+        /// <summary>
+        /// The form as the agent uses it: site and bound account from the vendor's site list, 确定 (its
+        /// LoadImport and Start), the grids filled page by page, then the chosen listing imported and handed
+        /// to the save hook on the form's thread. Only the poster is put in by hand (the site's is absent),
+        /// and 导入's confirmation box is skipped (Import is run as its button runs it).
+        /// </summary>
+        [Fact]
+        public void Form_LogsIn_FillsGridsFromTwoRentPages_ImportsChosenListingWithPhoto()
+        {
+            VendorConfig config = new VendorConfig();
+            config.Account = new VendorUser { UserId = 5, UserName = "agent", Password = "pw", City = "北京" };
+            config.Sites.Add(new VendorSite { SiteId = 31, SiteKeyName = "focusagent", SiteName = "焦点", Price = 100 });
+            config.Sites[0].Accounts.Add(new PostWebSiteUser { Id = 11, UserName = "agent1", Password = "pw1" });
+            using (VendorServer vendor = new VendorServer(config, 0))
+            using (WebInfoImportForm form = new WebInfoImportForm())
             {
-                ui.CreateControl();
-                WebInfoImportBase.DownloadImgAndSaveDBHandlerControl = ui;
+                StringResource.ServerHost = vendor.BaseUrl;
+                Assert.Equal(200, LoginHelper.Login("agent", "pw").Code);
+                PostWebSiteManager.Instance.Refresh();
+                HttpClient.ProxyAddress = _site.ProxyAddress;
+                IntPtr handle = form.Handle;
+                form.DefaultWebsiteKey = "focusagent";
+                form.Run();
+
+                Invoke(form, "LoadImport");
+                WebInfoImportBase import = (WebInfoImportBase)Field(form, "_import");
+                Assert.IsType<FocusImport>(import);
+                Assert.Null(import.HousePost);
+                typeof(WebInfoImportBase).GetField("_housePost", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(import, new StandInPost());
+                Invoke(form, "Start");
+                Label msg = (Label)Field(form, "Lab_Msg");
+                Pump(() => msg.Text.StartsWith("加载完成"));
+
+                Assert.Equal("pw1", _site.Requests.Single(r => r.Url.EndsWith("/login/do")).Field("pwd"));
+                // The list pages were read with the logged-in session.
+                Assert.Contains("focus_sid=s77", _site.Requests.Single(r => r.Url.EndsWith("/rent/list/p2/")).Headers["Cookie"]);
+                DataGridView rent = (DataGridView)Field(form, "dgv_Rent");
+                DataGridView sell = (DataGridView)Field(form, "dgv_Sell");
+                Assert.Equal(new[] { "89平米 3000元/月", "45平米 1800元/月", "70平米 2500元/月" },
+                    rent.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["dgv_Rent_Col_Info"].Value.ToString().Trim()));
+                Assert.Equal("68平米 95万", sell.Rows[0].Cells["dgv_Sell_Col_Info"].Value.ToString().Trim());
+                Assert.Equal(1, sell.Rows.Count);
+
+                HouseData saved = null;
+                WebInfoImportBase.DownloadImgAndSaveDBHandlerControl = form;
                 WebInfoImportBase.DownloadImgAndSaveDBHandler = (data, key, callback) =>
                 {
                     Assert.Equal("focusagent", key);
                     saved = data;
                     callback(data);
                 };
-                import.ImportItemDataBeginHandler = item => begun = item;
-                import.ImportItemDataEndHandler = (ok, item) => ended = ok;
-                import.ImportOverHandler = () => finished++;
                 Assert.Null(import.ImportData.CurrImportItem);
                 import.ImportData.SelectList = import.ImportData.RentList.Take(1).ToList();
-                import.Import();
+                new Thread(import.Import) { IsBackground = true }.Start();
+                Pump(() => msg.Text.StartsWith("导入完成"));
+
+                Assert.NotNull(saved);
+                Assert.Same(saved, import.ImportData.SelectList[0].HouseData);
+                Assert.Equal("阳光花园三房南北通透", saved.Title);
+                Assert.Equal(120f, saved.Price);
+                Assert.Equal(89f, saved.BuildArea);
+                Assert.Equal("http://bj.esf.focus.cn/house/1001.html", saved.CurrentUrl);
+                Assert.Equal("http://img.focus.cn/p/1001.jpg", saved.Images.Single().Image);
+                Assert.Equal(new object[] { 31, "agent1", saved.CurrentUrl }, new object[] { saved.PostItem.SiteId, saved.PostItem.AccountName, saved.PostItem.Url });
             }
-            Assert.Equal(1, finished);
-            Assert.True(ended);
-            Assert.Same(import.ImportData.SelectList[0], begun);
-            Assert.NotNull(saved);
-            Assert.Same(saved, begun.HouseData);
-            Assert.Equal("阳光花园三房南北通透", saved.Title);
-            Assert.Equal(120f, saved.Price);
-            Assert.Equal(89f, saved.BuildArea);
-            Assert.Equal("http://bj.esf.focus.cn/house/1001.html", saved.CurrentUrl);
-            Assert.Equal("http://img.focus.cn/p/1001.jpg", saved.Images.Single().Image);
+        }
+
+        static void Invoke(object o, string method)
+        {
+            o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, null);
         }
 
         /// <summary>The 58/赶集/Q房 readers take the back office's detail page by its labels, in either layout.</summary>
