@@ -194,9 +194,9 @@ namespace HouseClient.Tests.Import
         public void Reader_TakesLabelledFieldsAndPhotos(string fields)
         {
             Website.TC58SpiderForBrowser data = new Website.TC58SpiderForBrowser();
-            data.SetData("http://fang.vip.58.com/x/1.html", "<html><body><h1 class=\"t\">阳光花园三房 </h1>" + fields
+            data.SetData("http://fang.vip.58.com/x/1.html", "<html><body><h1 class=\"t\">阳光花园小区三房 </h1>" + fields
                 + "<div class=\"desc-box\">采光好</div><div class=\"pic-list\"><img src=\"http://pic.58.com/1.jpg\" /></div></body></html>");
-            Assert.Equal("阳光花园三房", data.Title);
+            Assert.Equal("阳光花园小区三房", data.Title);
             Assert.Equal(HouseDataType.Rent, data.DataType);
             Assert.Equal(3000f, data.Price);
             Assert.Equal(89f, data.BuildArea);

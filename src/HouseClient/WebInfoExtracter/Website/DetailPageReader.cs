@@ -80,35 +80,46 @@ namespace HouseClient.WebInfoExtracter.Website
             }
         }
 
-        /// <summary>第一个出现在页面上的标签之后、到本行结束的文字（去掉 HTML、冒号和空白）。</summary>
+        /// <summary>
+        /// 页面上标签之后、到本行结束的文字（去掉 HTML、冒号和空白）。标签后须紧跟冒号或标记（如 &lt;/dt&gt;），
+        /// 标题等正文里碰巧含有的同样字眼不算。
+        /// </summary>
         static bool TryGetValue(string html, out string value, params string[] labels)
         {
             value = string.Empty;
             foreach (string label in labels)
             {
-                int start = html.IndexOf(label, StringComparison.Ordinal);
-                if (start < 0)
+                for (int at = html.IndexOf(label, StringComparison.Ordinal); at >= 0; at = html.IndexOf(label, at + 1, StringComparison.Ordinal))
                 {
-                    continue;
-                }
-                start += label.Length;
-                int end = html.Length;
-                foreach (string lineEnd in LineEnds)
-                {
-                    int i = html.IndexOf(lineEnd, start, StringComparison.OrdinalIgnoreCase);
-                    // 标签自己的结束标记（如 </dt>、</th>）之后才是值
-                    if (i >= 0 && i < end && FFHelper.ClearHTML(html.Substring(start, i - start)).Trim(' ', '：', ':', '\t', '\r', '\n').Length > 0)
+                    int start = at + label.Length;
+                    string rest = html.Substring(start, Math.Min(8, html.Length - start)).TrimStart();
+                    if (!(rest.StartsWith("：") || rest.StartsWith(":") || rest.StartsWith("<")))
                     {
-                        end = i;
+                        continue;
                     }
-                }
-                value = FFHelper.ClearHTML(html.Substring(start, end - start)).Trim(' ', '：', ':', '\t', '\r', '\n', '\u00a0', '\u3000');
-                if (value.Length > 0)
-                {
-                    return true;
+                    int end = html.Length;
+                    foreach (string lineEnd in LineEnds)
+                    {
+                        int i = html.IndexOf(lineEnd, start, StringComparison.OrdinalIgnoreCase);
+                        // 标签自己的结束标记（如 </dt>、</th>）之后才是值
+                        if (i >= 0 && i < end && Clean(html.Substring(start, i - start)).Length > 0)
+                        {
+                            end = i;
+                        }
+                    }
+                    value = Clean(html.Substring(start, end - start));
+                    if (value.Length > 0)
+                    {
+                        return true;
+                    }
                 }
             }
             return false;
+        }
+
+        static string Clean(string html)
+        {
+            return FFHelper.ClearHTML(html).Trim(' ', '：', ':', '\t', '\r', '\n', '\u00a0', '\u3000');
         }
     }
 }
