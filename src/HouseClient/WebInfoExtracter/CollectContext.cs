@@ -44,7 +44,7 @@ namespace HouseClient.WebInfoExtracter
             SetHtml(html);
         }
 
-        /// <summary>取浏览器外壳里的当前页面。</summary>
+        /// <summary>取内置浏览器（IDddWebBrowser）里面的 WinForms 浏览器的当前页面。</summary>
         public CollectContext(IDddWebBrowser browser, Encoding encoding)
             : this(browser == null ? null : browser.Kernel as WebBrowser, encoding)
         {
