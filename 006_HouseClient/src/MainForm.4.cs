@@ -20,6 +20,7 @@ using DiskCommon;
 using System.IO;
 using System.Diagnostics;
 using System.Text;
+using HouseListForm = HouseClient.WebInfoExtracter.UI.Collection.HouseListPageForm;
 namespace HouseClient
 {
     public partial class MainForm : Form
@@ -711,7 +712,7 @@ namespace HouseClient
                     {
                         return;
                     }
-                    if(DataAccess.IsEnableNotify())this.Invoke(new Action<int>(NotifyPersonalHouse), new object[] { count });
+                    if(WebInfoExtracter.DataAccess.IsEnableNotify())this.Invoke(new Action<int>(NotifyPersonalHouse), new object[] { count });
                     MarqueeItem item = new MarqueeItem()
                     {
                         Type = MarqueeItemType.URL,

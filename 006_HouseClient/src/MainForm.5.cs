@@ -16,6 +16,7 @@ using HousePostBaseManager;
 
 using HouseResource;
 using DiskCommon;
+using HouseListForm = HouseClient.WebInfoExtracter.UI.Collection.HouseListPageForm;
 
 namespace HouseClient
 {

@@ -23,7 +23,7 @@ namespace HouseClient
         /// <summary>
         /// 起一个后台线程执行 action（user 为其服务的账号，仅作线程名）。action 的异常记入日志。
         /// </summary>
-        public Thread GetUseThread(Action action, SiteUserInfo user)
+        public Thread GetUseThread(Action action, SiteUserInfo user = null)
         {
             Thread thread = new Thread(() =>
             {

@@ -12,6 +12,42 @@ namespace HouseClient.WebInfoExtracter.UI.Collection {
         }
 
         /// <summary>
+        /// 主界面的共享房源、同城合作、客源管理页签用的列表页（isCustomer：客源管理）
+        /// </summary>
+        public HouseListPageForm(bool isCustomer)
+            : this(null) {
+        }
+
+        /// <summary>
+        /// 查询上下文：主界面在后台线程调用它的 InitSearch
+        /// </summary>
+        public HouseListPageForm context {
+            get { return this; }
+        }
+
+        /// <summary>
+        /// 首次查询：打开列表页
+        /// </summary>
+        public void InitSearch() {
+            ReBind();
+        }
+
+        /// <summary>
+        /// 重新打开列表页（在界面线程上）；没有列表地址时不打开
+        /// </summary>
+        public void ReBind() {
+            if (!string.IsNullOrEmpty(_curUrl) && pnlMain.IsHandleCreated) {
+                pnlMain.BeginInvoke(new System.Action(() => browser.Nav(_curUrl)));
+            }
+        }
+
+        /// <summary>
+        /// 共享房源的操作在列表页里，浏览器外不另设控件
+        /// </summary>
+        public void SetShareController() {
+        }
+
+        /// <summary>
         /// 浏览器
         /// </summary>
         public IDddWebBrowser Browser {
