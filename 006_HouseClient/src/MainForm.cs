@@ -65,8 +65,8 @@ namespace HouseClient
         public Action<string> ShowTipHandler;
         public Action<string> ShowNotiryWindowHandler;
         private Action NotifyHandler = null;
-        List<int> sellSelList;
-        List<int> rentSelList;
+        List<int> sellSelList = new List<int>();
+        List<int> rentSelList = new List<int>();
         //临时房源编号
         int houseTempId = 0;
         private int privilinMinWidth;
