@@ -8,47 +8,25 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using HouseClient.Ui;
-using HouseClient.Ui.EditControl;
-using HouseClient.UI.EditControl;
 using HouseClientHelper;
 using HouseClientHelper.Ui;
 using HouseCommon;
 using HouseClient.UI;
-using HouseClient.UI.Web;
 using HouseResource;
 using Gipmis.Client.Controls;
-using HouseClientHelper.Ui.Web;
-using HouseClient.QuickTalk;
-using WorkerRemind.Model;
 using HouseClient.WebInfoExtracter.UI;
 using HouseClient.WebInfoExtracter;
 using HouseClient.HouseManage;
-using HouseClient.HouseManage.UI;
-using wex_Mhtml;
 using HouseClient.Updater;
 using System.Web;
-using wex_common;
-using HouseClient.WebInfoExtracter.UI.HouseManage;
 using HouseClient.WebInfoExtracter.UI.Collection;
-using HouseClient.WebInfoExtracter.UI.Spider;
-using HouseClient.DuNiu;
-using DuNiu_Common;
-using HouseClient.HouseManage.UI.HouseConfig;
 using HouseClient;
 using HouseClient.CouldAres;
-using HouseClient.CouldAres.UI;
 using System.Timers;
 using HouseClient.HouseManage.HasRentedHouse.UI;
 using HouseClient.HouseManage.RentedHouse;
-using HouseClient.HttpRequest;
-using Google.Protobuf;
-using WorkerRemind;
-using HouseClient.Ui.HtmlControl;
-using HouseClient.ConstClass;
-using HouseClientHelper.Controls;
 using System.Threading;
 using DiskCommon;
-using HouseClient.Ui.YouClickMode;
 using HouseClientUIControls;
 
 namespace HouseClient
@@ -58,9 +36,6 @@ namespace HouseClient
     /// </summary>
     public partial class MainForm : Form
     {
-        private ImageList _smallImageList = new ImageList();
-        private ImageList _bigImageList = new ImageList();
-        private Dictionary<string, System.Drawing.Image> _dictImageIndex;
         /// <summary>
         /// 客户端登录窗口
         /// </summary>
@@ -69,10 +44,6 @@ namespace HouseClient
             get;
             set;
         }
-        private Dictionary<string, List<string>> _dictAdvList = new Dictionary<string, List<string>>();
-
-        int advMaxId = int.MaxValue;
-
         private void AdvanceRefresh()
         {
             AdvanceRefreshForm advForm = new AdvanceRefreshForm();
@@ -854,7 +825,6 @@ namespace HouseClient
                 }
             }
         }
-        public Action NotifyHandler = null;
       
         private void MainForm_Load(object sender, EventArgs e)
         {
@@ -938,9 +908,7 @@ namespace HouseClient
             // account. The saved state is cleared whether or not the user accepts.
             if (curSelText.Count > 0)
             {
-                PostConfirm showPostConfirm = new PostConfirm();
-                showPostConfirm.Icon = this.Icon;
-                if (showPostConfirm.ShowDialog() == DialogResult.Yes)
+                if (BaseForm.ShowConfirm("上次有异常关闭的发布任务，是否继续发布？") == DialogResult.Yes)
                 {
                     foreach (KeyValuePair<SiteUserInfo, List<HouseData>> tempPostList in curSelText)
                     {
@@ -958,35 +926,5 @@ namespace HouseClient
             this.SetPostWebSiteImage();
             PostForAbnormalClose();
         }
-        private bool _isShow = false;
-        private TempRefreshForm tempRefreshForm = null;
-        
-        private TempDeleteForm tempDeleteForm = null;
-        private PersonalHouseNotifyForm personalHouseNotifyForm = null;
-        private WorkerRemindNotifyForm workerRemindNotifyForm = null;
-        private string _ShareMesage = string.Empty;
-       
-        private RenewNotifyForm renewNotifyForm = null;
-
-        private string deleteInfo = "您确认删除选择的数据？";
-    
-        /// <summary>
-        /// 列表数据改变的时候，噶住搜索动作。
-        /// </summary>
-        private bool _valueChangeSearch = true;
-
-        private bool _isSellSelectAll = false;
-
-        private bool _isRentSelectAll = false;
-        
-        /// <summary>
-        /// 鼠标双击时间事件记录
-        /// </summary>
-        private Dictionary<int, DateTime> _dictDbClick = new Dictionary<int, DateTime>();
-
-        int _rowIndex = 0;
-     
-
-        private object _saveObj = new object();
     }
 }

@@ -5,7 +5,6 @@ using HouseClient.HouseManage.HasRentedHouse.UI;
 using HouseClient.UI;
 using HouseClient.WebInfoExtracter;
 using HouseClient.WebInfoExtracter.UI;
-using HouseClient.WebInfoExtracter.UploadJJR91;
 using HouseClient.WebInfoImport;
 using HouseClient.WorkerRemind;
 using HouseClient.WorkerRemind.UI;
@@ -21,6 +20,7 @@ using DiskCommon;
 using System.IO;
 using System.Diagnostics;
 using System.Text;
+using HouseListForm = HouseClient.WebInfoExtracter.UI.Collection.HouseListPageForm;
 namespace HouseClient
 {
     public partial class MainForm : Form
@@ -712,7 +712,7 @@ namespace HouseClient
                     {
                         return;
                     }
-                    if(DataAccess.IsEnableNotify())this.Invoke(new Action<int>(NotifyPersonalHouse), new object[] { count });
+                    if(WebInfoExtracter.DataAccess.IsEnableNotify())this.Invoke(new Action<int>(NotifyPersonalHouse), new object[] { count });
                     MarqueeItem item = new MarqueeItem()
                     {
                         Type = MarqueeItemType.URL,

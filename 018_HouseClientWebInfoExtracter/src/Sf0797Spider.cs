@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Openlab.Utils.Html;
 using HouseClient;
-using Openlab.Common;
 using HouseClient.WebInfoExtracter.Website;
 using Openlab.Utils;
 
@@ -60,7 +59,7 @@ namespace HouseClient.WebInfoExtracter
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

@@ -5,7 +5,6 @@ using Openlab.Utils;
 using Openlab.Utils.Html;
 
 using HouseClient;
-using HouseClient.Properties;
 
 namespace HouseClient.WebInfoExtracter.Website
 {
@@ -48,7 +47,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell: // 出售
                     return GetSellResults(listpager);
                 default:
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 
@@ -83,7 +82,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
                             string dateTimeString = string.Empty;
                             //<span>09-01</span>
-                            PerDataExtracter.TrySubString(div.HTML,
+                            FFHelper.TrySubString1(div.HTML,
                                 "<span>", "<",
                                 out dateTimeString);
 

@@ -1,5 +1,4 @@
 using HouseClient;
-using OpenLab.Common;
 using Openlab.Utils.Html;
 using System;
 using System.Collections.Generic;
@@ -214,7 +213,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return GetSellResults(listpager);
 
                 default:
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 
@@ -376,7 +375,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return GetSellResults(listpager);
 
                 default:
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 
@@ -495,7 +494,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return GetSellResults(listpager);
 
                 default:
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 
@@ -598,7 +597,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return GetSellResults(listpager);
 
                 default:
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

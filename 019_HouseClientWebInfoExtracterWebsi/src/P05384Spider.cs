@@ -50,8 +50,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
                 default:
-                    // The format string has no placeholder, so the spider type is not shown.
-                    throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 
@@ -78,7 +77,7 @@ namespace HouseClient.WebInfoExtracter.Website
                         if (FFHelper.TrySubString1(timeStr, ">", "", out timeStr))
                         {
                             // Only listings with a post time that parses are returned.
-                            if (PerDataExtracter.TryParseTime(timeStr, out info))
+                            if (PerDataExtracter.TryParseTime(timeStr, ref info))
                             {
                                 results.Add(info);
                             }

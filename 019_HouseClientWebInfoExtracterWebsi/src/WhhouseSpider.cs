@@ -4,8 +4,6 @@ using System.Text;
 using System.Data;
 using HouseClient;
 using Openlab.Utils.Html;
-using HouseLib.Post;
-using Openlab.Com;
 
 using webLib = System.Web;
 
@@ -61,7 +59,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 case SpiderType.Sell:
                     return GetSellResults(listpager);
             }
-            throw new Exception(string.Format("Unsupport type", listpager.Key.SpiderType));
+            throw new Exception(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
         }
 
         public List<RemindHouseInfo> GetRentResults(Listpager listpager)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
-using Openlab.Common;
 using Openlab.Utils;
 using Openlab.Utils.Html;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;
@@ -46,7 +45,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return GetSellResults(listpager);
                 default:
                     // Only Rent and Sell are supported; any other type throws.
-                    throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+                    throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
             }
         }
 

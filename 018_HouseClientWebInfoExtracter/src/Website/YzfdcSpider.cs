@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using HouseClient;
-using Openlab.Common;
 using Openlab.Utils.Html;
 using System.Windows.Forms;
-using SpiderCommon;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;
 
 namespace HouseClient.WebInfoExtracter.Website
@@ -47,9 +45,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     return this.GetRentResults(listpager);
                 case SpiderType.Sell:
                     return this.GetSellResults(listpager);
-                // The format string has no placeholder, so the spider type does not appear in the
-                // message.
-                default: throw new Exception(string.Format("Unsupport type",listpager.Key.SpiderType));
+                default: throw new Exception(string.Format("Unsupport type {0}",listpager.Key.SpiderType));
             }
         }
         /// <summary>

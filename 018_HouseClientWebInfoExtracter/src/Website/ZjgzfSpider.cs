@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using Openlab.Utils.Html;
-using Openlab.Common;
 using HouseClient;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;
 
@@ -46,7 +45,7 @@ namespace HouseClient.WebInfoExtracter.Website
         case SpiderType.Sell:
           return GetSellResults(listpager);
         default:
-          throw new ArgumentException(string.Format("Unsupport type", listpager.Key.SpiderType));
+          throw new ArgumentException(string.Format("Unsupport type {0}", listpager.Key.SpiderType));
       }
     }
 
