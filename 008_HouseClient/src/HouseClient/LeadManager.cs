@@ -18,7 +18,7 @@ namespace HouseClient
             try
             {
                 string file = string.Empty;
-                file = Path.Combine(CityManager.UserPath, "Log");
+                file = Path.Combine(CityManager.UserPath, "log");
                 file = Path.Combine(file, string.Format("shownr_{0}.log", DateTime.Now.ToString("yyyy-MM-dd")));
                 if (!File.Exists(file))
                 {
@@ -60,7 +60,7 @@ namespace HouseClient
             try
             {
                 string file = string.Empty;
-                file = Path.Combine(CityManager.UserPath, "Log");
+                file = Path.Combine(CityManager.UserPath, "log");
                 // This is the same marker file the account check writes, so recording either
                 // reminder hides both for the rest of the local day.
                 file = Path.Combine(file, string.Format("shownr_{0}.log", DateTime.Now.ToString("yyyy-MM-dd")));
