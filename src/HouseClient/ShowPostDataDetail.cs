@@ -7,7 +7,7 @@ namespace HouseClient
 {
     /// <summary>
     /// 发布详情窗口：“发布状态”页列出发布队列（PostHouseDataManager.TaskList）中每个账号、每条房源的进度和结果；
-    /// “我的账号”页列出各发布网站和用户在其上的账号，可添加、修改、删除（EditSiteUser）。
+    /// “我的账号”页放着网站账号管理（UserAccountManager）：各发布网站和用户在其上的账号，可添加、修改、删除。
     /// Current 为最近打开的一个。
     /// </summary>
     public class ShowPostDataDetail : BaseForm
@@ -18,7 +18,6 @@ namespace HouseClient
         private readonly TabControl _tab;
         private readonly TabPage _pageAccount;
         private readonly DataGridView _gridTask;
-        private readonly DataGridView _gridAccount;
 
         public ShowPostDataDetail()
         {
@@ -32,19 +31,8 @@ namespace HouseClient
             pageTask.Controls.Add(_gridTask);
 
             _pageAccount = new TabPage("我的账号");
-            _gridAccount = CreateGrid(new string[] { "网站", "账号", "服务期", "状态" });
-            _gridAccount.CellDoubleClick += (s, e) => { if (e.RowIndex >= 0) EditAccount(false); };
-            FlowLayoutPanel bar = new FlowLayoutPanel { Dock = DockStyle.Top, Height = 34, Padding = new Padding(4) };
-            Button btnEdit = new Button { Text = "添加/修改账号", Width = 100 };
-            btnEdit.Click += (s, e) => EditAccount(false);
-            Button btnDelete = new Button { Text = "删除账号", Width = 80 };
-            btnDelete.Click += (s, e) => EditAccount(true);
-            Button btnRefresh = new Button { Text = "刷新", Width = 60 };
-            btnRefresh.Click += (s, e) => { PostWebSiteManager.Instance.Refresh(); BindAccounts(0); };
-            bar.Controls.AddRange(new Control[] { btnEdit, btnDelete, btnRefresh });
-            _pageAccount.Controls.Add(_gridAccount);
-            _pageAccount.Controls.Add(bar);
 
+            _tab.SelectedIndexChanged += (s, e) => { if (_tab.SelectedTab == _pageAccount && _pageAccount.Controls.Count == 0) ShowAccounts(0); };
             _tab.TabPages.Add(pageTask);
             _tab.TabPages.Add(_pageAccount);
             Controls.Add(_tab);
@@ -79,7 +67,7 @@ namespace HouseClient
                 form.ShowInTaskbar = true;
             }
             form._tab.SelectedTab = form._pageAccount;
-            form.BindAccounts(siteId);
+            form.ShowAccounts(siteId);
             form.Show();
             form.Activate();
         }
@@ -90,7 +78,7 @@ namespace HouseClient
         public void ReBind()
         {
             ReLoad();
-            BindAccounts(0);
+            ShowAccounts(0);
         }
 
         /// <summary>
@@ -148,60 +136,24 @@ namespace HouseClient
             return (task.IsSuccess ? "成功" : "失败") + (string.IsNullOrEmpty(task.Message) ? string.Empty : "：" + task.Message);
         }
 
-        private void BindAccounts(int siteId)
+        /// <summary>
+        /// “我的账号”页：放入网站账号管理；siteId 大于 0 时选中该网站
+        /// </summary>
+        private void ShowAccounts(int siteId)
         {
-            _gridAccount.Rows.Clear();
-            foreach (PostWebSite site in PostWebSiteManager.Instance.WebSiteList)
+            Control[] olds = new Control[_pageAccount.Controls.Count];
+            _pageAccount.Controls.CopyTo(olds, 0);
+            foreach (Control old in olds)
             {
-                List<string> names = new List<string>();
-                if (site.SiteUsers != null)
-                {
-                    foreach (PostWebSiteUser user in site.SiteUsers)
-                    {
-                        names.Add(user.UserName);
-                    }
-                }
-                string status = site.Free ? "免费" : (site.EnabledPost ? "可发布" : "请续费");
-                int index = _gridAccount.Rows.Add(site.SiteName, string.Join("，", names.ToArray()),
-                    site.Free || site.ServiceEndTime == DateTime.MinValue ? string.Empty : site.ServiceEndTime.ToString("yyyy-MM-dd"), status);
-                DataGridViewRow row = _gridAccount.Rows[index];
-                row.Tag = site;
-                if (siteId > 0 && site.SiteId == siteId)
-                {
-                    row.Selected = true;
-                    _gridAccount.FirstDisplayedScrollingRowIndex = index;
-                }
+                old.Dispose();
             }
-        }
-
-        private void EditAccount(bool isDelete)
-        {
-            if (_gridAccount.SelectedRows.Count == 0)
-            {
-                ShowError("请选择网站", _gridAccount);
-                return;
-            }
-            PostWebSite site = _gridAccount.SelectedRows[0].Tag as PostWebSite;
-            if (isDelete && (site.SiteUsers == null || site.SiteUsers.Count == 0))
-            {
-                ShowInfo("该网站还没有账号");
-                return;
-            }
-            using (EditSiteUser form = new EditSiteUser())
-            {
-                form.Icon = Icon;
-                form.PostWebSite = site;
-                form.RefreshHanlder = () =>
-                {
-                    PostWebSiteManager.Instance.Refresh();
-                    BindAccounts(site.SiteId);
-                };
-                if (isDelete)
-                {
-                    form.SetIsDelete();
-                }
-                form.ShowDialog(this);
-            }
+            UserAccountManager manager = new UserAccountManager();
+            manager.TopLevel = false;
+            manager.FormBorderStyle = FormBorderStyle.None;
+            manager.Dock = DockStyle.Fill;
+            manager.SelectSiteId = siteId;
+            _pageAccount.Controls.Add(manager);
+            manager.Show();
         }
     }
 }
