@@ -90,7 +90,8 @@ namespace HouseClient
         {
             using (StringWriter writer = new StringWriter())
             {
-                Serializer.Serialize(writer, data);
+                // 采集类（HouseData 的子类）也按 HouseData 的字段保存
+                Serializer.Serialize(writer, data.Clone(false));
                 return writer.ToString();
             }
         }
@@ -226,9 +227,9 @@ namespace HouseClient
                 {
                     data.CreateTime = DateTime.Now;
                 }
-                // 已有编号（如云端的房源）的保留编号
-                data.DbId = DbHelper.ExecuteInsert("INSERT INTO [HouseTable] ([Id],[UserId],[CreateTime]) VALUES (@p0,@p1,@p2)",
-                    data.DbId > 0 ? (object)data.DbId : null, data.UserId, data.CreateTime);
+                // 已有编号（如云端的房源）的保留编号；行与整条房源一起写入，序列化失败时不留空行
+                data.DbId = DbHelper.ExecuteInsert("INSERT INTO [HouseTable] ([Id],[UserId],[CreateTime],[Data]) VALUES (@p0,@p1,@p2,@p3)",
+                    data.DbId > 0 ? (object)data.DbId : null, data.UserId, data.CreateTime, ToXml(data));
                 onlyStatus = false;
             }
             if (!onlyStatus)
@@ -251,6 +252,12 @@ namespace HouseClient
             {
                 DbHelper.ExecuteNonQuery("INSERT INTO [CustomerInfo] ([HouseId],[UserId],[Customer],[CustomerTel],[HouseAddress]) VALUES (@p0,@p1,@p2,@p3,@p4)",
                     data.DbId, data.UserId, data.CustomerData.Customer, data.CustomerData.CustomerTel, data.CustomerData.HouseAddress);
+            }
+            // 从网站导入的房源带着该站的发布记录，以房源的新编号保存一次
+            if (data.PostItem != null && data.PostItem.HouseId != data.DbId)
+            {
+                data.PostItem.HouseId = data.DbId;
+                SavePostItem(data.PostItem);
             }
         }
 
@@ -360,7 +367,7 @@ namespace HouseClient
         #region 图片
 
         /// <summary>
-        /// 新图片（Id 为 0）复制到 Key.ImagePath\DbId 下：原图另存为 路径+ImageExtName，
+        /// 新图片（Id 为 0；只有网址的先取回）复制到 Key.ImagePath\DbId 下：原图另存为 路径+ImageExtName，
         /// 开了水印时显示的图加水印；已在编辑器里加过水印的（旁边有原图文件）原样复制。
         /// </summary>
         static void SaveImages(HouseData data)
@@ -378,6 +385,12 @@ namespace HouseClient
             }
             foreach (HouseImage img in images)
             {
+                // 只有网址、没有本地文件的图片（从网站读来的）先取到临时文件，再如编辑器里加的图片一样保存
+                string fetched = img.Id > 0 || string.IsNullOrEmpty(img.Image) || File.Exists(img.LocalImage) ? null : FetchImage(img.Image);
+                if (fetched != null)
+                {
+                    img.LocalImage = fetched;
+                }
                 if (img.Id > 0 || string.IsNullOrEmpty(img.LocalImage) || !File.Exists(img.LocalImage))
                 {
                     continue;
@@ -415,6 +428,36 @@ namespace HouseClient
                     }
                 }
                 img.LocalImage = target;
+                if (fetched != null)
+                {
+                    File.Delete(fetched);
+                }
+            }
+        }
+
+        /// <summary>
+        /// 经程序的 HttpClient（WebProxy 设置适用）把网上的图片取到临时文件；取不到时为 null，图片留着网址。
+        /// </summary>
+        static string FetchImage(string url)
+        {
+            try
+            {
+                using (HttpClient client = new HttpClient())
+                {
+                    byte[] bytes = client.GetResponse(HttpClient.CreateRequest(new Uri(url)), null);
+                    if (client.Response.StatusCode != System.Net.HttpStatusCode.OK)
+                    {
+                        return null;
+                    }
+                    string file = Path.GetTempFileName();
+                    File.WriteAllBytes(file, bytes);
+                    return file;
+                }
+            }
+            catch (Exception ex)
+            {
+                LogManager.Error("HouseDbHelper.FetchImage:" + url, ex);
+                return null;
             }
         }
 

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -8,6 +10,8 @@ using System.Threading;
 using System.Windows.Forms;
 using HouseClient.CouldAres;
 using HouseCommon;
+using HouseClient.WebInfoExtracter.Website;
+using Stubs;
 using Stubs.Vendor;
 using Xunit;
 
@@ -220,6 +224,65 @@ namespace HouseClient.Tests.Main
                 PostHouseDataManager.CreatePostHandler = create;
                 dialog.Dispose();
                 main.Dispose();
+            }
+        }
+
+        // What 抓取 and the import hand to MainForm's DownloadHouseData is the reader's own object, its
+        // photo only an address: the listing is saved whole, the photo fetched through the proxy into the
+        // listing's picture folder, and the list loads again.
+        [Fact]
+        public void ReadListingIsSavedWholeWithItsPhotoFetched()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "site-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "img.focus.cn", "p"));
+            byte[] photo;
+            using (Bitmap bmp = new Bitmap(8, 8))
+            using (MemoryStream ms = new MemoryStream())
+            {
+                bmp.Save(ms, ImageFormat.Jpeg);
+                photo = ms.ToArray();
+            }
+            File.WriteAllBytes(Path.Combine(root, "img.focus.cn", "p", "1001.jpg"), photo);
+            string proxy = HttpClient.ProxyAddress;
+            Assert.Equal(200, LoginHelper.Login(_userName, "pw").Code);
+            MainForm main = new MainForm();
+            SiteStandIn site = new SiteStandIn(root);
+            try
+            {
+                IntPtr handle = main.Handle;
+                site.Start();
+                HttpClient.ProxyAddress = site.ProxyAddress;
+                HouseDbHelper.Initial(null);
+                FocusSpiderForBrowser read = new FocusSpiderForBrowser();
+                read.SetData("http://bj.esf.focus.cn/house/1001.html", "<html><head><meta name=\"keywords\" content=\"阳光花园三房南北通透\" /></head><body>"
+                    + "<div class=\"l\"><ul><li>总价：120万</li><li>面积：89平米</li><li>小区：阳光花园</li></ul></div>"
+                    + "<div class=\"house_pic_box\"><img src=\"http://img.focus.cn/p/1001.jpg\" alt=\"客厅\" /></div><div class=\"r\"></div></body></html>");
+                HouseData done = null;
+                Call(main, "DownloadHouseData", read, "focusagent", new Action<HouseData>(d => done = d));
+                Stopwatch sw = Stopwatch.StartNew();
+                while (done == null && sw.Elapsed < TimeSpan.FromSeconds(20))
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+
+                HouseData saved = HouseDbHelper.GetHouseData(read.DbId);
+                Assert.Equal("阳光花园三房南北通透", saved.Title);
+                Assert.Equal(120f, saved.Price);
+                Assert.Equal("阳光花园", saved.AreaName);
+                HouseImage image = saved.Images.Single();
+                Assert.Equal("http://img.focus.cn/p/1001.jpg", image.Image);
+                Assert.Equal(Path.Combine(DBKey.Default.ImagePath, saved.DbId.ToString()), Path.GetDirectoryName(image.LocalImage));
+                Assert.Equal(photo, File.ReadAllBytes(image.LocalImage + StringResource.ImageExtName));
+                int total = 0;
+                Assert.Equal(new[] { saved.DbId }, HouseDbHelper.GetLocalHouseData(DBKey.Default, false, true, 0, null, 1, ref total, 0, null, 0).Select(d => d.DbId));
+            }
+            finally
+            {
+                HttpClient.ProxyAddress = proxy;
+                site.Dispose();
+                main.Dispose();
+                Directory.Delete(root, true);
             }
         }
     }
