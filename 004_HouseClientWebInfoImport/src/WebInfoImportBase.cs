@@ -147,6 +147,7 @@ namespace HouseClient.WebInfoImport
                         }
                         HouseData houseData = GetCurrentHouseData(this.ImportData.CurrImportItem.ViewData.Url, html);
                         houseData.UserId = HouseGlobal.CurrentUser.UserId;
+                        houseData.DataType = this.ImportData.CurrImportItem.ViewData.Type;
                         houseData.CurrentUrl = this.ImportData.CurrImportItem.ViewData.Url;
                         houseData.Filter();
                         houseData.PostItem = GetHousePostItem(houseData);
