@@ -13,16 +13,16 @@ namespace HouseClient.Tests.Extracter
     public class SelectHouseListTests
     {
         [Theory]
-        [InlineData("泉州", 0, false, "58同城,赶集网,Solvinor,搜房网,房产超市,泉州房产网")]
-        [InlineData("上海", 0, false, "58同城,赶集网,Solvinor,搜房网,房产超市")]
-        [InlineData("泉州", 3, true, "58同城,赶集网,Solvinor")]
+        [InlineData("泉州", 0, false, "搜房网,房产超市,泉州房产网")]
+        [InlineData("上海", 0, false, "搜房网,房产超市")]
+        [InlineData("泉州", 0, true, "搜房网,房产超市,泉州房产网")]
         public void ListsTheSitesOfTheCityForTheKind(string city, int kind, bool rent, string sites)
         {
             using (new UserScope(city))
             using (SelectHouseList form = new SelectHouseList())
             {
-                HouseClient.PostEnableSiteManage.Instance.LastSellSite = "ganjiagent";
-                HouseClient.PostEnableSiteManage.Instance.LastRentSite = "58agent";
+                HouseClient.PostEnableSiteManage.Instance.LastSellSite = "soufang";
+                HouseClient.PostEnableSiteManage.Instance.LastRentSite = "fccs";
                 form.SubType = (HouseDataSubType)kind;
                 if (rent)
                 {
@@ -33,8 +33,8 @@ namespace HouseClient.Tests.Extracter
                 RadioButton[] boxes = form.Controls.Find("scrollPanel", true)[0].Controls.OfType<RadioButton>().ToArray();
                 Assert.Equal(sites, string.Join(",", boxes.Select(b => b.Text)));
                 // the last site used for sale (rent) is chosen already
-                Assert.Equal(rent ? "58同城" : "赶集网", boxes.Single(b => b.Checked).Text);
-                Assert.Equal(rent ? "58agent" : "ganjiagent", form.CurrentItem.WebSite.EnName);
+                Assert.Equal(rent ? "房产超市" : "搜房网", boxes.Single(b => b.Checked).Text);
+                Assert.Equal(rent ? "fccs" : "soufang", form.CurrentItem.WebSite.EnName);
                 Assert.Equal(rent ? HouseClient.WebInfoExtracter.WebSiteType.RentSite : HouseClient.WebInfoExtracter.WebSiteType.SellSite, form.CurrentItem.WebSiteType);
             }
         }
