@@ -91,9 +91,9 @@ namespace HouseClient.WebInfoExtracter.UI
             int now = SpiderManager.Instance.NewHouseCount;
             int count = now - _lastNewHouseCount;
             _lastNewHouseCount = now;
-            if (count > 0 && IsHandleCreated)
+            if (count > 0 && MainPanel.IsHandleCreated)
             {
-                BeginInvoke(new Action(ShowData));
+                MainPanel.BeginInvoke(new Action(ShowData));
             }
             return count;
         }
@@ -279,7 +279,7 @@ namespace HouseClient.WebInfoExtracter.UI
             {
                 return;
             }
-            BeginInvoke(new Action(() =>
+            MainPanel.BeginInvoke(new Action(() =>
             {
                 _lblInfo.Text = text;
                 _btnExport.Enabled = !text.StartsWith("正在");
