@@ -240,10 +240,28 @@ namespace HouseClient.WebInfoExtracter.UI
             }
             else if (!string.IsNullOrEmpty(urlFormat))
             {
-                HtmlElement box = _browser.Document.GetElementById("txt_keyword");
-                string keyword = box == null ? string.Empty : box.GetAttribute("value");
-                Search(urlFormat.Replace("{keyword}", HttpUtility.UrlEncode(keyword)));
+                // 筛选链接 my_xxx_btn 旁边是 txt_xxx_my_b、txt_xxx_my_e 两个框
+                string range = a.Id.StartsWith("my_") ? a.Id.Substring(3, a.Id.Length - 7) : string.Empty;
+                Search(urlFormat, BoxValue("txt_keyword"), BoxValue("txt_" + range + "_my_b"), BoxValue("txt_" + range + "_my_e"));
             }
+        }
+
+        private string BoxValue(string id)
+        {
+            HtmlElement box = _browser.Document.GetElementById(id);
+            return box == null ? string.Empty : box.GetAttribute("value").Trim();
+        }
+
+        /// <summary>按搜索、筛选链接的格式查询：{keyword} 换成关键字，{b}_{e} 换成自定义范围；范围不是数字时不查</summary>
+        private void Search(string urlFormat, string keyword, string b, string e)
+        {
+            int n;
+            if ((b.Length > 0 && !int.TryParse(b, out n)) || (e.Length > 0 && !int.TryParse(e, out n)))
+            {
+                _lblInfo.Text = "自定义范围请填数字";
+                return;
+            }
+            Search(urlFormat.Replace("{keyword}", HttpUtility.UrlEncode(keyword)).Replace("{b}", b).Replace("{e}", e));
         }
 
         /// <summary>按条件（s=…&amp;r=… 形式）重新查询，从第一页起</summary>
