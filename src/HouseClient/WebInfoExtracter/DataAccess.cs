@@ -16,6 +16,7 @@ namespace HouseClient.WebInfoExtracter
         {
             new[] { "Wymc", "TEXT" }, new[] { "CommName", "TEXT" }, new[] { "Price", "REAL NOT NULL DEFAULT 0" },
             new[] { "BuildArea", "REAL NOT NULL DEFAULT 0" }, new[] { "HouseType", "TEXT" }, new[] { "HouseFloor", "TEXT" },
+            new[] { "FitmentType", "TEXT" },
         };
 
         static readonly object _lock = new object();
@@ -68,12 +69,12 @@ namespace HouseClient.WebInfoExtracter
             int id = DbHelper.ExecuteInsert(
                 "INSERT INTO [RemindHouseInfo] ([SpiderType],[SpiderWebsite],[ListpagerKey],[HouseId],[Title],[PageURL],[Address]," +
                 "[Contacter],[ContacterTelNO],[ContacterTelNOImgUrl],[PublishTime],[IsSimpleComplete],[CreateTime]," +
-                "[Wymc],[CommName],[Price],[BuildArea],[HouseType],[HouseFloor]) " +
-                "VALUES (@p0,@p1,@p2,@p3,@p4,@p5,@p6,@p7,@p8,@p9,@p10,@p11,@p12,@p13,@p14,@p15,@p16,@p17,@p18)",
+                "[Wymc],[CommName],[Price],[BuildArea],[HouseType],[HouseFloor],[FitmentType]) " +
+                "VALUES (@p0,@p1,@p2,@p3,@p4,@p5,@p6,@p7,@p8,@p9,@p10,@p11,@p12,@p13,@p14,@p15,@p16,@p17,@p18,@p19)",
                 (int)key.SpiderType, info.SpiderWebsite == null ? null : info.SpiderWebsite.Key, KeyToString(key), info.HouseId,
                 info.Title, info.PageURL, info.Address, info.Contacter, info.ContacterTelNO, info.ContacterTelNOImgUrl,
                 info.PublishTime, info.IsSimpleComplete ? 1 : 0, info.CreateTime,
-                info.Wymc, info.CommName, info.Price, info.BuildArea, info.HouseType, info.HouseFloor);
+                info.Wymc, info.CommName, info.Price, info.BuildArea, info.HouseType, info.HouseFloor, info.FitmentType);
             info.HouseId = id.ToString();
             return true;
         }
@@ -144,6 +145,7 @@ namespace HouseClient.WebInfoExtracter
             info.BuildArea = Convert.ToSingle(row["BuildArea"]);
             info.HouseType = Text(row, "HouseType");
             info.HouseFloor = Text(row, "HouseFloor");
+            info.FitmentType = Text(row, "FitmentType");
             return info;
         }
 

@@ -40,6 +40,8 @@ namespace HouseClient.WebInfoExtracter
         public string HouseType;
         /// <summary>楼层，如“5/18”。</summary>
         public string HouseFloor;
+        /// <summary>装修的短写，如“精装”（HouseData.ShortFitmentType）。</summary>
+        public string FitmentType;
         /// <summary>详情页的 HTML（由采集循环下载后放入）。</summary>
         public string PageHtml;
         /// <summary>详情已读过（列表页已含全部信息时也为 true）。</summary>
@@ -86,6 +88,7 @@ namespace HouseClient.WebInfoExtracter
             {
                 info.HouseFloor = data.HouseFloor.ToString();
             }
+            info.FitmentType = FirstNotEmpty(data.ShortFitmentType, info.FitmentType);
             info.Contacter = FirstNotEmpty(Trim(data.CustomerData.Customer), info.Contacter);
             info.ContacterTelNO = FirstNotEmpty(Trim(data.CustomerData.CustomerTel), info.ContacterTelNO);
             info.ContacterTelNOImgUrl = FirstNotEmpty(data.CustomerData.CustomerTelImgUrl, info.ContacterTelNOImgUrl);

@@ -30,6 +30,8 @@ namespace HouseClient.WebInfoExtracter.UI
         {
             InitializeComponent();
             _args = PerhouseSearchArgs.Create(GetCity(), new PerRegion());
+            // 年份的选项只来自服务器版网页的下拉框（SetData），本地库没有，不提供
+            _args.HouseOfDataYearArgs.SupportedSpiderType.Clear();
             LoadAreas(string.Empty);
             _args.PagerArgs.ReSet();
             _lastNewHouseCount = SpiderManager.Instance.NewHouseCount;
@@ -122,7 +124,8 @@ namespace HouseClient.WebInfoExtracter.UI
         }
 
         /// <summary>
-        /// 按条件栏查询本地库：类型、关键字、来源网站由 DataAccess 查，售价、租价、面积、区域（有关键字时不用）按各条件所选的范围筛选；
+        /// 按条件栏查询本地库：类型、关键字、来源网站由 DataAccess 查，售价、租价、面积、房型、楼层按各条件所选的范围筛选，
+        /// 房源类型、装修、区域（有关键字时不用）按所选的值筛选；
         /// 与导出一样一次取出全部再分页。
         /// </summary>
         private List<RemindHouseInfo> Query()
@@ -138,10 +141,18 @@ namespace HouseClient.WebInfoExtracter.UI
             {
                 _args.HouseOfWymcArgs.OutputValue(out area);
             }
+            int subType, fitment;
+            _args.HouseOfSubTypeArgs.OutputValue(out subType);
+            _args.HouseOfFitmentTypeArgs.OutputValue(out fitment);
+            string fitmentName = fitment > 0 && _args.HouseOfFitmentTypeArgs.SupportedSpiderType.Contains(type) ? _args.HouseOfFitmentTypeArgs.SelectedItem.Name : null;
             return DataAccess.GetHouseInfoList(args).FindAll(info =>
                 InRange(_args.HouseOfSellPriceArgs, type, info.Price)
                 && InRange(_args.HouseOfRentPriceArgs, type, info.Price)
                 && InRange(_args.HouseOfAreaArgs, type, info.BuildArea)
+                && InRange(_args.HouseOfTypeArgs, type, new HouseType(info.HouseType).RoomCount)
+                && InRange(_args.HouseOfFloorArgs, type, HouseFloor.Create1(info.HouseFloor).ProFloor)
+                && (subType < 0 || (int)info.ListpagerKey.SubType == subType)
+                && (fitmentName == null || info.FitmentType == fitmentName)
                 && (area.Length == 0 || (info.Address + " " + info.Wymc + " " + info.CommName).Contains(area)));
         }
 
