@@ -30,6 +30,8 @@ namespace HouseClient.WebInfoExtracter.UI
         {
             InitializeComponent();
             _args = PerhouseSearchArgs.Create(GetCity(), new PerRegion());
+            // 年份的选项只来自服务器版网页的下拉框（SetData），本地库没有，不提供
+            _args.HouseOfDataYearArgs.SupportedSpiderType.Clear();
             LoadAreas(string.Empty);
             _args.PagerArgs.ReSet();
             _lastNewHouseCount = SpiderManager.Instance.NewHouseCount;
@@ -91,9 +93,9 @@ namespace HouseClient.WebInfoExtracter.UI
             int now = SpiderManager.Instance.NewHouseCount;
             int count = now - _lastNewHouseCount;
             _lastNewHouseCount = now;
-            if (count > 0 && IsHandleCreated)
+            if (count > 0 && MainPanel.IsHandleCreated)
             {
-                BeginInvoke(new Action(ShowData));
+                MainPanel.BeginInvoke(new Action(ShowData));
             }
             return count;
         }
@@ -122,7 +124,8 @@ namespace HouseClient.WebInfoExtracter.UI
         }
 
         /// <summary>
-        /// 按条件栏查询本地库：类型、关键字、来源网站由 DataAccess 查，售价、租价、面积、区域（有关键字时不用）按各条件所选的范围筛选；
+        /// 按条件栏查询本地库：类型、关键字、来源网站由 DataAccess 查，售价、租价、面积、房型、楼层按各条件所选的范围筛选，
+        /// 房源类型、装修、区域（有关键字时不用）按所选的值筛选；
         /// 与导出一样一次取出全部再分页。
         /// </summary>
         private List<RemindHouseInfo> Query()
@@ -138,10 +141,18 @@ namespace HouseClient.WebInfoExtracter.UI
             {
                 _args.HouseOfWymcArgs.OutputValue(out area);
             }
+            int subType, fitment;
+            _args.HouseOfSubTypeArgs.OutputValue(out subType);
+            _args.HouseOfFitmentTypeArgs.OutputValue(out fitment);
+            string fitmentName = fitment > 0 && _args.HouseOfFitmentTypeArgs.SupportedSpiderType.Contains(type) ? _args.HouseOfFitmentTypeArgs.SelectedItem.Name : null;
             return DataAccess.GetHouseInfoList(args).FindAll(info =>
                 InRange(_args.HouseOfSellPriceArgs, type, info.Price)
                 && InRange(_args.HouseOfRentPriceArgs, type, info.Price)
                 && InRange(_args.HouseOfAreaArgs, type, info.BuildArea)
+                && InRange(_args.HouseOfTypeArgs, type, new HouseType(info.HouseType).RoomCount)
+                && InRange(_args.HouseOfFloorArgs, type, HouseFloor.Create1(info.HouseFloor).ProFloor)
+                && (subType < 0 || (int)info.ListpagerKey.SubType == subType)
+                && (fitmentName == null || info.FitmentType == fitmentName)
                 && (area.Length == 0 || (info.Address + " " + info.Wymc + " " + info.CommName).Contains(area)));
         }
 
@@ -240,10 +251,28 @@ namespace HouseClient.WebInfoExtracter.UI
             }
             else if (!string.IsNullOrEmpty(urlFormat))
             {
-                HtmlElement box = _browser.Document.GetElementById("txt_keyword");
-                string keyword = box == null ? string.Empty : box.GetAttribute("value");
-                Search(urlFormat.Replace("{keyword}", HttpUtility.UrlEncode(keyword)));
+                // 筛选链接 my_xxx_btn 旁边是 txt_xxx_my_b、txt_xxx_my_e 两个框
+                string range = a.Id.StartsWith("my_") ? a.Id.Substring(3, a.Id.Length - 7) : string.Empty;
+                Search(urlFormat, BoxValue("txt_keyword"), BoxValue("txt_" + range + "_my_b"), BoxValue("txt_" + range + "_my_e"));
             }
+        }
+
+        private string BoxValue(string id)
+        {
+            HtmlElement box = _browser.Document.GetElementById(id);
+            return box == null ? string.Empty : box.GetAttribute("value").Trim();
+        }
+
+        /// <summary>按搜索、筛选链接的格式查询：{keyword} 换成关键字，{b}_{e} 换成自定义范围；范围不是数字时不查</summary>
+        private void Search(string urlFormat, string keyword, string b, string e)
+        {
+            int n;
+            if ((b.Length > 0 && !int.TryParse(b, out n)) || (e.Length > 0 && !int.TryParse(e, out n)))
+            {
+                _lblInfo.Text = "自定义范围请填数字";
+                return;
+            }
+            Search(urlFormat.Replace("{keyword}", HttpUtility.UrlEncode(keyword)).Replace("{b}", b).Replace("{e}", e));
         }
 
         /// <summary>按条件（s=…&amp;r=… 形式）重新查询，从第一页起</summary>
@@ -279,7 +308,7 @@ namespace HouseClient.WebInfoExtracter.UI
             {
                 return;
             }
-            BeginInvoke(new Action(() =>
+            MainPanel.BeginInvoke(new Action(() =>
             {
                 _lblInfo.Text = text;
                 _btnExport.Enabled = !text.StartsWith("正在");
