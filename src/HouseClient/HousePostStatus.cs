@@ -55,6 +55,6 @@ namespace HouseClient
         Post = Normal,
         Refresh = 2,
         Delete = 3,
-        DeleteSiteHouse = 4
+        DeleteSiteHouse = Delete
     }
 }

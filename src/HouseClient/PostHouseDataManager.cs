@@ -316,7 +316,7 @@ namespace HouseClient
             {
                 type = HousePostContinueType.TypeRefresh;
             }
-            else if (task.Action == PostAction.Delete || task.Action == PostAction.DeleteSiteHouse)
+            else if (task.Action == PostAction.Delete)
             {
                 type = HousePostContinueType.TypeDelete;
             }

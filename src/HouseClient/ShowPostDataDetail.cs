@@ -120,7 +120,6 @@ namespace HouseClient
                 case PostAction.Refresh:
                     return "刷新";
                 case PostAction.Delete:
-                case PostAction.DeleteSiteHouse:
                     return "删除";
                 default:
                     return "发布";
