@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Threading;
 
 namespace HouseClient
@@ -83,9 +84,30 @@ namespace HouseClient
             AddInfo(users, dataList, PostAction.Normal, postTime);
         }
 
+        /// <summary>postTime 为 DateTime.MinValue 时（预约刷新、高级刷新）从服务器日期上仍未到的下一个预约刷新时间起刷新。</summary>
         public void AddRefreshInfo(List<SiteUserInfo> users, List<HouseData> dataList, DateTime? postTime)
         {
+            if (postTime == DateTime.MinValue)
+            {
+                postTime = NextRefreshTime();
+            }
             AddInfo(users, dataList, PostAction.Refresh, postTime);
+        }
+
+        /// <summary>刷新设置中今天（服务器日期）尚未到的最早预约时间（Width 为小时，Height 为分钟）；没有时为 null。</summary>
+        private static DateTime? NextRefreshTime()
+        {
+            DateTime now = HouseGlobal.SrvDateTime;
+            DateTime? next = null;
+            foreach (Size size in PostEnableSiteManage.Instance.RefreshTimes)
+            {
+                DateTime time = new DateTime(now.Year, now.Month, now.Day, size.Width, size.Height, 0);
+                if (time > now && (!next.HasValue || time < next.Value))
+                {
+                    next = time;
+                }
+            }
+            return next;
         }
 
         public void AddDeleteInfo(List<SiteUserInfo> users, List<HouseData> dataList)
