@@ -207,6 +207,26 @@ namespace HouseClient
             RefreshPostDetailHandler = new Action(RefreshPostDetail);
             PostHouseDataManager.Instance.ShowPostStatusWindow = new Action(ShowPostStatusWindowHandler);
             PostHouseDataManager.Instance.RefreshStatusWindow = new Action(RefreshPostStatusWindowHandler);
+            PostHouseDataManager.Instance.UserInputImageCode = new InputImageCode(UserInputImageCodeHandler);
+        }
+
+        /// <summary>
+        /// 网站要求输入验证码：在发布状态窗口中加入该账号和验证码图片的一行
+        /// </summary>
+        private void UserInputImageCodeHandler(InputImageCodeArgs args)
+        {
+            SiteUserInfoStatusObject obj = new SiteUserInfoStatusObject();
+            obj.SiteUser = (args.HousePost as HousePostBase).CurrentSiteUser;
+            obj.HousePost = args.HousePost;
+            obj.CodeImage = args.Img;
+            obj.Status = args.Hint;
+            this.Invoke(new AddImageCodeRowDelegate(AddImageCodeRow), obj, obj.SiteUser);
+        }
+
+        private void AddImageCodeRow(SiteUserInfoStatusObject obj, SiteUserInfo siteUser)
+        {
+            ShowPostDetail();
+            this.showPostDataDetail.AddImageCodeRow(obj, siteUser);
         }
 
         private void btnRefreshHouse_Click(object sender, EventArgs e)

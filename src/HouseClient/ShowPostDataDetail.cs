@@ -6,7 +6,8 @@ using System.Windows.Forms;
 namespace HouseClient
 {
     /// <summary>
-    /// 发布详情窗口：“发布状态”页列出发布队列（PostHouseDataManager.TaskList）中每个账号、每条房源的进度和结果；
+    /// 发布详情窗口：“发布状态”页列出发布队列（PostHouseDataManager.TaskList）中每个账号、每条房源的进度和结果，
+    /// 网站要求输入验证码时在其上方列出账号和验证码图片，用户输入后点“确定”交给发布对象，“看不清”换一张；
     /// “我的账号”页放着网站账号管理（UserAccountManager）：各发布网站和用户在其上的账号，可添加、修改、删除。
     /// Current 为最近打开的一个。
     /// </summary>
@@ -18,6 +19,7 @@ namespace HouseClient
         private readonly TabControl _tab;
         private readonly TabPage _pageAccount;
         private readonly DataGridView _gridTask;
+        private readonly DataGridView _gridCode;
 
         public ShowPostDataDetail()
         {
@@ -29,6 +31,23 @@ namespace HouseClient
             TabPage pageTask = new TabPage("发布状态");
             _gridTask = CreateGrid(new string[] { "网站", "账号", "房源", "操作", "时间", "状态" });
             pageTask.Controls.Add(_gridTask);
+            _gridCode = CreateGrid(new string[] { "网站", "账号", "状态" });
+            _gridCode.Columns.Insert(2, new DataGridViewImageColumn { HeaderText = "验证码", ImageLayout = DataGridViewImageCellLayout.Zoom });
+            _gridCode.Columns.Insert(3, new DataGridViewTextBoxColumn { HeaderText = "输入验证码" });
+            _gridCode.Columns.Insert(4, new DataGridViewButtonColumn { Text = "看不清", UseColumnTextForButtonValue = true });
+            _gridCode.Columns.Insert(5, new DataGridViewButtonColumn { Text = "确定", UseColumnTextForButtonValue = true });
+            _gridCode.ReadOnly = false;
+            foreach (DataGridViewColumn column in _gridCode.Columns)
+            {
+                column.ReadOnly = column.Index != 3;
+            }
+            _gridCode.EditMode = DataGridViewEditMode.EditOnEnter;
+            _gridCode.RowTemplate.Height = 40;
+            _gridCode.Dock = DockStyle.Top;
+            _gridCode.Height = 130;
+            _gridCode.Visible = false;
+            _gridCode.CellContentClick += GridCode_CellContentClick;
+            pageTask.Controls.Add(_gridCode);
 
             _pageAccount = new TabPage("我的账号");
 
@@ -133,6 +152,68 @@ namespace HouseClient
                 return "等待中";
             }
             return (task.IsSuccess ? "成功" : "失败") + (string.IsNullOrEmpty(task.Message) ? string.Empty : "：" + task.Message);
+        }
+
+        /// <summary>
+        /// 网站要求输入验证码（AddImageCodeRowDelegate）：加入一行，显示账号和验证码图片
+        /// </summary>
+        public void AddImageCodeRow(SiteUserInfoStatusObject obj, SiteUserInfo siteUser)
+        {
+            PostWebSite site = siteUser.WebSite;
+            int index = _gridCode.Rows.Add(site != null ? site.SiteName : siteUser.SiteName, siteUser.UserName, obj.CodeImage, obj.Code, null, null, obj.Status);
+            _gridCode.Rows[index].Tag = obj;
+            _gridCode.Visible = true;
+            _tab.SelectedIndex = 0;
+        }
+
+        private void GridCode_CellContentClick(object sender, DataGridViewCellEventArgs e)
+        {
+            if (e.RowIndex < 0 || (e.ColumnIndex != 4 && e.ColumnIndex != 5))
+            {
+                return;
+            }
+            DataGridViewRow row = _gridCode.Rows[e.RowIndex];
+            SiteUserInfoStatusObject obj = (SiteUserInfoStatusObject)row.Tag;
+            if (e.ColumnIndex == 4)
+            {
+                ReGetImageCode(row);
+                return;
+            }
+            _gridCode.EndEdit();
+            obj.Code = Convert.ToString(row.Cells[3].Value);
+            obj.Status = "正在提交验证码...";
+            row.Cells[6].Value = obj.Status;
+            // 提交验证码（发布对象会请求网站）不在界面线程上进行，结果再交回界面线程
+            PostThreadManager.Instace.GetUseThread(() => obj.HousePost.InputImageCodeCallback(obj.Code, (isOk, msg) =>
+                BeginInvoke((MethodInvoker)delegate { ImageCodeResult(row, isOk, msg); })), obj.SiteUser);
+        }
+
+        /// <summary>
+        /// 验证码的结果：通过（或不再需要）时移去该行，否则显示原因并换一张验证码
+        /// </summary>
+        private void ImageCodeResult(DataGridViewRow row, bool isOk, string msg)
+        {
+            SiteUserInfoStatusObject obj = (SiteUserInfoStatusObject)row.Tag;
+            if (isOk)
+            {
+                _gridCode.Rows.Remove(row);
+                _gridCode.Visible = _gridCode.Rows.Count > 0;
+                return;
+            }
+            obj.Status = string.IsNullOrEmpty(msg) ? "验证码错误" : msg;
+            row.Cells[6].Value = obj.Status;
+            row.Cells[3].Value = string.Empty;
+            ReGetImageCode(row);
+        }
+
+        /// <summary>
+        /// 在工作线程上向网站取一张新的验证码图片，显示在该行
+        /// </summary>
+        private void ReGetImageCode(DataGridViewRow row)
+        {
+            SiteUserInfoStatusObject obj = (SiteUserInfoStatusObject)row.Tag;
+            PostThreadManager.Instace.GetUseThread(() => obj.HousePost.ReGetImageCode(img =>
+                BeginInvoke((MethodInvoker)delegate { obj.CodeImage = img; row.Cells[2].Value = img; })), obj.SiteUser);
         }
 
         /// <summary>

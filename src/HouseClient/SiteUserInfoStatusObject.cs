@@ -9,6 +9,9 @@ namespace HouseClient
     {
         public SiteUserInfo SiteUser;
 
+        /// <summary>要求输入验证码的发布对象（验证码交给它的 InputImageCodeCallback）</summary>
+        public IHousePost HousePost;
+
         /// <summary>验证码图片</summary>
         public Image CodeImage;
 

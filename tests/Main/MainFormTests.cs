@@ -8,6 +8,7 @@ using System.Threading;
 using System.Windows.Forms;
 using HouseClient.CouldAres;
 using HouseCommon;
+using Stubs;
 using Stubs.Vendor;
 using Xunit;
 
@@ -33,6 +34,9 @@ namespace HouseClient.Tests.Main
             site.Accounts.Add(new PostWebSiteUser { Id = 1, UserName = "a1", Password = "p1" });
             site.Accounts.Add(new PostWebSiteUser { Id = 2, UserName = "a2", Password = "p2" });
             config.Sites.Add(site);
+            VendorSite jiwu = new VendorSite { SiteId = 32, SiteKeyName = "jiwu", SiteName = "吉屋网" };
+            jiwu.Accounts.Add(new PostWebSiteUser { Id = 3, UserName = "j1", Password = "jp" });
+            config.Sites.Add(jiwu);
             _server = new VendorServer(config, 0);
             StringResource.ServerHost = _server.BaseUrl;
             HouseGlobal.SrvDateTime = DateTime.Now;
@@ -69,6 +73,21 @@ namespace HouseClient.Tests.Main
                 Thread.Sleep(50);
             }
             return value;
+        }
+
+        private static void Pump(Func<bool> done, int seconds = 30)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!done() && sw.Elapsed < TimeSpan.FromSeconds(seconds))
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        private static string SourceDir([System.Runtime.CompilerServices.CallerFilePath] string file = "")
+        {
+            return Path.GetDirectoryName(file);
         }
 
         private static HouseData Sale(string title, float price)
@@ -218,6 +237,124 @@ namespace HouseClient.Tests.Main
                 manager.Clear();
                 LasterPostStatus.Instance.Clear();
                 PostHouseDataManager.CreatePostHandler = create;
+                dialog.Dispose();
+                main.Dispose();
+            }
+        }
+
+        // A post whose site login asks a captcha (the fangwy pages of tests/Posting/Sites): the prompt
+        // appears in the post status window as a row with the account and the image; the code typed there
+        // and 确定 go back to the poster, which logs in with it and posts.
+        [Fact]
+        public void PostWithCaptchaLoginShowsThePromptInTheStatusWindowAndPostsWithTheTypedCode()
+        {
+            Assert.Equal(200, LoginHelper.Login(_userName, "pw").Code);
+            MainForm main = new MainForm();
+            IntPtr handle = main.Handle;
+            SelectPostSite dialog = new SelectPostSite();
+            PostHouseDataManager manager = PostHouseDataManager.Instance;
+            SiteStandIn web = new SiteStandIn(Path.Combine(SourceDir(), "..", "Posting", "Sites"));
+            web.Start();
+            HttpClient.ProxyAddress = web.ProxyAddress;
+            try
+            {
+                manager.Clear();
+                HouseDbHelper.Initial(null);
+                List<HouseData> listings = new List<HouseData> { Sale("阳光花园三房", 120) };
+                listings[0].AreaName = "阳光花园";
+                HouseDbHelper.SaveHouseData(listings[0]);
+                typeof(SelectPostSite).GetField("_selectSiteList", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(dialog, new List<PostWebSite> { PostWebSiteManager.Instance.GetPostWebSite("fangwy") });
+                typeof(MainForm).GetField("curPostForm", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(main, dialog);
+                typeof(MainForm).GetField("_tempPostList", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(main, listings);
+
+                Call(main, "BeginPost");
+
+                foreach (string code in new[] { "k7m2", "p9q4" })
+                {
+                    DataGridView codes = null;
+                    Pump(() => (codes = PromptGrid(main)) != null && codes.Visible && codes.Rows.Count == 1 && codes.Rows[0].Cells[2].Value is System.Drawing.Image);
+                    Assert.True(codes != null && codes.Visible && codes.Rows.Count == 1, "no captcha prompt");
+                    Assert.Equal("请输入登录验证码", codes.Rows[0].Cells[6].Value);
+                    MethodInfo click = typeof(DataGridView).GetMethod("OnCellContentClick", BindingFlags.Instance | BindingFlags.NonPublic);
+                    // 看不清 fetches a new image from the site
+                    int images = web.Requests.Count(r => r.Url.EndsWith("/vcode.html"));
+                    click.Invoke(codes, new object[] { new DataGridViewCellEventArgs(4, 0) });
+                    Pump(() => web.Requests.Count(r => r.Url.EndsWith("/vcode.html")) > images);
+                    Assert.Equal(images + 1, web.Requests.Count(r => r.Url.EndsWith("/vcode.html")));
+                    codes.Rows[0].Cells[3].Value = code;
+                    click.Invoke(codes, new object[] { new DataGridViewCellEventArgs(5, 0) });
+                    Pump(() => codes.Rows.Count == 0);
+                    Assert.False(codes.Visible);
+                }
+                Pump(() => !manager.IsRun);
+
+                Assert.Equal(new[] { "a1:k7m2", "a2:p9q4" }, web.Requests.Where(r => r.Url.EndsWith("/login_do.aspx"))
+                    .Select(r => r.Field("account") + ":" + r.Field("vcode")));
+                Assert.All(manager.TaskList, t => Assert.True(t.IsSuccess, t.Message));
+                Assert.Equal(2, web.Requests.Count(r => r.Url.EndsWith("/esf_detail.aspx/save")));
+            }
+            finally
+            {
+                HttpClient.ProxyAddress = null;
+                web.Dispose();
+                manager.Clear();
+                LasterPostStatus.Instance.Clear();
+                dialog.Dispose();
+                main.Dispose();
+            }
+        }
+
+        private static DataGridView PromptGrid(MainForm main)
+        {
+            ShowPostDataDetail detail = Field<ShowPostDataDetail>(main, "showPostDataDetail");
+            return detail == null ? null : (DataGridView)typeof(ShowPostDataDetail).GetField("_gridCode", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(detail);
+        }
+
+        // 预约刷新 in the refresh dialog (booked 09:00 and 13:00 in 刷新设置, the server clock at 12:59:57):
+        // the refresh waits for 13:00, the next booked time still ahead today, and then reaches the site.
+        [Fact]
+        public void BookedRefreshWaitsForTheNextBookedTimeThenRuns()
+        {
+            Assert.Equal(200, LoginHelper.Login(_userName, "pw").Code);
+            MainForm main = new MainForm();
+            SelectPostSite dialog = new SelectPostSite();
+            PostHouseDataManager manager = PostHouseDataManager.Instance;
+            SiteStandIn web = new SiteStandIn(Path.Combine(SourceDir(), "..", "Refresh", "Sites"));
+            web.Start();
+            HttpClient.ProxyAddress = web.ProxyAddress;
+            DateTime booked = DateTime.Today.AddHours(13);
+            DateTime refreshedAt = DateTime.MinValue;
+            web.OnRequest = r => { if (r.Url.Contains("/house!refresh.action")) refreshedAt = HouseGlobal.SrvDateTime; };
+            try
+            {
+                manager.Clear();
+                HouseDbHelper.Initial(null);
+                List<HouseData> listings = new List<HouseData> { Sale("翠苑两室", 150) };
+                HouseDbHelper.SaveHouseData(listings[0]);
+                PostEnableSiteManage.Instance.UpdateRefreshInfo(new List<System.Drawing.Size> { new System.Drawing.Size(9, 0), new System.Drawing.Size(13, 0) }, 0);
+                HouseGlobal.SrvDateTime = booked.AddSeconds(-3);
+                dialog.Action = PostAction.Refresh;
+                dialog.Initial();
+                ((ComboBox)typeof(SelectPostSite).GetField("cbPostType", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog)).SelectedIndex = 2;
+                typeof(SelectPostSite).GetField("_selectSiteList", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .SetValue(dialog, new List<PostWebSite> { PostWebSiteManager.Instance.GetPostWebSite("jiwu") });
+                typeof(MainForm).GetField("tempRefreshForm", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(main, dialog);
+
+                Call(main, "BeginRefresh", listings);
+
+                Assert.Equal(booked, manager.TaskList.Single().RunTime);
+                Pump(() => !manager.IsRun);
+                Assert.True(manager.TaskList.Single().IsSuccess, manager.TaskList.Single().Message);
+                Assert.True(refreshedAt >= booked, "refreshed at " + refreshedAt.ToString("HH:mm:ss"));
+            }
+            finally
+            {
+                HttpClient.ProxyAddress = null;
+                web.Dispose();
+                manager.Clear();
+                LasterPostStatus.Instance.Clear();
+                HouseGlobal.SrvDateTime = DateTime.Now;
                 dialog.Dispose();
                 main.Dispose();
             }
