@@ -269,7 +269,7 @@ namespace HouseClient
                     return "豪装";
                 if (f.Contains("精"))
                     return "精装";
-                if (f.Contains("中") || f.Contains("普通"))
+                if (f.Contains("中"))
                     return "中装";
                 if (f.Contains("简"))
                     return "简装";

@@ -92,7 +92,9 @@ namespace HouseClient
             this.btnDelete = new Button();
             this.SuspendLayout();
 
-            this.lbSchools.DisplayMember = "Name";
+            // SchoolInfo.Name 是字段，DisplayMember 只认属性
+            this.lbSchools.FormattingEnabled = true;
+            this.lbSchools.Format += (s, e) => e.Value = ((SchoolInfo)e.ListItem).Name;
             this.lbSchools.Location = new Point(8, 8);
             this.lbSchools.Size = new Size(260, 280);
 

@@ -137,7 +137,9 @@ namespace HouseClient
             this.lbTip = new Label();
             this.SuspendLayout();
 
-            this.lbTemplates.DisplayMember = "Title";
+            // TemplateItem.Title 是字段，DisplayMember 只认属性
+            this.lbTemplates.FormattingEnabled = true;
+            this.lbTemplates.Format += (s, e) => e.Value = ((TemplateItem)e.ListItem).Title;
             this.lbTemplates.Location = new Point(8, 8);
             this.lbTemplates.Size = new Size(180, 340);
             this.lbTemplates.SelectedIndexChanged += new EventHandler(lbTemplates_SelectedIndexChanged);

@@ -1,29 +1,27 @@
 using System;
 using System.Drawing;
 using System.Drawing.Printing;
-using System.Text;
-using System.Text.RegularExpressions;
+using System.IO;
 using System.Windows.Forms;
 using HouseClient;
 
 namespace HouseClientHelper.Ui
 {
     /// <summary>
-    /// 打印一条房源：预览房源的基本信息和描述（一页 A4 的样子），点“打印”选打印机打印。
+    /// 打印一条房源：预览 PrintHelper 按房源画出的海报（一页 A4 的样子），点“打印”选打印机打印这张海报。
     /// </summary>
     public class PrintForm : Form
     {
         private readonly PrintDocument _document = new PrintDocument();
         private readonly PictureBox _preview;
-        private string _text = string.Empty;
-        private int _printed;
+        private Bitmap _poster;
 
         public PrintForm()
         {
             Text = "打印房源";
             StartPosition = FormStartPosition.CenterParent;
             ClientSize = new Size(600, 700);
-            _preview = new PictureBox { SizeMode = PictureBoxSizeMode.AutoSize, BackColor = Color.White };
+            _preview = new PictureBox { SizeMode = PictureBoxSizeMode.Zoom, Dock = DockStyle.Fill };
             Panel page = new Panel { Dock = DockStyle.Fill, AutoScroll = true, BackColor = Color.Gray };
             page.Controls.Add(_preview);
             Panel bottom = new Panel { Dock = DockStyle.Bottom, Height = 40 };
@@ -35,7 +33,6 @@ namespace HouseClientHelper.Ui
             Controls.Add(page);
             Controls.Add(bottom);
             CancelButton = btnClose;
-            _document.BeginPrint += (s, e) => _printed = 0;
             _document.PrintPage += Document_PrintPage;
         }
 
@@ -44,58 +41,57 @@ namespace HouseClientHelper.Ui
         /// </summary>
         public void BindData(HouseData data)
         {
-            _text = GetText(data);
             _document.DocumentName = data.Title ?? "房源";
-            // A4 纸（百分之一英寸）、四周留一英寸，与打印时的页边距相同
+            // A4 纸（百分之一英寸）、四周留一英寸，与打印时的页边距相同；海报占页边距以内
+            _poster = new Bitmap(627, 969);
+            using (Graphics g = Graphics.FromImage(_poster))
+            {
+                PrintHelper.Draw(g, GetSetting(data), _poster.Size);
+            }
             Bitmap bmp = new Bitmap(827, 1169);
             using (Graphics g = Graphics.FromImage(bmp))
-            using (Font font = new Font("宋体", 11))
             {
                 g.Clear(Color.White);
-                g.DrawString(_text, font, Brushes.Black, new RectangleF(100, 100, 627, 969), StringFormat.GenericTypographic);
+                g.DrawImage(_poster, 100, 100, _poster.Width, _poster.Height);
             }
             _preview.Image = bmp;
         }
 
         /// <summary>
-        /// 房源的打印内容
+        /// 房源的海报设置：标题、价格、出售/出租、房源信息和本机上的房源图，联系人为登录的经纪人
         /// </summary>
-        public static string GetText(HouseData data)
+        public static PrintSetting GetSetting(HouseData data)
         {
-            StringBuilder sb = new StringBuilder();
-            sb.AppendLine(data.Title);
-            sb.AppendLine();
-            sb.AppendLine("小区：" + data.AreaName);
-            sb.AppendLine("地址：" + data.Address);
-            sb.AppendLine("户型：" + data.HouseType);
-            sb.AppendLine("面积：" + data.BuildArea + " 平方米");
-            sb.AppendLine((data.DataType == HouseDataType.Sell ? "价格：" + data.Price + " 万元" : "租金：" + data.Price + " 元/月"));
-            sb.AppendLine("楼层：" + data.HouseFloor);
-            sb.AppendLine("朝向：" + data.HouseOri);
-            sb.AppendLine("装修：" + data.FitmentType);
-            sb.AppendLine("房龄：" + data.HouseAge);
-            sb.AppendLine("状态：" + data.Status);
-            sb.AppendLine();
-            string content = Regex.Replace(data.Content ?? string.Empty, "<br\\s*/?>|</p>", "\r\n", RegexOptions.IgnoreCase);
-            sb.AppendLine(System.Web.HttpUtility.HtmlDecode(Regex.Replace(content, "<[^>]+>", string.Empty)).Trim());
-            return sb.ToString();
+            bool sell = data.DataType == HouseDataType.Sell;
+            PrintSetting s = new PrintSetting();
+            s.Title = data.Title;
+            s.SubTitle = sell ? data.Price + "万" : data.Price + "元/月";
+            s.Type = sell ? "售" : "租";
+            s.LogoTitle = HouseGlobal.CurrentUser.CompanyName;
+            s.DispalyName = HouseGlobal.CurrentUser.DisplayName;
+            s.MobileNo = HouseGlobal.CurrentUser.MobileNO;
+            s.Values["小区"] = data.AreaName ?? string.Empty;
+            s.Values["地址"] = data.Address ?? string.Empty;
+            s.Values["户型"] = data.HouseType.ToString();
+            s.Values["面积"] = data.BuildArea + "平米";
+            s.Values["楼层"] = data.HouseFloor.ToString();
+            s.Values["朝向"] = data.HouseOri ?? string.Empty;
+            s.Values["装修"] = data.FitmentType ?? string.Empty;
+            s.Values["年代"] = data.HouseAge.ToString();
+            foreach (HouseImage image in data.Images)
+            {
+                // 只有本机上的图片能画
+                if (File.Exists(image.LocalImage))
+                {
+                    s.Images.Add(image.LocalImage);
+                }
+            }
+            return s;
         }
 
         private void Document_PrintPage(object sender, PrintPageEventArgs e)
         {
-            using (Font font = new Font("宋体", 11))
-            {
-                int chars, lines;
-                string rest = _text.Substring(_printed);
-                e.Graphics.MeasureString(rest, font, e.MarginBounds.Size, StringFormat.GenericTypographic, out chars, out lines);
-                e.Graphics.DrawString(rest, font, Brushes.Black, e.MarginBounds, StringFormat.GenericTypographic);
-                _printed += chars;
-                e.HasMorePages = chars > 0 && _printed < _text.Length;
-                if (!e.HasMorePages)
-                {
-                    _printed = 0;
-                }
-            }
+            e.Graphics.DrawImage(_poster, e.MarginBounds);
         }
 
         private void btnPrint_Click(object sender, EventArgs e)
