@@ -1,10 +1,14 @@
+using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Windows.Forms;
 using HouseClient.Tests.Globals;
 using HouseClientHelper;
+using HouseClientHelper.Ui;
 using HouseCommon;
 using ThoughtWorks.QRCode.Codec;
 using Xunit;
@@ -60,6 +64,84 @@ namespace HouseClient.Tests.Editor
                 byte[] fromCard = Poster(s);
 
                 Assert.True(generated.Length == fromCard.Length && System.Linq.Enumerable.SequenceEqual(generated, fromCard));
+            }
+        }
+
+        static void Call(object o, string name, params object[] args)
+        {
+            o.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(o, args);
+        }
+
+        static Bitmap Solid(Color color)
+        {
+            Bitmap bmp = new Bitmap(64, 48);
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                g.Clear(color);
+            }
+            return bmp;
+        }
+
+        static int Count(Bitmap bmp, Color color)
+        {
+            int n = 0;
+            for (int x = 0; x < bmp.Width; x++)
+                for (int y = 0; y < bmp.Height; y++)
+                    if (bmp.GetPixel(x, y).ToArgb() == color.ToArgb()) n++;
+            return n;
+        }
+
+        /// <summary>
+        /// 打印 in the grid's menu (MainForm's tmPrint) opens the print window on that listing's poster: the
+        /// poster's header in its main colour, the listing's own photo, and the QR code (here the user's
+        /// QRCode.jpg in one colour), for a sale and then a rent listing.
+        /// </summary>
+        [Fact]
+        public void PrintWindowShowsThePosterOfTheListing()
+        {
+            using (new UserScope())
+            {
+                DbHelper.Initial();
+                HouseDbHelper.InitTalbe();
+                HouseDbHelper.Initial(null);
+                Color qr = Color.FromArgb(255, 0, 255), salePhoto = Color.FromArgb(0, 255, 0), rentPhoto = Color.FromArgb(255, 128, 0);
+                Solid(qr).Save(Path.Combine(CityManager.UserPath, "QRCode.jpg"), ImageFormat.Png);
+                foreach (HouseDataType type in new[] { HouseDataType.Sell, HouseDataType.Rent })
+                {
+                    HouseData d = HouseEditTests.Listing(type);
+                    string photo = Path.Combine(CityManager.UserPath, type + ".jpg");
+                    Solid(type == HouseDataType.Sell ? salePhoto : rentPhoto).Save(photo, ImageFormat.Png);
+                    d.Images.Add(new HouseImage { LocalImage = photo });
+                    HouseDbHelper.SaveHouseData(d);
+                }
+                MainForm main = new MainForm();
+                try
+                {
+                    Func<int, Bitmap> print = tab =>
+                    {
+                        HouseEditTests.Field<TabControl>(main, "mainTab").SelectedIndex = tab;
+                        Call(main, "btnSearch_Click", null, EventArgs.Empty);
+                        Bitmap shown = null;
+                        Dialogs.Drive(() => Call(main, "tmEdit_Click", HouseEditTests.Field<ToolStripMenuItem>(main, "tmPrint"), EventArgs.Empty), f =>
+                        {
+                            if (!(f is PrintForm)) return false;
+                            shown = new Bitmap(HouseEditTests.Field<PictureBox>(f, "_preview").Image);
+                            f.Close();
+                            return true;
+                        });
+                        return shown;
+                    };
+                    Bitmap sale = print(0), rent = print(1);
+
+                    Assert.True(Count(sale, qr) > 1000 && Count(rent, qr) > 1000);
+                    Assert.True(Count(sale, salePhoto) > 1000 && Count(sale, rentPhoto) == 0);
+                    Assert.True(Count(rent, rentPhoto) > 1000 && Count(rent, salePhoto) == 0);
+                    Assert.True(Count(sale, new PrintSetting().MainColor) > 10000);
+                }
+                finally
+                {
+                    main.Dispose();
+                }
             }
         }
     }
