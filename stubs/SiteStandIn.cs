@@ -4,7 +4,9 @@
 // a folder, <root>/<host>/<path> (a folder or a path ending in "/" gives its index.html), for GET and POST
 // alike, and 404 with an empty page for anything else. A page may carry a side file "<page>.headers" with
 // extra response header lines, and "Status: 302 Found" to set the status (e.g. with "Location:" and
-// "Set-Cookie:" lines). Every request is recorded: method, URL, headers, form fields and uploaded files.
+// "Set-Cookie:" lines). A page with a side file "<page>.accept" ("name=value" lines) answers a request whose
+// form fields do not hold every one of them with "<page>.refused" instead (e.g. a login page's answer to a
+// wrong password). Every request is recorded: method, URL, headers, form fields and uploaded files.
 //
 // Runs start it with:   stubs/site-standin <root folder> [port, default 8080]
 // (it compiles this one file with mcs and runs it under mono); tests start it in-process.
@@ -107,7 +109,7 @@ namespace Stubs
                     if (request == null) return;
                     lock (Requests) Requests.Add(request);
                     if (OnRequest != null) OnRequest(request);
-                    WriteResponse(stream, new Uri(request.Url));
+                    WriteResponse(stream, request);
                 }
                 catch (IOException) { }
             }
@@ -232,12 +234,14 @@ namespace Stubs
             return -1;
         }
 
-        private void WriteResponse(NetworkStream stream, Uri url)
+        private void WriteResponse(NetworkStream stream, Request request)
         {
+            Uri url = new Uri(request.Url);
             string status = "404 Not Found", headers = "";
             byte[] body = new byte[0];
             string path = Path.GetFullPath(Path.Combine(_root, url.Host, Uri.UnescapeDataString(url.AbsolutePath).TrimStart('/')));
             if (Directory.Exists(path)) path = Path.Combine(path, "index.html");
+            if (File.Exists(path + ".accept") && !Accepts(request, path + ".accept")) path += ".refused";
             if (path.StartsWith(_root) && File.Exists(path))
             {
                 status = "200 OK";
@@ -255,6 +259,17 @@ namespace Stubs
             byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\n" + headers + "Content-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
             stream.Write(head, 0, head.Length);
             stream.Write(body, 0, body.Length);
+        }
+
+        /// <summary>Whether the request's form fields hold every "name=value" line of an .accept side file.</summary>
+        private static bool Accepts(Request request, string file)
+        {
+            foreach (string line in File.ReadAllLines(file))
+            {
+                int eq = line.IndexOf('=');
+                if (eq > 0 && request.Field(line.Substring(0, eq)) != line.Substring(eq + 1)) return false;
+            }
+            return true;
         }
 
         private static string ContentType(string path)

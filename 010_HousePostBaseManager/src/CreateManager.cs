@@ -1299,6 +1299,14 @@ namespace HousePostBaseManager
                     postData = new DefcwPost();
                     break;
 #endif
+#if !ABSENT_SITES
+                // The back offices that import (004) and the advance refresh (001) log in to: their
+                // posters are absent, so a stand-in logs in by LoginConfig.xml (stubs/BackOfficePost.cs).
+                case "solvinor": case "privilin": case "sinaleju": case "58vip": case "58agent":
+                case "ganjivip": case "ganjiagent": case "focusagent": case "qfang":
+                    postData = new Stubs.BackOfficePost(siteName);
+                    break;
+#endif
             }
 			// This is the only exit. There is no default label, so an unmatched key arrives here
 			// with postData still null.

@@ -18,7 +18,7 @@ namespace HouseClient.Tests.Import
 {
     /// <summary>
     /// 导入网络房源 (focusagent) against the website stand-in and the vendor stand-in. The site's poster is
-    /// absent from the repo (CreateManager gives null), so a small test poster logs in through HousePostBase.
+    /// absent from the repo, so a small test poster logs in through HousePostBase.
     /// </summary>
     [Collection("HouseGlobal")]
     public class WebInfoImportTests : IDisposable
@@ -142,7 +142,6 @@ namespace HouseClient.Tests.Import
                 Invoke(form, "LoadImport");
                 WebInfoImportBase import = (WebInfoImportBase)Field(form, "_import");
                 Assert.IsType<FocusImport>(import);
-                Assert.Null(import.HousePost);
                 typeof(WebInfoImportBase).GetField("_housePost", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(import, new StandInPost());
                 Invoke(form, "Start");
                 Label msg = (Label)Field(form, "Lab_Msg");
