@@ -18,7 +18,7 @@ namespace HouseClient.Tests.Import
 {
     /// <summary>
     /// 导入网络房源 (focusagent) against the website stand-in and the vendor stand-in. The site's poster is
-    /// absent from the repo, so a small test poster logs in through HousePostBase.
+    /// absent from the repo; in place of its stand-in, a small test poster logs in through HousePostBase.
     /// </summary>
     [Collection("HouseGlobal")]
     public class WebInfoImportTests : IDisposable
