@@ -59,7 +59,6 @@ namespace HouseClient
             List<HouseData> list = new List<HouseData>();
             Openlab.Utils.Html.HtmlElement nextPage = null;
             string tempPath = Path.Combine(HouseCommon.CityManager.CurrentPath, "temp");
-            Directory.CreateDirectory(tempPath);
 
             foreach (var item in doc.GetElementsByTagName("a"))
             {
