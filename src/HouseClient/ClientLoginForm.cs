@@ -210,6 +210,8 @@ namespace HouseClient
             if (user != null)
             {
                 LoginHelper.Login(user.UserName, user.Password);
+                // 重新登录换了当前用户，保留本次选择的保存方式
+                HouseGlobal.CurrentUser.SaveModel = user.SaveModel;
             }
         }
 
