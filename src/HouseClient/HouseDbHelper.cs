@@ -133,12 +133,13 @@ namespace HouseClient
 
         /// <summary>
         /// 按 MainForm 拼好的条件查房源。pageIndex 从 1 起（0 当作 1），isAll 时不分页；
-        /// orderField 为列表的列名，order 为 1 时升序；房源整条读出，inQueryFlag 不影响结果。
+        /// orderField 为列表的列名，order 为 1 时升序；房源整条读出，inQueryFlag 含 2 时另填跟进、带看次数。
         /// 云端模式下分页的查询另向服务器查这一页（条件中的 DataType、RootType），结果经 CouldHelper.Handler 回到主窗体。
         /// </summary>
         public static List<HouseData> GetLocalHouseData(DBKey key, bool isSimple, bool isAll, int userId, string whereSql, int pageIndex, ref int totalCount, int inQueryFlag, string orderField, int order)
         {
-            if (!isAll && HouseGlobal.CurrentUser != null && HouseGlobal.CurrentUser.SaveModel == HouseSaveMode.Cloud)
+            bool isCloud = !isAll && HouseGlobal.CurrentUser != null && HouseGlobal.CurrentUser.SaveModel == HouseSaveMode.Cloud;
+            if (isCloud)
             {
                 CouldAres.HouseListReq req = new CouldAres.HouseListReq();
                 req.UserId = userId;
@@ -146,7 +147,7 @@ namespace HouseClient
                 req.SubType = (HouseDataSubType)GetWhereValue(whereSql, "RootType");
                 req.PageIndex = Math.Max(pageIndex, 1);
                 req.PageSize = PageSize;
-                CouldAres.CouldHelper.Search(req);
+                CouldAres.CouldHelper.Search(req, (inQueryFlag & 2) != 0);
             }
             StringBuilder where = new StringBuilder(" WHERE ");
             where.Append(string.IsNullOrEmpty(whereSql) || whereSql.Trim().Length == 0 ? "1=1" : "(" + whereSql + ")");
@@ -172,6 +173,10 @@ namespace HouseClient
             foreach (DataRow row in set.Tables[0].Rows)
             {
                 list.Add(FromRow(row));
+            }
+            if (!isCloud && (inQueryFlag & 2) != 0)
+            {
+                HouseFollowUpM.SetFollowUpCount(list);
             }
             return list;
         }

@@ -245,9 +245,9 @@ namespace HouseClient.CouldAres
         }
 
         /// <summary>
-        /// 查询一页云端房源，结果交给 Handler
+        /// 查询一页云端房源，结果交给 Handler；followCount 时另填跟进、带看次数
         /// </summary>
-        public static void Search(HouseListReq req)
+        public static void Search(HouseListReq req, bool followCount = false)
         {
             Enqueue(() =>
             {
@@ -255,6 +255,10 @@ namespace HouseClient.CouldAres
                 try
                 {
                     page = ProtobufHttpHelper.Post<HouseListReq, HouseListPage>(Url("search"), req);
+                    if (followCount && page != null && page.List != null)
+                    {
+                        HouseFollowUpM.SetFollowUpCount(page.List);
+                    }
                 }
                 catch (Exception ex)
                 {
