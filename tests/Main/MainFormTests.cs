@@ -175,6 +175,81 @@ namespace HouseClient.Tests.Main
             }
         }
 
+        // 系统 → 存储方式 → 网络保存 stays chosen when the login form's keep-alive signs in again
+        // (the server still answers the account's own mode).
+        [Fact]
+        public void KeepAliveKeepsTheSaveModeChosenInTheSession()
+        {
+            Assert.Equal(200, LoginHelper.Login(_userName, "pw").Code);
+            using (ClientLoginForm login = new ClientLoginForm())
+            using (SetUserMode mode = new SetUserMode())
+            {
+                mode.Show();
+                mode.Controls.OfType<RadioButton>().Single(r => r.Text.StartsWith("网络保存")).Checked = true;
+                mode.Controls.OfType<Button>().Single(b => b.Text == "确定").PerformClick();
+                HouseUser before = HouseGlobal.CurrentUser;
+                Assert.Equal(HouseSaveMode.Net, before.SaveModel);
+
+                typeof(ClientLoginForm).GetMethod("keepAliveTimer_Tick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(login, new object[] { null, EventArgs.Empty });
+
+                Assert.NotSame(before, HouseGlobal.CurrentUser);
+                Assert.Equal(HouseSaveMode.Net, HouseGlobal.CurrentUser.SaveModel);
+            }
+        }
+
+        // A listing with two follow-ups, one of them a viewing (带客户看房), shows 2 in 跟进 and 1 in 带看,
+        // kept locally or in the cloud (there the page comes back through NetSeachHandler).
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void FollowUpAndViewingColumnsCountTheListingsFollowUps(bool cloud)
+        {
+            Assert.Equal(200, LoginHelper.Login(_userName, "pw").Code);
+            MainForm main = new MainForm();
+            try
+            {
+                HouseDbHelper.Initial(null);
+                HouseData house = Sale("翠苑两室", 150);
+                if (cloud)
+                {
+                    HouseGlobal.CurrentUser.SaveModel = HouseSaveMode.Cloud;
+                    house.DbId = 31;
+                    _server.Houses.Add(house);
+                    CouldHelper.InvokeControl = main;
+                    CouldHelper.Handler = main.NetSeachHandler;
+                    main.CreateControl();
+                }
+                else
+                {
+                    HouseDbHelper.SaveHouseData(house);
+                }
+                foreach (string type in new[] { "电话沟通", "带客户看房" })
+                {
+                    HouseFollowUp item = new HouseFollowUp(house.DbId, 9) { Type = type, Content = type, Time = DateTime.Now };
+                    Assert.Equal(200, HouseFollowUpM.SaveHouseFollowUp(new HouseFollowUpAddArgs { HouseFollowUp = item }).Code);
+                }
+                DataGridView grid = Field<DataGridView>(main, "dataGrid");
+
+                Call(main, "btnSearch_Click", null, EventArgs.Empty);
+                Stopwatch sw = Stopwatch.StartNew();
+                Func<DataGridViewRow> row = () => grid.Rows.Cast<DataGridViewRow>().SingleOrDefault(r => r.Tag != null);
+                while (row() == null && sw.Elapsed < TimeSpan.FromSeconds(10))
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(20);
+                }
+
+                Assert.Equal("2", row().Cells["FlowCount"].Value);
+                Assert.Equal("1", row().Cells["DaikanCount"].Value);
+            }
+            finally
+            {
+                CouldHelper.Handler = null;
+                CouldHelper.InvokeControl = null;
+                main.Dispose();
+            }
+        }
+
         // PostHouse's BeginPost with the site dialog's choice (the unpaid account can't pick a site in
         // SelectPostSite, so its choice is set directly): every account of the site gets every listing.
         [Fact]
