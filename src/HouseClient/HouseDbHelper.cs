@@ -263,6 +263,7 @@ namespace HouseClient
             {
                 data.PostItem.HouseId = data.DbId;
                 SavePostItem(data.PostItem);
+                data.HasPosted = true;
             }
         }
 
