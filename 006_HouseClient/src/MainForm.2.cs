@@ -218,6 +218,10 @@ namespace HouseClient
                         }
                         else
                         {
+                            if (mainTab.TabPages.IndexOf(nextTabPage) == -1)
+                            {
+                                this.mainTab.TabPages.Add(nextTabPage);
+                            }
                             autoLogin = nextTabPage.Tag as AutoLoginForm;
                         }
 
@@ -252,6 +256,10 @@ namespace HouseClient
                             nextTabPage.Text = "内网抓取工具";
                             this.mainTab.SelectedTab = nextTabPage;
                             frm.Initial();
+                        }
+                        else if (mainTab.TabPages.IndexOf(nextTabPage) == -1)
+                        {
+                            this.mainTab.TabPages.Add(nextTabPage);
                         }
                         this.mainTab.SelectedTab = nextTabPage;
                     }
@@ -499,10 +507,18 @@ namespace HouseClient
                                 break;
                             }
                         }
+                        if (this.mainTab.SelectedTab == null || this.mainTab.SelectedTab.Text != "房客帮帮")
+                        {
+                            AddHome();
+                        }
                     }
                     break;
                 case "HouseSellList"://二手房列表
                     {
+                        if (mainTab.TabPages.IndexOf(mainSellPage) == -1)
+                        {
+                            this.mainTab.TabPages.Insert(0, mainSellPage);
+                        }
                         foreach (TabPage tempPage in this.mainTab.TabPages)
                         {
                             if (tempPage.Name == "mainSellPage")
@@ -515,6 +531,10 @@ namespace HouseClient
                     break;
                 case "HouseRentist"://出租列表
                     {
+                        if (mainTab.TabPages.IndexOf(mainRentPage) == -1)
+                        {
+                            this.mainTab.TabPages.Insert(mainTab.TabPages.IndexOf(mainSellPage) + 1, mainRentPage);
+                        }
                         foreach (TabPage tempPage in this.mainTab.TabPages)
                         {
                             if (tempPage.Name == "mainRentPage")

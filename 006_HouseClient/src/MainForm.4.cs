@@ -573,6 +573,7 @@ namespace HouseClient
                 ImMessageForm view = new ImMessageForm();
                 page.Controls.Add(view.Controls[0]);
                 this.mainTab.TabPages.Add(page);
+                this.mainTab.SelectedTab = page;
                 view.Initial(this);
             }
         }

@@ -1,0 +1,6 @@
+namespace HouseClient
+{
+    partial class MainForm
+    {
+    }
+}
