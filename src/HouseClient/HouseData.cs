@@ -190,7 +190,7 @@ namespace HouseClient
 
         /// <summary>状态（有效、重点推荐…）</summary>
         [ProtoMember(30)]
-        public string Status;
+        public string Status = string.Empty;
 
         /// <summary>朝向</summary>
         [ProtoMember(31)]
