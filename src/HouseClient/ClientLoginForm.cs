@@ -199,6 +199,7 @@ namespace HouseClient
             {
                 e.Cancel = true;
                 this.Visible = false;
+                ((MainForm)RootForm).ShowTaskIcon();
                 return;
             }
             StopKeepAlive();
