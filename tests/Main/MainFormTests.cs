@@ -7,6 +7,7 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using HouseClient.CouldAres;
+using HouseClient.Updater;
 using HouseCommon;
 using Stubs.Vendor;
 using Xunit;
@@ -219,6 +220,73 @@ namespace HouseClient.Tests.Main
                 LasterPostStatus.Instance.Clear();
                 PostHouseDataManager.CreatePostHandler = create;
                 dialog.Dispose();
+                main.Dispose();
+            }
+        }
+
+        // 系统 → 检查更新 → 是 with no updater beside the program: after StartUpdater's message the
+        // dialog ends by itself. It runs under a message loop of its own thread, as under MainForm; the
+        // message boxes are answered from a timer of that loop.
+        [Fact]
+        public void UpdateAnswerWithoutUpdaterEndsTheDialog()
+        {
+            Assert.Equal(200, LoginHelper.Login(_userName, "pw").Code);
+            Assert.False(File.Exists(UpdaterManager.UpdaterFileName));
+            _server.Config.LastVersion = SystemSettingManager.Setting.ClientVersion + 1;
+            List<string> answered = new List<string>();
+            bool ended = false;
+            Thread ui = new Thread(() =>
+            {
+                MainForm main = new MainForm();
+                Form host = new Form();
+                System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 100 };
+                answer.Tick += (s, e) =>
+                {
+                    foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != host && f != main && f.Visible && !(f is CheckUpdaterForm)).ToList())
+                    {
+                        answered.Add(f.Text);
+                        f.DialogResult = DialogResult.Yes;
+                    }
+                };
+                host.Shown += (s, e) =>
+                {
+                    answer.Start();
+                    Call(main, "MenuClicked", new HouseMenuItem { Key = "CheckUpgrade", Text = "检查更新" });
+                    ended = true;
+                    answer.Dispose();
+                    main.Dispose();
+                    host.Close();
+                };
+                Application.Run(host);
+            });
+            ui.SetApartmentState(ApartmentState.STA);
+            ui.IsBackground = true;
+            ui.Start();
+
+            Assert.True(ui.Join(30000));
+            Assert.True(ended);
+            Assert.Equal(new[] { "检查更新", "" }, answered);
+        }
+
+        // A new listing that never had a status goes to the top of the sale grid; entering its 状态
+        // cell opens the combo box with the column's items (the grid edits on enter).
+        [Fact]
+        public void NewListingStatusCellOpensForEditing()
+        {
+            Assert.Equal(200, LoginHelper.Login(_userName, "pw").Code);
+            MainForm main = new MainForm();
+            try
+            {
+                DataGridView grid = Field<DataGridView>(main, "dataGrid");
+                typeof(MainForm).GetMethod("AddDataToGrid", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(HouseData) }, null)
+                    .Invoke(main, new object[] { Sale("翠苑两室", 150) });
+
+                grid.CurrentCell = grid.Rows[0].Cells["HouseStatus"];
+                ComboBox box = Assert.IsAssignableFrom<ComboBox>(grid.EditingControl);
+                Assert.Contains("有效", box.Items.Cast<object>());
+            }
+            finally
+            {
                 main.Dispose();
             }
         }
