@@ -593,6 +593,7 @@ namespace HouseClient
                 ImMessageForm view = new ImMessageForm();
                 page.Controls.Add(view.Controls[0]);
                 this.mainTab.TabPages.Add(page);
+                this.mainTab.SelectedTab = page;
                 view.Initial(this);
             }
         }
