@@ -387,8 +387,8 @@ namespace HouseClient
                     break;
               
                 case "HouseEdit":
+                    using (HouseEdit houseForm = new HouseEdit())
                     {
-                        HouseEdit houseForm = new HouseEdit();
                         houseForm.Icon = this.Icon;
 
                         if (this.mainTab.SelectedIndex == 1)
@@ -406,8 +406,15 @@ namespace HouseClient
                         break;
                     }
                 case "Close":
-                    this.mainTab.TabPages.Remove(mainTab.SelectedTab);
-                    break;
+                    {
+                        // The focus and the selection leave the page first: Mono's TabControl fails
+                        // when the page that holds the focus is removed while still selected.
+                        TabPage closePage = mainTab.SelectedTab;
+                        this.mainTab.Focus();
+                        this.mainTab.SelectedIndex = Math.Max(0, mainTab.SelectedIndex - 1);
+                        this.mainTab.TabPages.Remove(closePage);
+                        break;
+                    }
                 case "GetCurrentData":
                     {
                         GetCurrentData();

@@ -428,10 +428,10 @@ namespace HouseClient
                 }
                 else
                 {
-                    // In local mode the list is walked forwards, and each insert at the top
-                    // reverses it, so the grid shows the rows in reverse list order.
-                    foreach (HouseData item in houseList)
+                    // Walked backwards as in cloud mode, so the rows keep the list's own order.
+                    for (int i = houseList.Count - 1; i > -1; i--)
                     {
+                        HouseData item = houseList[i];
                         AddDataToGrid(item, false);
                         if (selList.Contains(item.DbId))
                         {

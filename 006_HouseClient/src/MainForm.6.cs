@@ -725,30 +725,38 @@ namespace HouseClient
 
         public void EditHouseData(DataGridViewRow row, HouseData data, bool isDeep)
         {
-            HouseEdit f = new HouseEdit();
             HouseData copyData = data.Clone(isDeep);
             if (isDeep)
             {
                 // DbId 0 keeps the copy from reusing the source record's id.
                 copyData.DbId = 0;
             }
-            f.BindHouseData(copyData);
-            f.Icon = this.Icon;
-            f.Text = data.Title;
-            // Modal, so the code below runs only after the dialog closes. The click guard is
-            // released whether or not the edit was saved.
-            f.ShowDialog();
+            bool isSave;
+            HouseDataType oldDataType;
+            HouseData editedData;
+            using (HouseEdit f = new HouseEdit())
+            {
+                f.BindHouseData(copyData);
+                f.Icon = this.Icon;
+                f.Text = data.Title;
+                // Modal, so the code below runs only after the dialog closes. The click guard is
+                // released whether or not the edit was saved.
+                f.ShowDialog();
+                isSave = f.IsSave;
+                oldDataType = f.OldDataType;
+                editedData = f.CurrentData;
+            }
             _dictDbClick.Remove(data.DbId);
           
-            if (f.IsSave)
+            if (isSave)
             {
                 List<int> selectList = null;
                 DataGridView grid = null;
                 // A sell or rent change moves the record: it leaves the old type's selection list,
                 // and its row is removed from the old grid.
-                if (copyData.DataType != f.OldDataType)
+                if (copyData.DataType != oldDataType)
                 {
-                    if (f.OldDataType == HouseDataType.Rent)
+                    if (oldDataType == HouseDataType.Rent)
                     {
                         selectList = rentSelList;
                         grid = dataGridRent;
@@ -766,10 +774,10 @@ namespace HouseClient
                     }
                 }
                 
-                data = f.CurrentData;
+                data = editedData;
                 if (row != null)
                 {
-                    row.Tag = f.CurrentData;
+                    row.Tag = editedData;
                 }
 
                 HouseDbHelper.SaveHouseData(data);

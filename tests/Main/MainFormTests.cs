@@ -157,7 +157,7 @@ namespace HouseClient.Tests.Main
         }
 
         // The sale tab's filters build the WHERE (a price bound drops the dearer listing) and the
-        // pager pages the rest.
+        // pager pages the rest, each page in the list's order.
         [Fact]
         public void SaleTabSearchFiltersAndPagesTheGrid()
         {
@@ -171,17 +171,25 @@ namespace HouseClient.Tests.Main
                 HouseData dear = Sale("翠苑三室", 300);
                 HouseDbHelper.SaveHouseData(cheap);
                 HouseDbHelper.SaveHouseData(dear);
+                HouseDbHelper.SaveHouseData(Sale("翠苑四室", 400));
                 DataGridView grid = Field<DataGridView>(main, "dataGrid");
                 Pager pager = Field<Pager>(main, "pgSell");
                 Func<string[]> titles = () => grid.Rows.Cast<DataGridViewRow>().Select(r => ((HouseData)r.Tag).Title).ToArray();
 
-                HouseDbHelper.PageSize = 1;
+                // Newest first, within the page and across pages; a sort on 价格 runs up the same way.
+                HouseDbHelper.PageSize = 2;
                 Call(main, "btnSearch_Click", null, EventArgs.Empty);
                 Assert.Equal(2, pager.TotalPage);
-                string first = titles().Single();
+                Assert.Equal(new[] { "翠苑四室", "翠苑三室" }, titles());
                 pager.PageIndex = 2;
                 Call(main, "btnSearch_Click", null, EventArgs.Empty);
-                Assert.NotEqual(first, titles().Single());
+                Assert.Equal(new[] { "翠苑两室" }, titles());
+                pager.PageIndex = 1;
+                grid.Sort(grid.Columns["Price"], System.ComponentModel.ListSortDirection.Ascending);
+                Assert.Equal(new[] { "翠苑两室", "翠苑三室" }, titles());
+                pager.PageIndex = 2;
+                Call(main, "btnSearch_Click", null, EventArgs.Empty);
+                Assert.Equal(new[] { "翠苑四室" }, titles());
 
                 HouseDbHelper.PageSize = 20;
                 pager.PageIndex = 1;
@@ -195,6 +203,32 @@ namespace HouseClient.Tests.Main
             {
                 HouseDbHelper.PageSize = pageSize;
                 main.Dispose();
+            }
+        }
+
+        // 工具 → 关闭当前页 on the last page while a control on it has the focus: the page goes and
+        // another page is selected.
+        [Fact]
+        public void ClosingThePageThatHoldsTheFocusSelectsAnother()
+        {
+            Assert.Equal(200, LoginHelper.Login(_userName, "pw").Code);
+            using (ClientLoginForm login = new ClientLoginForm())
+            using (MainForm main = new MainForm())
+            {
+                main.LoginForm = login;
+                main.Show();
+                Field<Form>(main, "renewNotifyForm").Dispose();
+                TabControl tabs = Field<TabControl>(main, "mainTab");
+                Call(main, "MenuClicked", new HouseMenuItem { Key = "LoginWebSite", Text = "自动登录网站" });
+                TabPage page = tabs.SelectedTab;
+                Assert.Same(tabs.TabPages[tabs.TabPages.Count - 1], page);
+                Assert.True(page.SelectNextControl(null, true, true, true, true));
+                Assert.True(page.ContainsFocus);
+
+                Call(main, "MenuClicked", new HouseMenuItem { Key = "Close", Text = "关闭当前页" });
+
+                Assert.DoesNotContain(page, tabs.TabPages.Cast<TabPage>());
+                Assert.NotNull(tabs.SelectedTab);
             }
         }
 

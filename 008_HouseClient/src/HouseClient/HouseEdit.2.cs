@@ -241,20 +241,26 @@ namespace HouseClient
                 isPrimary = true;
                 title = "小学学区管理";
             }
-            var frm = new SchoolManager();
-            frm.Text = title;
-            frm.Icon = this.Icon;
-            frm.Initial(isPrimary);
-            frm.ShowDialog();
+            using (var frm = new SchoolManager())
+            {
+                frm.Text = title;
+                frm.Icon = this.Icon;
+                frm.Initial(isPrimary);
+                frm.ShowDialog();
+            }
             RefersSchool();
         }
 
         void btnTemplate_Click(object sender, EventArgs e)
         {
-            var frm = new TemplateManager();
-            frm.Icon = this.Icon;
-            frm.ShowDialog();
-            if (!string.IsNullOrEmpty(frm.TemplateContent))
+            string templateContent;
+            using (var frm = new TemplateManager())
+            {
+                frm.Icon = this.Icon;
+                frm.ShowDialog();
+                templateContent = frm.TemplateContent;
+            }
+            if (!string.IsNullOrEmpty(templateContent))
             {
                 var phone = HouseGlobal.CurrentUser.MobileNO;
                 // Numbers starting with "1" are split 3-4-rest. Example: 13812345678 becomes
@@ -278,7 +284,7 @@ namespace HouseClient
                         pc = txtprice.FloatValue + "元/月";
                     }
                 }
-                string tc = frm.TemplateContent.Replace("[小区]", txtcommName.Text)
+                string tc = templateContent.Replace("[小区]", txtcommName.Text)
                                  .Replace("[城市]", HouseGlobal.CurrentUser.City)
                                  .Replace("[电话]", phone)
                                  .Replace("[联系人]", HouseGlobal.CurrentUser.DisplayName)
