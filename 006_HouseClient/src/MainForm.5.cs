@@ -410,33 +410,17 @@ namespace HouseClient
             if (houseList != null)
             {
                 DateTime bt = DateTime.Now;
-                if (HouseGlobal.CurrentUser.SaveModel == HouseSaveMode.Cloud)
+                // Every row is inserted at index 0, so walking the list backwards leaves the rows
+                // on screen in the list's own order, in cloud and local mode alike.
+                for (int i = houseList.Count - 1; i > -1; i--)
                 {
-                    // Every row is inserted at index 0, so walking the cloud list backwards leaves
-                    // the rows on screen in the list's own order.
-                    for (int i = houseList.Count - 1; i > -1; i--)
+                    HouseData item = houseList[i];
+                    AddDataToGrid(item, false);
+                    if (selList.Contains(item.DbId))
                     {
-                        HouseData item = houseList[i];
-                        AddDataToGrid(item, false);
-                        if (selList.Contains(item.DbId))
-                        {
-                            // The row just added always sits at index 0, so that is the row whose
-                            // check box is set.
-                            grid.Rows[0].Cells[0].Value = true;
-                        }
-                    }
-                }
-                else
-                {
-                    // Walked backwards as in cloud mode, so the rows keep the list's own order.
-                    for (int i = houseList.Count - 1; i > -1; i--)
-                    {
-                        HouseData item = houseList[i];
-                        AddDataToGrid(item, false);
-                        if (selList.Contains(item.DbId))
-                        {
-                            grid.Rows[0].Cells[0].Value = true;
-                        }
+                        // The row just added always sits at index 0, so that is the row whose
+                        // check box is set.
+                        grid.Rows[0].Cells[0].Value = true;
                     }
                 }
             }
