@@ -407,11 +407,12 @@ namespace HouseClient
                     }
                 case "Close":
                     {
-                        // The focus and the selection leave the page first: Mono's TabControl fails
-                        // when the page that holds the focus is removed while still selected.
+                        // The focus and the selection leave the page first (to the page before, or after the
+                        // first): Mono's TabControl fails when the page that holds the focus is removed while
+                        // still selected, and leaves the page moving into a selected index 0 undrawn.
                         TabPage closePage = mainTab.SelectedTab;
                         this.mainTab.Focus();
-                        this.mainTab.SelectedIndex = Math.Max(0, mainTab.SelectedIndex - 1);
+                        this.mainTab.SelectedIndex = mainTab.SelectedIndex > 0 ? mainTab.SelectedIndex - 1 : Math.Min(1, mainTab.TabCount - 1);
                         this.mainTab.TabPages.Remove(closePage);
                         break;
                     }

@@ -229,6 +229,15 @@ namespace HouseClient.Tests.Main
 
                 Assert.DoesNotContain(page, tabs.TabPages.Cast<TabPage>());
                 Assert.NotNull(tabs.SelectedTab);
+
+                // the first page: the one after it takes the selection and is drawn
+                tabs.SelectedIndex = 0;
+                TabPage first = tabs.SelectedTab, next = tabs.TabPages[1];
+                Call(main, "MenuClicked", new HouseMenuItem { Key = "Close", Text = "关闭当前页" });
+
+                Assert.DoesNotContain(first, tabs.TabPages.Cast<TabPage>());
+                Assert.Same(next, tabs.SelectedTab);
+                Assert.True(next.Visible);
             }
         }
 
