@@ -499,6 +499,14 @@ namespace HouseClient
                         catch (Exception ex)
                         {
                             LogManager.Error(Tag + "GetList:", ex);
+                            try
+                            {
+                                this.UpdateStautsHandler("获取信息完成");
+                            }
+                            catch (Exception ex2)
+                            {
+                                LogManager.Error(Tag + "GetList:", ex2);
+                            }
                         }
                     };
                 PostThreadManager.Instace.GetUseThread(getListAction, new SiteUserInfo());
