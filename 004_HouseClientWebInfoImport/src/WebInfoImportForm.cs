@@ -515,6 +515,8 @@ namespace HouseClient.WebInfoImport
         {
             try
             {
+                this.Invoke((MethodInvoker)(() =>
+                {
                 foreach (DataGridViewRow dgvRow in this.dgv_Selected.Rows)
                 {
                     // Rows are matched by listing Id compared as strings. Only the first matching
@@ -525,6 +527,7 @@ namespace HouseClient.WebInfoImport
                         break;
                     }//end if
                 }//next
+                }));
             }
             catch (Exception ex)
             {
@@ -545,6 +548,8 @@ namespace HouseClient.WebInfoImport
                 // listings.
                 ShowMsg(string.Concat("已完成 ", _import.ImportData.ImportOverCount, "/", _import.ImportData.ImportAllCount, " . 导入过程较慢,请耐心等待..."));
 
+                this.Invoke((MethodInvoker)(() =>
+                {
                 foreach (DataGridViewRow dgvRow in this.dgv_Selected.Rows)
                 {
                     if (dgvRow.Cells["dgv_Selected_Col_Id"].Value.ToString() == item.ViewData.Id)
@@ -564,6 +569,7 @@ namespace HouseClient.WebInfoImport
                         break;
                     }//end if
                 }//next
+                }));
             }
             catch (Exception ex)
             {
