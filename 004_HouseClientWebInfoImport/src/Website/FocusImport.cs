@@ -87,8 +87,9 @@ namespace HouseClient.WebInfoImport.Website
                 }
                 catch (Exception ex)
                 {
-                    // Errors are logged and paging goes on after the pause.
+                    // Errors are logged and paging of this list stops.
                     RemindLogManager.Error("SylerioImport NextPage error", ex);
+                    break;
                 }
 
                 SimpleThread.SleepBySeconds(3);
