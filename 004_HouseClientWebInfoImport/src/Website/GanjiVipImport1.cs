@@ -39,7 +39,7 @@ namespace HouseClient.WebInfoImport.Website
             HtmlDocument htmlDoc = null;
             // The first pass always runs because htmlDoc starts null. After that, each pass moves
             // to the next-page link of the page just parsed. If a download or parse throws,
-            // htmlDoc keeps the previous page, so that page's next link is followed again.
+            // the walk of this listing type stops at that page.
             while (htmlDoc == null || TryGegNextPageUrl(htmlDoc, out currentPage))
             {
                 try
@@ -103,8 +103,9 @@ namespace HouseClient.WebInfoImport.Website
                 catch (Exception ex)
                 {
                     RemindLogManager.Error("GanjiVipImport NextPage error", ex);
+                    break;
                 }
-                // This pause runs after every page, including failed ones, to space out requests
+                // This pause runs after every page that loads without error, to space out requests
                 // to the site.
                 SimpleThread.SleepBySeconds(3);
             }
