@@ -126,6 +126,7 @@ namespace HouseClient.WebInfoImport.Website
                 catch (Exception ex)
                 {
                     RemindLogManager.Error("PrivilinImport NextPage error", ex);
+                    break;
                 }
 
                 SimpleThread.SleepBySeconds(3);
