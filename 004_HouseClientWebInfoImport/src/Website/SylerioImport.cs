@@ -51,8 +51,8 @@ namespace HouseClient.WebInfoImport.Website
             HtmlDocument htmlDoc = null;
             string url = startPage;
             // The first pass always runs because htmlDoc is null; later passes go on while the
-            // page offers a next-page link. A page that fails to parse leaves htmlDoc null and
-            // retries the same url.
+            // page offers a next-page link. A start page that fails to load or parse leaves
+            // htmlDoc null and ends the loop.
             while (htmlDoc == null || TryGegNextPageUrl(htmlDoc, url, out url))
             {
                 try
@@ -118,6 +118,11 @@ namespace HouseClient.WebInfoImport.Website
                 catch (Exception ex)
                 {
                     RemindLogManager.Error("SylerioImport NextPage error", ex);
+                }
+
+                if (htmlDoc == null)
+                {
+                    break;
                 }
 
                 SimpleThread.SleepBySeconds(3);
