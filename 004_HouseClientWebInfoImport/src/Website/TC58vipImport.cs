@@ -86,8 +86,7 @@ namespace HouseClient.WebInfoImport.Website
 
             HtmlDocument htmlDocPrevious = null;
             string nextPage = startPage;
-            // If a download throws, the previous document stays in place and the same next link is
-            // found again, so a page that keeps failing is retried every three seconds.
+            // If a download throws, the error is logged and paging for this list stops there.
             while (htmlDocPrevious == null || TryGegNextPageUrl(htmlDocPrevious, subtype, dataType, out nextPage))
             {
                 try
@@ -190,11 +189,12 @@ namespace HouseClient.WebInfoImport.Website
                 }
                 catch (Exception ex)
                 {
-                    // Errors are logged and paging goes on; one bad page does not end the crawl.
+                    // Errors are logged and paging of this list ends; the other lists are still crawled.
                     RemindLogManager.Error("GanjiVipImport NextPage error", ex);
+                    break;
                 }
 
-                // A three-second pause between page requests, taken on both success and failure.
+                // A three-second pause between page requests.
                 SimpleThread.SleepBySeconds(3);
             }
         }
