@@ -210,18 +210,18 @@ namespace HouseClient
                 var errMsg = GetErrorMessage(body, "SubmitPost");
                 if (body.Contains("发布成功") || errMsg.Contains("审核"))
                 {
-                    var act = CurrentHouseData.DataType == HouseDataType.Sale ? "?action=chushouarchives&valid=1" : "?action=chuzuarchives&valid=1";
-                    var aUrl = "http://www.qzfc.com/adminm.php" + act;
+                    var aUrl = "http://www.gdmm.com/Account/MemberHouse.aspx";
                     body = PostHelper.DownloadString(aUrl);
                     var aDoc = HtmlDocument.Create(body);
                     string tmpUrl = null, adId = null;
                     foreach (var tag in aDoc.GetElementsByTagName("a"))
                     {
                         var titleUrl = tag.GetAttributeString("href",string.Empty);
-                        if (titleUrl.Contains("php?aid="))
+                        if (titleUrl.EndsWith(".html"))
                         {
                             tmpUrl = GetContextUrl(this.CurUrl, titleUrl);
-                            adId = HouseHelper.Instance.GetUrlParamByName(tmpUrl, "aid");
+                            CrawlHelper.TrySubString(tmpUrl, "-", ".", ref adId);
+                            break;
                         }
                     }
                     ItemPostStop(HousePostStatus.Create(true, tmpUrl, adId));
