@@ -92,7 +92,7 @@ namespace HouseClient
                 }
                 else
                 {
-                    string errorMsg = msgArr[1];
+                    string errorMsg = msgArr.Length > 1 ? msgArr[1] : string.Empty;
                     if (InputImageCodeCallbackHandler != null)
                     {
                         InputImageCodeCallbackHandler(true,string.Empty);
@@ -496,7 +496,7 @@ namespace HouseClient
                 if (!string.IsNullOrEmpty(res) && res.Contains("|"))
                 {
                     string[] resArr = res.Split('|');
-                    if (resArr.Length>3)
+                    if (resArr.Length>4)
                     {
                         // Parts 3 and 1 of the reply are joined to form the housepics[] value.
                         // Part 4 gives its cid[].
