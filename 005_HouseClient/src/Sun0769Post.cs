@@ -536,7 +536,7 @@ namespace HouseClient
             if (!string.IsNullOrEmpty(responseVal))
             {
                 ArrayList areaArrayList = JSON.JsonDecode(responseVal) as ArrayList;
-                foreach (Object areaObj in areaArrayList)
+                foreach (Object areaObj in areaArrayList ?? new ArrayList())
                 {
                     Hashtable areaHashData = areaObj as Hashtable;
                     if (areaHashData != null)
