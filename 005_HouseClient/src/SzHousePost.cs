@@ -637,6 +637,10 @@ namespace HouseClient
             string manageUrl = CurrentHouseData.DataType == HouseDataType.Sell ? sellManageUrl : rentManageUrl;
 
             string body = PostHelper.DownloadString(manageUrl);
+            if (string.IsNullOrEmpty(body))
+            {
+                return false;
+            }
 
             curPage = HousePostWebPage.Create(body);
 
@@ -680,6 +684,11 @@ namespace HouseClient
                 }
 
                 if (!string.IsNullOrEmpty(deleteKey)) break;
+            }
+
+            if (string.IsNullOrEmpty(deleteKey))
+            {
+                return false;
             }
 
             curPage.SetValue("__EVENTTARGET", deleteKey);
@@ -726,7 +735,7 @@ namespace HouseClient
 
             PostHelper.PostForm(url, manageUrl, curPage, null, ref body);
 
-            if (!body.Contains(CurDataRefId))
+            if (string.IsNullOrEmpty(CurDataRefId) || !body.Contains(CurDataRefId))
             {
                 PostNext("没有找到发布的房源！");
                 return;
