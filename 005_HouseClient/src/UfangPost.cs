@@ -263,8 +263,8 @@ namespace HouseClient
                         curPage.SetFieldValue(tags[0], CurrentHouseData.Price.ToString());
                         if (CurrentHouseData.SubType == HouseDataSubType.Office)
                         {
-                            curPage.SetFieldValue(tags[0], CurrentHouseData.HouseFloor.ProFloor.ToString());
-                            curPage.SetFieldValue(tags[1], CurrentHouseData.HouseFloor.FloorNum.ToString());
+                            curPage.SetFieldValue(tags[1], CurrentHouseData.HouseFloor.ProFloor.ToString());
+                            curPage.SetFieldValue(tags[2], CurrentHouseData.HouseFloor.FloorNum.ToString());
                         }
                     }
                     else if (name.Contains("金："))
