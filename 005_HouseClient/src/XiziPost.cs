@@ -138,6 +138,10 @@ namespace HouseClient
                         break;
                     }
                 }
+                if (string.IsNullOrEmpty(commonId))
+                {
+                    commonId = def;
+                }
             }
         }
 
