@@ -119,8 +119,9 @@ namespace HouseClient
                         _areaList.Add(info);
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
+                    LogManager.Error(Tag + "InitialAreaInfo:" + ex.ToString());
                     _areaList = null;
                 }
             }
@@ -167,6 +168,11 @@ namespace HouseClient
             // the compound again.
             if (!isExist&&!isAdd)
             {
+                if (_areaList == null)
+                {
+                    msg = "获取区域信息失败";
+                    return;
+                }
                 json = PostHelper.DownloadString("http://my.114zhaofang.com/Agent/agentcheckcomm.aspx", url);
                 HousePostWebPage page = HousePostWebPage.Create(json);
                 page.SetValue("pcreateyear", CurrentHouseData.HouseAge.ToString());
