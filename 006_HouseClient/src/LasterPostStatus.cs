@@ -628,12 +628,15 @@ namespace HouseClient
 
         public void UpdateLoginInfo(SiteUserInfo user, bool isLogin)
         {
-            WebSite ws = null;
-            string siteName = user.SiteName;
-
-            if (_dict.TryGetValue(siteName, out ws))
+            lock (_syncRoot)
             {
-                ws.UpdateLoginInfo(user.UserName, isLogin);
+                WebSite ws = null;
+                string siteName = user.SiteName;
+
+                if (_dict.TryGetValue(siteName, out ws))
+                {
+                    ws.UpdateLoginInfo(user.UserName, isLogin);
+                }
             }
         }
 
