@@ -522,8 +522,13 @@ namespace HouseClient
                 // In this branch the callback then runs on that worker thread, not the UI thread.
                 PostThreadManager.Instace.GetUseThread(() =>
                 {
-                    data.UpdateImageCount();
-                    if (data.CurImageCount >= data.TotalImageCount)
+                    bool isLast;
+                    lock (data)
+                    {
+                        data.UpdateImageCount();
+                        isLast = data.CurImageCount >= data.TotalImageCount;
+                    }
+                    if (isLast)
                     {
                         try
                         {
