@@ -491,7 +491,7 @@ namespace HouseClient
         private void dataGrid_CellMouseUp(object sender, DataGridViewCellMouseEventArgs e)
         {
             DevDataGridView grid = sender as DevDataGridView;
-            if (e.Button == MouseButtons.Right && e.RowIndex > -1)
+            if (e.Button == MouseButtons.Right && e.RowIndex > -1 && e.ColumnIndex > -1)
             {
                 // A right click first makes the clicked cell current, so the context menu acts on
                 // the row under the mouse. _rowIndex records that row for the menu handlers.
@@ -730,6 +730,7 @@ namespace HouseClient
             {
                 // DbId 0 keeps the copy from reusing the source record's id.
                 copyData.DbId = 0;
+                row = null;
             }
             bool isSave;
             HouseDataType oldDataType;
