@@ -240,7 +240,7 @@ namespace HouseClient
                                 fItem.DropDownItems.Add(item2);
                                 item2.Click += new EventHandler(item_Click);
 
-                                if (!string.IsNullOrEmpty(node.Attributes[BigImageAttribute].Value)) {
+                                if (node.Attributes[BigImageAttribute] != null && !string.IsNullOrEmpty(node.Attributes[BigImageAttribute].Value)) {
                                     item2.Image = ResourceManager.GetImage(node.Attributes[BigImageAttribute].Value);
                                 }
                                 CreateSubMenu(node, item2);
@@ -256,7 +256,7 @@ namespace HouseClient
                     item.Click += new EventHandler(item_Click);
                     // Assigning the image again here repeats what CreateToolStripMenuItem does
                     // when the attribute exists.
-                    if (!string.IsNullOrEmpty(node.Attributes[BigImageAttribute].Value))
+                    if (node.Attributes[BigImageAttribute] != null && !string.IsNullOrEmpty(node.Attributes[BigImageAttribute].Value))
                     {
                         item.Image = ResourceManager.GetImage(node.Attributes[BigImageAttribute].Value);
                     }
