@@ -157,7 +157,14 @@ namespace HouseClient
                 lbRefresh.Visible = true;
                 // Index 2 exists only in Refresh mode; PostTime and btnOK_Click treat index 2 as
                 // scheduled refresh.
-                cbPostType.Items.Add("预约刷新");
+                if (!cbPostType.Items.Contains("预约刷新"))
+                {
+                    cbPostType.Items.Add("预约刷新");
+                }
+                if (PostEnableSiteManage.Instance.PostSelectedIndex == 2)
+                {
+                    cbPostType.SelectedIndex = 2;
+                }
                 cbAutoDelete.Visible = false;
             }
             else if (Action == PostAction.Delete)
@@ -343,6 +350,8 @@ namespace HouseClient
                 // preselects "10时" (index 2) and "02分". Hour and minute are picked separately.
                 DateTime now = HouseGlobal.SrvDateTime.AddMinutes(5);
                 bool find = false;
+                cbHours.Items.Clear();
+                cbMinutes.Items.Clear();
                 j = 8;
                 int selectIndex = 0;
                 for (; j < 24; j++,selectIndex++ )
@@ -588,6 +597,7 @@ namespace HouseClient
                     return;
                 }
             }
+            _selectSiteList.Clear();
             foreach (CheckBox box in cbList)
             {
                 if (box.Checked)
