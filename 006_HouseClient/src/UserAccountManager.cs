@@ -133,7 +133,7 @@ namespace HouseClient
                     {
                         MainForm.GotoWebSite(string.Format(StringResource.OnlinePayBySiteIdUrl, ws.SiteId)
                             + "&username=" + System.Web.HttpUtility.UrlEncode(HouseGlobal.CurrentUser.UserName)
-                            + "&password=" + HouseGlobal.CurrentUser.Password);
+                            + "&password=" + System.Web.HttpUtility.UrlEncode(HouseGlobal.CurrentUser.Password));
                     }
                 }
                 else if (e.ColumnIndex == dgv_UserAccoutManager.Columns["Register"].Index)
