@@ -145,7 +145,7 @@ namespace HouseClient
         {
             // The panel is added to the form rather than to the textbox's parent, so it can draw
             // over sibling controls.
-            get { return this.Parent.FindForm(); }
+            get { return this.Parent == null ? null : this.Parent.FindForm(); }
         }
         /// <summary>
         /// Hides the suggestion panel and removes it from the parent form.
@@ -403,9 +403,9 @@ namespace HouseClient
                   PanelWidth += 22;
                 panel.Width = PanelWidth;
                 panel.Height = PanelHeight;
-                // The panel is placed directly under the textbox, using the textbox's Location
-                // plus its Height.
-                panel.Location = this.Location + new Size(0, Height);
+                // The panel is placed directly under the textbox, using the textbox's position on
+                // the form plus its Height.
+                panel.Location = ParentForm.PointToClient(this.Parent.PointToScreen(this.Location)) + new Size(0, Height);
                 if (!ParentForm.Controls.Contains(panel))                
                     try{ParentForm.Controls.Add(panel);}catch{} 
                 ((CurrencyManager)listBox.BindingContext[CurrentAutoCompleteList]).Refresh();                
