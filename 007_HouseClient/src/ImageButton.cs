@@ -265,6 +265,7 @@ namespace HouseClient
                 this.Image.Height);
 
                 pevent.Graphics.DrawImage(img, imageRect, 0, 0, this.Image.Width, this.Image.Height, GraphicsUnit.Pixel);
+                img.Dispose();
             }
 
             if (_color != System.Drawing.Color.Empty)
