@@ -292,6 +292,17 @@ namespace HouseClient
 		}
 
 		/// <summary>
+		/// Delete is applied on key up, so the text box's own handling on key down is suppressed.
+		/// </summary>
+		private void txtPageIndex_KeyDown(object sender, KeyEventArgs e)
+		{
+			if(e.KeyCode == Keys.Delete)
+			{
+				e.Handled = true;
+			}
+		}
+
+		/// <summary>
 		/// Setting Text moves the caret, so each branch puts it back at the position saved before
 		/// the edit.
 		/// </summary>
@@ -432,6 +443,7 @@ namespace HouseClient
             txtPageIndex.TextAlign = HorizontalAlignment.Right;
             txtPageIndex.TextChanged += new System.EventHandler(txtPageIndex_TextChanged);
             txtPageIndex.KeyPress += new System.Windows.Forms.KeyPressEventHandler(txtPageIndex_KeyPress);
+            txtPageIndex.KeyDown += new System.Windows.Forms.KeyEventHandler(txtPageIndex_KeyDown);
             txtPageIndex.KeyUp += new System.Windows.Forms.KeyEventHandler(txtPageIndex_KeyUp);
             // 
             // pnlNav
