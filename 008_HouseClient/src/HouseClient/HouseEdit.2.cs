@@ -366,6 +366,7 @@ namespace HouseClient
                         lbTags[index].Text = lbTags[index + 1].Text;
                         lbTags[index + 1].Text = string.Empty;
                     }
+                    lbTags[index].Text = string.Empty;
                 }
             }
             else
@@ -818,7 +819,9 @@ namespace HouseClient
                 {
                     using (var ms = new System.IO.MemoryStream(CurrentData.CustomerData.CustomerTelImgBytes))
                     {
-                        var img = System.Drawing.Image.FromStream(ms);
+                        var src = System.Drawing.Image.FromStream(ms);
+                        var img = new System.Drawing.Bitmap(src);
+                        src.Dispose();
                         picBox_FromPageTelUrl.Visible = true;
                         this.picBox_FromPageTelUrl.Image = img;
                     }
