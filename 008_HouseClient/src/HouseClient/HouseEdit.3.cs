@@ -824,6 +824,7 @@ namespace HouseClient
                                 ImageDeal.SaveQuality(img, hi.LocalImage, 90L);
                             }
                         }
+                        control.Rotate = 0;
                     }
                 }
             }
