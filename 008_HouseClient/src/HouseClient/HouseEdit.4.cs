@@ -441,7 +441,7 @@ namespace HouseClient
                 }
                 if (txtLandCess.Visible)
                 {
-                    sb.AppendLine("土地出让金：" + (txtprice.FloatValue / 100).ToString() + "万元");
+                    sb.AppendLine("土地出让金：" + (txtprice.FloatValue * txtLandCess.FloatValue / 100).ToString() + "万元");
                 }
                 sb.AppendLine("产权登记费：80，交易服务费：" + trantationFee);
                 sb.Append("\r\n*注：不管产权人和购房人家庭怎样变化（家庭唯一住房是指当前情况下家庭就这一套维一住房）");
