@@ -184,7 +184,14 @@ namespace HouseClient
                     {
                         // This runs on success, on a null result and on an exception, so the
                         // waiting panel is always hidden and the tabs re-enabled.
-                        this.SetControlForLoadData(false);
+                        try
+                        {
+                            this.SetControlForLoadData(false);
+                        }
+                        catch (Exception ex)
+                        {
+                            LogManager.Error("LoadFollowUpList error", ex);
+                        }
                     }
                 });
             }
