@@ -68,6 +68,7 @@ namespace HouseClient
             // Quotes are stripped because msg is concatenated straight into a JSON string literal,
             // and a quote would end that string early.
             msg = msg.Replace("\'", string.Empty).Replace("\"", string.Empty);
+            msg = msg.Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\t", "\\t");
             HousePostWebPage resultPost = new HousePostWebPage();
             string result = null;
 
@@ -120,7 +121,7 @@ namespace HouseClient
                 url = "http://webim.ganji.com/index.php?op=getnotrecvmsgs&userId=" + this.userId + "&channel=0&maxTalkNum=10&rnd=0.27571279113180935";
                 sRes = this.PostBase.PostHelper.DownloadString(url, this.refUrl);
                 Hashtable ht = JSON.JsonDecode(sRes) as Hashtable;
-                if (ht.ContainsKey("data") && ht["data"] != null)
+                if (ht != null && ht.ContainsKey("data") && ht["data"] != null)
                 {
                     Dictionary<string, string> dictUser = new Dictionary<string, string>();
                     ArrayList arrData = ht["data"] as ArrayList;
@@ -178,10 +179,14 @@ namespace HouseClient
                 url = "http://webimget.ganji.com/recvmsg?userid=" + this.userId + "&channels=0,1000&rnd=0.2508888798765838&clientType=pc&cometType=jsonp&isCometExist=true&webimCometPageMark=0.7878581041004509&uuid=" + this.uuid;
                 sRes = this.PostBase.PostHelper.DownloadString(url, this.refUrl);
                 // The push reply is JSONP. Only the JSON between ".recvMsg(" and ");" is decoded,
-                // and if the markers are missing nothing is returned.
+                // and if the markers are missing or it is not a JSON object nothing is returned.
                 if (CrawlHelper.TrySubString2(sRes, ".recvMsg(", ");", out sRes))
                 {
                     Hashtable ht = JSON.JsonDecode(sRes) as Hashtable;
+                    if (ht == null)
+                    {
+                        return null;
+                    }
                     Hashtable fuser = ht["fromUser"] as Hashtable;
                     var formname = fuser["name"].ToString();
                     Hashtable post = ht["post"] as Hashtable;
