@@ -50,7 +50,7 @@ namespace HouseClientHelper.Common
                 {
                     try
                     {
-                        // The server time stamped here is also written as the cache's ver in Save.
+                        // The server time stamped here is written as the school's ut in Save.
                         sc.UpdateTime = HouseGlobal.SrvDateTime;
                         string host = StringResource.ServerHost;
                         string url = CouldHelper.GetRequestUrl("/Handler/SchoolManager.ashx?a=u");
@@ -60,7 +60,7 @@ namespace HouseClientHelper.Common
                         if (id > 0)
                         {
                             sc.Id = id;
-                            Save(new List<SchoolInfo> { sc }, sc.UpdateTime);
+                            Save(new List<SchoolInfo> { sc }, GetVers());
                             if (_con != null && !_con.IsDisposed)
                             {
                                 _con.Invoke(callback, new object[] { true, string.Empty });
