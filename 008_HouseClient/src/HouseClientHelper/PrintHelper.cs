@@ -160,10 +160,10 @@ namespace HouseClientHelper
             {
                 while (true)
                 {
-                    priceSize -= (priceSize / 10);
+                    priceSize -= Math.Max(1, priceSize / 10);
                     fPrice = new Font("微软雅黑", priceSize, FontStyle.Bold, GraphicsUnit.Pixel);
                     sfPrice = g.MeasureString(s.SubTitle, fPrice);
-                    if (sfPrice.Width < size.Width * 0.45)
+                    if (sfPrice.Width < size.Width * 0.45 || priceSize <= 1)
                     {
                         break;
                     }
@@ -226,10 +226,10 @@ namespace HouseClientHelper
                 while (true)
                 {
                     //字体大小缩小10%
-                    logoSize -= (logoSize / 10);
+                    logoSize -= Math.Max(1, logoSize / 10);
                     fLogo = new Font("微软雅黑", logoSize, FontStyle.Regular, GraphicsUnit.Pixel);
                     sfLogo = g.MeasureString(s.LogoTitle, fLogo);
-                    if (sfLogo.Width < size.Width * 0.6)
+                    if (sfLogo.Width < size.Width * 0.6 || logoSize <= 1)
                     {
                         break;
                     }
@@ -467,9 +467,9 @@ namespace HouseClientHelper
             {
                 while (true)
                 {
-                    titleHeight -= (titleHeight / 10);
+                    titleHeight -= Math.Max(1, titleHeight / 10);
                     sf = g.MeasureString(str, new Font("微软雅黑", titleHeight, FontStyle.Bold, GraphicsUnit.Pixel));
-                    if (sf.Width < size.Width / 1.8)
+                    if (sf.Width < size.Width / 1.8 || titleHeight <= 1)
                     {
                         break;
                     }
@@ -554,10 +554,10 @@ namespace HouseClientHelper
                 while (true)
                 {
                     //字体大小缩小10%
-                    logoSize -= (logoSize / 10);
+                    logoSize -= Math.Max(1, logoSize / 10);
                     fLogo = new Font("微软雅黑", logoSize, FontStyle.Regular, GraphicsUnit.Pixel);
                     sfLogo = g.MeasureString(s.LogoTitle, fLogo);
-                    if (sfLogo.Width < size.Width * 0.4)
+                    if (sfLogo.Width < size.Width * 0.4 || logoSize <= 1)
                     {
                         break;
                     }
@@ -681,7 +681,7 @@ namespace HouseClientHelper
             }
             // The text area is the box height minus a splitHeight of padding at top and bottom,
             // shared equally between the rows.
-            subUnitHeight = (borderHeight - (splitHeight * 2)) / rows;
+            subUnitHeight = (borderHeight - (splitHeight * 2)) / Math.Max(rows, 1);
             #endregion
 
 
@@ -716,13 +716,13 @@ namespace HouseClientHelper
                 while (true)
                 {
                     //字体大小缩小10%
-                    rowFontSize -= (rowFontSize / 10);
+                    rowFontSize -= Math.Max(1, rowFontSize / 10);
                     f2 = new Font("微软雅黑", rowFontSize, FontStyle.Regular, GraphicsUnit.Pixel);
                     f = new Font("微软雅黑", rowFontSize, FontStyle.Bold, GraphicsUnit.Pixel);
                     sizeKey = g.MeasureString("面积：", f);
                     sizeValue = g.MeasureString(maxValue, f2);
                     startLeft1 = startLeft2 + (int)sizeKey.Width;
-                    if (sizeKey.Width + sizeValue.Width < itemWidth)
+                    if (sizeKey.Width + sizeValue.Width < itemWidth || rowFontSize <= 1)
                     {
                         break;
                     }
