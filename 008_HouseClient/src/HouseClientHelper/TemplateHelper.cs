@@ -70,9 +70,12 @@ namespace HouseClientHelper
                 {
                     List<TemplateItem> ret = new List<TemplateItem>();
                     XmlElement root = doc.DocumentElement;
-                    // The root "ver" holds the UpdateTime of the template saved last, at second
-                    // resolution.
-                    maxVer = DateTime.Parse( root.GetAttribute("ver"));
+                    // The root "ver" holds the UpdateTime of the template a server sync saved last,
+                    // at second resolution. When it is missing, maxVer keeps the caller's value.
+                    if (root.GetAttribute("ver").Length > 0)
+                    {
+                        maxVer = DateTime.Parse( root.GetAttribute("ver"));
+                    }
                     foreach (XmlNode node in root.ChildNodes)
                     {
                         XmlElement tNode = node as XmlElement;
@@ -155,10 +158,15 @@ namespace HouseClientHelper
             else
             {
                 tNode = node as XmlElement;
-                // RemoveAll drops every attribute and child. This loses the "def" flag and, unless
-                // isUpdateAll is set, the cached content and "oldDt".
+                // RemoveAll drops every attribute and child. The "def" flag is put back; unless
+                // isUpdateAll is set, the cached content and "oldDt" are lost.
+                string def = tNode.GetAttribute("def");
                 tNode.RemoveAll();
                 tNode.SetAttribute("id", temp.Id.ToString());
+                if (def.Length > 0)
+                {
+                    tNode.SetAttribute("def", def);
+                }
             }
             // Must match what DateTime.Parse reads back. Sub-second parts are lost, so 10:00:00.7
             // is stored as 10:00:00.
@@ -169,9 +177,12 @@ namespace HouseClientHelper
             
             tNode.SetAttribute("uid", temp.UserId.ToString());
 
-            // Set from the template saved last, not the newest one. After a server sync, ver is
-            // the time of the final item in the list.
-            root.SetAttribute("ver", temp.UpdateTime.ToString(formart));
+            // Set only by a server sync, from the template saved last, not the newest one. After a
+            // server sync, ver is the time of the final item in the list.
+            if (!isUpdateAll)
+            {
+                root.SetAttribute("ver", temp.UpdateTime.ToString(formart));
+            }
             if (isUpdateAll)
             {
                 XmlNode htmlNode = doc.CreateCDataSection(temp.ContentHtml);
@@ -272,8 +283,8 @@ namespace HouseClientHelper
                 {
                     string srvHost = StringResource.ServerHost;
 
-                    // Stamped with the server clock so the cached "dt" and "ver" compare against
-                    // server times.
+                    // Stamped with the server clock so the cached "dt" compares against server
+                    // times.
                     item.UpdateTime = HouseGlobal.SrvDateTime;
                     string url = CouldHelper.GetRequestUrl("/Handler/TemplateManager.ashx?action=3");
                     // Only this request strips "&ischeck=1" from the URL. The other actions send
