@@ -655,10 +655,11 @@ namespace HouseClient
             if (!string.IsNullOrEmpty(html))
             {
                 Hashtable hashTable = JSON.JsonDecode(html) as Hashtable;
+                if (hashTable == null) hashTable = new Hashtable();
                 int status = 0;
-                int.TryParse(hashTable["status"].ToString(), out status);
+                int.TryParse(Convert.ToString(hashTable["status"]), out status);
                 int num = 0;
-                int.TryParse(hashTable["num"].ToString(), out num);
+                int.TryParse(Convert.ToString(hashTable["num"]), out num);
 
                 // Status 1 or 2 means the SMS was sent, and 3 means the daily count in num was
                 // reached. Any other value, including an unparsable status read as 0, is a generic
