@@ -290,8 +290,8 @@ namespace HouseClient
                         {
                             List<HtmlElement> eleList = ele.GetElementsByTagName("select");
 
-                            // The 户型 select is filled from Price.
-                            this.curPage.SetFieldValue(eleList[0], this.CurrentHouseData.Price.ToString());
+                            // The 户型 select is chosen by the label from GetHouseType.
+                            this.curPage.SetSelectByText(eleList[0], this.GetHouseType());
                         }
                         else if (value.Contains("配套设施:"))
                         {
