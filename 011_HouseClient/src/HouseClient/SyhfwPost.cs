@@ -219,8 +219,8 @@ namespace HouseClient
             wymcId = null;
             // The complex lookup returns newline-separated lines of four '|' fields; field 0 is
             // the name, 1 the complex id and 3 the area id. The name goes into the query
-            // unencoded.
-            string areaUrl = GetContextUrl(CurUrl, @"/member/ajaxs.php?action=getBoroughList&q=" + CurrentHouseData.AreaName + "&limit=150&rand=" + _ran.Next().ToString());
+            // URL-encoded.
+            string areaUrl = GetContextUrl(CurUrl, @"/member/ajaxs.php?action=getBoroughList&q=" + HttpUtility.UrlEncode(CurrentHouseData.AreaName, Encoding.GetEncoding("gb2312")) + "&limit=150&rand=" + _ran.Next().ToString());
             string json = this.PostHelper.DownloadString(areaUrl);
             if (!string.IsNullOrEmpty(json))
             {
@@ -522,23 +522,24 @@ namespace HouseClient
             }
 
             string subUrl = this.curPage.Form.GetAttributeString("action", string.Empty);
-            // The form action is appended to the current URL as given, not resolved against it.
-            string url = CurUrl + subUrl;
+            // The form action is resolved against the current URL; an empty action posts back to it.
+            string url = string.IsNullOrEmpty(subUrl) ? CurUrl : HousePostBase.GetContextUrl(CurUrl, subUrl);
             string body = null;
             this.PostHelper.PostForm(url, curPage, ref body);
             if (!string.IsNullOrEmpty(body))
             {
                 string jsRedirect = null;
-                // With no script redirect in the reply, a default management page name is used so
-                // the success check and the page lookup below still have a target.
-                if (!CrawlHelper.TrySubString(body, @".location=""", @"""", out jsRedirect))
+                // With no script redirect in the reply, the default management page is used so
+                // the page lookup below still has a target.
+                bool hasRedirect = CrawlHelper.TrySubString(body, @".location=""", @"""", out jsRedirect);
+                if (!hasRedirect)
                 {
-                    jsRedirect = CurrentHouseData.DataType == HouseDataType.PostSell ? "manageSale.php" : "manageRent.php";
+                    jsRedirect = CurrentHouseData.DataType == HouseDataType.PostSell ? manageSellUrl : manageRentUrl;
                 }
                 // Success is either the word "成功" in the reply or a redirect to a member
                 // management page.
                 if (body.Contains("成功") ||
-                    !string.IsNullOrEmpty(jsRedirect) && jsRedirect.Contains("member/my.php?mid="))
+                    hasRedirect && !string.IsNullOrEmpty(jsRedirect) && jsRedirect.Contains("member/my.php?mid="))
                 {
                     string houseViewUrl = HousePostBase.GetContextUrl(CurUrl, jsRedirect);
                     string manageBody = PostHelper.DownloadString(houseViewUrl);
