@@ -404,6 +404,10 @@ namespace HouseClient {
                     string json_str = PostHelper.DownloadString(url, url);
 
                     ArrayList al = JSON.JsonDecode(json_str.Trim()) as ArrayList;
+                    if (al == null)
+                    {
+                        al = new ArrayList();
+                    }
                     string fl = string.Empty;
                     // The first id returned is the fallback when no name matches AreaName. An
                     // empty list leaves fl empty, so the select is set to an empty value.
@@ -475,7 +479,7 @@ namespace HouseClient {
                         double fs = CurrentHouseData.Price * 0.7 * 10000;
                         // The monthly figure is the loan (70% of Price, scaled by 10,000) times
                         // ratio() over 240 months. For Price 100, fs is 700000, ratio() is about
-                        // 1.0109, so 700000 * 1.0109 / 240 gives 2948 after truncation.
+                        // 1.796, so the payment comes to roughly 5240 after truncation.
                         int manth = (int)(fs * ratio() / 240.0);
                         curPage.SetFieldValue(inputs[1], manth.ToString());
                     }
@@ -622,9 +626,10 @@ namespace HouseClient {
         {
             double n = 240;
             double s = 1 + 0.005458333333333333;
-            // Because power(s, n) is s to the (n - 1), this is s * s^239 / s^238. That equals s
-            // squared, about 1.010946.
-            double rate = s * power(s, n) / (power(s, n - 1));
+            // Because power(s, n) is s to the (n - 1), power(s, n + 1) is s^240. The result is
+            // n times the amortization factor (s - 1) * s^n / (s^n - 1), about 1.796.
+            double sn = power(s, n + 1);
+            double rate = n * (s - 1) * sn / (sn - 1);
             return rate;
         }
 
