@@ -420,7 +420,7 @@ namespace HouseClient
                     double z;
                     z = CurrentHouseData.Price * 0.7 * 10000;
                     int sum;
-                    sum = (int)(z * ratio() / 180);
+                    sum = (int)(z * ratio());
                     curPage.SetFieldValue(nodes[1], sum.ToString());
                 }
                 else if (outHtmlText.Contains("名称："))
@@ -590,7 +590,7 @@ namespace HouseClient
             double year = 20 * 12;
             double yearly_interest_rate = 6.55 / 100 / 12;//利率
             double Nian = 1 + yearly_interest_rate;
-            double repayment = Nian * power(Nian, year) / power(Nian, year - 1d);
+            double repayment = yearly_interest_rate * Math.Pow(Nian, year) / (Math.Pow(Nian, year) - 1d);
             return repayment;
         }
         private double power(double s, double n)
