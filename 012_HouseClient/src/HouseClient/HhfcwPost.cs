@@ -43,7 +43,7 @@ namespace HouseClient
             return base.CheckLogin(sellUrl, "房源类型：");
         }
         /// <summary>
-        /// Entries are split on ',' and cut at the last ';'. Example: "sid=abc; path=/" gives key
+        /// Entries are split on ',' and cut at the first ';'. Example: "sid=abc; path=/" gives key
         /// "sid", value "abc". A stray fragment like " path=/" has value "/" and is skipped, as is
         /// any piece without '=' or with an empty key or value.
         /// </summary>
@@ -62,7 +62,7 @@ namespace HouseClient
                     }
                     string key = oneCookieStr.Substring(0, index);
                     string value = oneCookieStr.Substring(index + 1);
-                    index = value.LastIndexOf(';');
+                    index = value.IndexOf(';');
                     if (index > 0)
                     {
                         value = value.Substring(0, index);
