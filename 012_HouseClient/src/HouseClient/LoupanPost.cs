@@ -572,14 +572,14 @@ namespace HouseClient
             var n = 240.00;
             var b = 0.005458333333333333;
             var a = 1 + b;
-            var d = ((a * power(a, n)) / power(a, n - 1));
+            var d = ((n * b * power(a, n)) / (power(a, n) - 1));
             return d;
         }
 
         private double power(double s, double n)
         {
             var a = 1.00;
-            for (int i = 0; i < n - 1; i++)
+            for (int i = 0; i < n; i++)
             {
                 a *= s;
             }
