@@ -125,15 +125,15 @@ namespace HouseClient
         void GetAreaName()
         {
             string boroughId = null;
-            string body = this.PostHelper.DownloadString("http://esf.zzz4.com/member/ajax.php?action=getBoroughList&q=" + CurrentHouseData.AreaName + "&limit=150&timestamp=" + _ran.Next());
+            string body = this.PostHelper.DownloadString("http://esf.zzz4.com/member/ajax.php?action=getBoroughList&q=" + System.Web.HttpUtility.UrlEncode(CurrentHouseData.AreaName, Encoding.GetEncoding("gb2312")) + "&limit=150&timestamp=" + _ran.Next());
             if (!string.IsNullOrEmpty(body))
             {
                 body = body.Trim();
                 string[] bs = body.Split('\n');
                 List<string[]> list = new List<string[]>(bs.Length);
-                // Each reply line is "name|id". The loop stops before the last line. An exact name
+                // Each reply line is "name|id". Every line is examined. An exact name
                 // match wins at once, and the other lines are kept for the partial match below.
-                for (int i = 0; i < bs.Length - 1; i++)
+                for (int i = 0; i < bs.Length; i++)
                 {
                     string[] bss = bs[i].Split('|');
                     if (bss[0] == CurrentHouseData.AreaName)
