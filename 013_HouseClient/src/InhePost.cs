@@ -265,10 +265,15 @@ namespace HouseClient
                         {
                             string href = item.GetAttributeString("href", string.Empty);
                             if (!string.IsNullOrEmpty(href)
-                                && (href.EndsWith(houseId + ".html", StringComparison.InvariantCulture) || reg.IsMatch(item.GetAttributeString("href", string.Empty))))
+                                && href.EndsWith(houseId + ".html", StringComparison.InvariantCulture))
                             {
                                 url1 = href;
                                 break;
+                            }
+
+                            if (url1 == null && !string.IsNullOrEmpty(href) && reg.IsMatch(href))
+                            {
+                                url1 = href;
                             }
                         }
 
@@ -303,6 +308,11 @@ namespace HouseClient
             string url = "http://esf.house.inhe.net/my/agent/post/" + zhijiaType;
             string content = PostHelper.DownloadString(url, url);
             CurUrl = url;
+            if (string.IsNullOrEmpty(content))
+            {
+                DoNext();
+                return;
+            }
             // "没有开通" means the account has no package for this listing type. "委托出售" shows the
             // non-agent form.
             if (!content.Contains("没有开通"))
