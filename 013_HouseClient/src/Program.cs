@@ -357,7 +357,7 @@ namespace HouseClient
                             uploadParams["Filename"] =System.IO.Path.GetFileName(image.LocalImage);
                             Thread.Sleep(5 * 1000);
                             uploadBody = UploadImage(image, uploadParams, picheader, uploadUrl, CurUrl, "Filedata", "application/octet-stream");
-                            if (!string.IsNullOrEmpty(uploadBody))
+                            if (!string.IsNullOrEmpty(uploadBody) && uploadBody.Contains(","))
                             {
                                 string[] bodys = uploadBody.Split(',');
                                 string name = string.Empty;
