@@ -196,6 +196,10 @@ namespace HouseClient
                             foreach (string areaStr in sjzAreaArray)
                             {
                                 string[] arrF = areaStr.Split(':');
+                                if (arrF.Length < 2)
+                                {
+                                    continue;
+                                }
 
                                 string areaNa = arrF[0].Replace("'", "");
                                 startindex = areaNa.IndexOf(' ');
