@@ -308,15 +308,19 @@ namespace HouseClient
                         foreach (var item in doc.GetElementsByTagName("a"))
                         {
                             var v2 = item.GetAttributeString("href", string.Empty);
-                            // The listing link is the first anchor ending in the house id plus
-                            // ".html", or matching the detail-page pattern. If none matches,
-                            // success is still reported, with a null link.
+                            // The listing link is the anchor ending in the house id plus ".html";
+                            // failing that, the first anchor matching the detail-page pattern. If
+                            // none matches, success is still reported, with a null link.
                             if (!string.IsNullOrEmpty(v2)
-                                && (v2.EndsWith(this.houseId + ".html", StringComparison.InvariantCulture)
-                                || this.reg.IsMatch(item.GetAttributeString("href", string.Empty))))
+                                && v2.EndsWith(this.houseId + ".html", StringComparison.InvariantCulture))
                             {
                                 v = v2;
                                 break;
+                            }
+
+                            if (v == null && !string.IsNullOrEmpty(v2) && this.reg.IsMatch(v2))
+                            {
+                                v = v2;
                             }
                         }
                         this.ItemPostStop(HousePostStatus.Create(true,v,this.houseId));
@@ -343,10 +347,14 @@ namespace HouseClient
             string url = "http://www.inhe.com/my/agent/post/" + zhijiaType;
             string html = this.PostHelper.DownloadString(url, url);
             this.CurUrl = url;
-            // The post form page is checked first for a missing package for this listing type,
+            // A non-empty post form page is checked first for a missing package for this listing type,
             // then for the owner-sale text that non-agent accounts see. Only when neither appears
             // is the form filled in.
-            if (html.Contains("没有开通"))
+            if (string.IsNullOrEmpty(html))
+            {
+                this.DoNext();
+            }
+            else if (html.Contains("没有开通"))
             {
                 this.PostNext("没有开通" + this.CurrentHouseData.SubTypeName + "套餐");
             }
