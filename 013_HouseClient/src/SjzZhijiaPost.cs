@@ -842,7 +842,7 @@ namespace HouseClient
                 }
             }
 
-            return circleid != "0";
+            return !string.IsNullOrEmpty(circleid) && circleid != "0";
         }
 
         public static bool ParsePlaceInfo(string[] array, out string circleid, HouseData CurrentHouseData)
