@@ -806,7 +806,7 @@ namespace HouseClient
                         }
 
                         string areaId = null;
-                        // An exact CommName match only sets succeed, not blockid. The loose match
+                        // An exact CommName match sets blockid directly. Otherwise the loose match
                         // on block name sets blockid.
                         if (!areaMap.TryGetValue(CurrentHouseData.CommName, out areaId))
                         {
@@ -823,6 +823,7 @@ namespace HouseClient
                         }
                         else
                         {
+                            curPage.GetFieldByName("blockid").FieldValue = areaId;
                             succeed = true;
                         }
                     }
