@@ -301,6 +301,11 @@ namespace HouseClient
                         string childName = string.Empty;
                         string cid = string.Empty;
                         Dictionary<string, string> childList = GetSubList(pId, "PkAreatypeprovince", ref childName);
+                        if (childList == null)
+                        {
+                            PostNext("获取城市信息失败");
+                            return;
+                        }
                         foreach (var item in childList)
                         {
                             if (string.IsNullOrEmpty(cid))
