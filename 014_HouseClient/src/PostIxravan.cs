@@ -129,11 +129,11 @@ namespace HouseClient
                     foreach (HtmlElement a in doc.GetElementsByTagName("a"))
                     {
                         string href = a.GetAttributeString("href", string.Empty);
-                        if (CrawlHelper.ContainsString("发布出售", a.Text) && href.Contains("authkey"))
+                        if (CrawlHelper.ContainsString(a.Text, "发布出售") && href.Contains("authkey"))
                         {
                             this.postSellUrl = GetContextUrl(this.PostHelper.Url, href);
                         }
-                        else if (CrawlHelper.ContainsString("发布出租", a.Text) && href.Contains("authkey"))
+                        else if (CrawlHelper.ContainsString(a.Text, "发布出租") && href.Contains("authkey"))
                         {
                             this.postRentUrl = GetContextUrl(this.PostHelper.Url, href);
                         }
@@ -586,6 +586,7 @@ namespace HouseClient
 
         protected override void DeleteHouseData()
         {
+            bool deleted = false;
             DeleteByForeachPage.Do
                 (
                 this.PostHelper,
@@ -619,7 +620,7 @@ namespace HouseClient
 
                                                 if (!string.IsNullOrEmpty(d))
                                                 {
-                                                    this.PostHelper.DownloadString(string.Format(this._deleteUrl, _authkey, DateTime.Now.Ticks, GetHid()));
+                                                    deleted = !string.IsNullOrEmpty(this.PostHelper.DownloadString(string.Format(this._deleteUrl, _authkey, DateTime.Now.Ticks, GetHid())));
                                                 }
                                                 return true;
                                             }
@@ -631,7 +632,7 @@ namespace HouseClient
                         }
                 );
 
-            ItemPostStop(new HousePostStatus(true, string.Empty));
+            ItemPostStop(new HousePostStatus(deleted, string.Empty));
         }
 
         #endregion
