@@ -133,7 +133,7 @@ namespace HouseClient
             PostHelper.PostForm(url, CurUrl, curPage, null, out body);
             string message = null;
             CrawlHelper.TrySubString(body, "Errors\":", "\"]", out message);
-            if (string.IsNullOrEmpty(message) || message.Length < 4)
+            if (!string.IsNullOrEmpty(body) && (string.IsNullOrEmpty(message) || message.Length < 4))
             {
                 if (InputImageCodeCallbackHandler != null)
                 {
