@@ -369,7 +369,7 @@ namespace HouseClient
                         }
                         else if (childText.Contains("租赁方式") || childText.Contains("租凭方式"))
                         {
-                            curPage.SelectRadioByNextText(ele.GetElementsByTagName("input")[0], CurrentHouseData.RentData.RentTypeString, 0);
+                            curPage.SelectRadioByNextText(child.GetElementsByTagName("input")[0], CurrentHouseData.RentData.RentTypeString, 0);
                         }
                         else if (childText.Contains("装修程度"))
                         {
@@ -383,14 +383,14 @@ namespace HouseClient
                                 default:
                                     break;
                             }
-                            curPage.SelectRadioByNextText(ele.GetElementsByTagName("input")[0], zx, 1);
+                            curPage.SelectRadioByNextText(child.GetElementsByTagName("input")[0], zx, 1);
 
                         }
                         else if (childText.Contains("配套设施"))
                         {
                             if (CurrentHouseData.RentData.HouseHave.Count > 0)
                             {
-                                curPage.SelectedCheckboxByParentText(ele.GetElementsByTagName("input")[0], CurrentHouseData.RentData.HouseHave);
+                                curPage.SelectedCheckboxByParentText(child.GetElementsByTagName("input")[0], CurrentHouseData.RentData.HouseHave);
                             }
                         }
                         else if (childText.Contains("域"))
