@@ -181,8 +181,8 @@ namespace HouseClient.WebInfoExtracter.UI
             }
 
             // The first rule that succeeds wins, in this order: 58, Ganji, fccs, then plain
-            // navigation. Errors on this pool thread are shown to the user instead of being lost.
-            ThreadPool.QueueUserWorkItem((b) =>
+            // navigation. Errors here are shown to the user instead of being lost.
+            new Action<object>((b) =>
             {
                 try
                 {
@@ -217,7 +217,7 @@ namespace HouseClient.WebInfoExtracter.UI
                 {
                     MessageBox.Show(string.Format("访问服务器异常,请稍后再试.({0})", ex.Message));
                 }
-            });
+            }).Invoke(null);
 
             #endregion
         }
