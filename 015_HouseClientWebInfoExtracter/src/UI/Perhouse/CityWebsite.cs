@@ -25,7 +25,7 @@ namespace HouseClient.WebInfoExtracter.UI.Perhouse
                 lock (_CityWebsiteDic)
                 {
                     // Rechecked under the lock so two threads never build the same city twice.
-                    if (!_CityWebsiteDic.ContainsKey(cityText))
+                    if (!_CityWebsiteDic.TryGetValue(cityText, out result))
                     {
                         result = new CityWebsite();
                         List<A.Website> list = WebsiteConfig.GetCityWebsiteList(cityText);
