@@ -539,7 +539,7 @@ namespace HouseClient.WebInfoExtracter.UI
 
                     // listBox_SelectedWymcComm_SelectedIndexChanged reads the wymc back by cutting
                     // this text at ":", so the two must stay in step.
-                    listBox_SelectedWymcComm.Items.Add(string.Format("{0} : {1}", item, comm_));
+                    listBox_SelectedWymcComm.Items.Add(string.Format("{0}: {1}", item, comm_));
                 }
             }
         }
