@@ -111,7 +111,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     if (OpenlabHtmlHelper.TryGetTopHtmlElement(divResult, "a", ref ae))
                     {
                         RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
-                        info.PageURL = FFHelper.GetAbsoluteUrl(ae.GetAttributeString("href", "").Trim(), listpager.RootUrl);
+                        info.PageURL = FFHelper.GetAbsoluteUrl(ae.GetAttributeString("href", "").Trim(), listpager.CurrPageUrl);
                         info.Title = ae.Text;
 
                         string s = string.Empty;
