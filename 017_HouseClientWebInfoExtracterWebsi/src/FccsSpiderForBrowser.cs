@@ -111,7 +111,8 @@ namespace HouseClient.WebInfoExtracter.Website
             {
                 // The region text is split on spaces: the first word is Wymc and the second is
                 // CommName.
-                array1 = address.Split(new Char[] { ' ' });
+                address = FFHelper.ClearHTML(address);
+                array1 = address.Split(new Char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 if (array1.Length > 0)
                 {
                     data.Wymc = array1[0];
