@@ -101,9 +101,9 @@ namespace HouseClient
                 }
                 //使用年限
                 string years = string.Empty;
-                // HouseAge is set here from the orientation text and is replaced further down when
-                // a build-year item is present.
-                if (FFHelper.TrySubString1(basicStr, "朝向", "</dd>", out years))
+                // HouseAge is set here from the build-year text in this block and is replaced
+                // further down when a build-year item is present.
+                if (FFHelper.TrySubString1(basicStr, "建造年代", "</dd>", out years))
                 {
                     data.HouseAge = PerDataExtracter.ParseHouseYear(years);
                 }
