@@ -25,13 +25,16 @@ namespace HouseClient
             {
                 List<HtmlElement> hes = he.GetElementsByTagName("a");
                 // The last three breadcrumb links are taken as region, district and estate, in
-                // that order. Fewer than three links throws here, and a change in breadcrumb depth
-                // shifts every field.
-                data.Wymc = hes[hes.Count - 3].Text.Trim();
-                data.CommName = hes[hes.Count - 2].Text.Trim();
-                // AreaName set here can be replaced further down by the 小区 row when that row holds
-                // a full-width bracket.
-                data.AreaName = hes[hes.Count - 1].Text.Trim(); 
+                // that order. With fewer than three links these fields are left as they were, and
+                // a change in breadcrumb depth shifts every field.
+                if (hes.Count >= 3)
+                {
+                    data.Wymc = hes[hes.Count - 3].Text.Trim();
+                    data.CommName = hes[hes.Count - 2].Text.Trim();
+                    // AreaName set here can be replaced further down by the 小区 row when that row holds
+                    // a full-width bracket.
+                    data.AreaName = hes[hes.Count - 1].Text.Trim(); 
+                }
             }
 
             #region 详细信息
