@@ -41,9 +41,8 @@ namespace HouseClient.WebInfoExtracter
             {
                 if (item.Text.EqualsString("下一页"))
                 {
-                    // Unlike the other spiders, this href is returned as written, without being
-                    // made absolute.
-                    nextPageUrl = item.GetAttributeString("href", "");
+                    // The href is made absolute against RootUrl.
+                    nextPageUrl = item.GetAttributeString("href", "").Trim().GetAbsoluteUrl(listpager.RootUrl);
                     break;
                 }
             }
