@@ -22,9 +22,8 @@ namespace HouseClient.WebInfoExtracter
         protected override void NextpageInit(Listpager listpager)
         {
             base.NextpageInit(listpager);
-            // RootUrl is another site's host, so relative links resolve against it, not against
-            // srtong.
-            listpager.RootUrl = "http://www.797sun.com/";
+            // RootUrl is the srtong host, so relative links resolve against it.
+            listpager.RootUrl = "http://esf.srtong.com/";
             switch (listpager.Key.SpiderType)
             {
                 case SpiderType.Rent:
