@@ -171,9 +171,9 @@ namespace HouseClient.WebInfoExtracter
             }
             else
             {
-                // Not relative: "20" is prefixed to the year. Here timeString is whatever the last
-                // failed cut left, not the input.
-                timeString = "20" + timeString;
+                // Not relative: "20" is prefixed to the year. The prefix is added to the input
+                // itself.
+                timeString = "20" + input;
             }
             return timeString;
         }
