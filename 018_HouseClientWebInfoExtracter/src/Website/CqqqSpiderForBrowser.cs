@@ -199,7 +199,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     {
                         #region other
                         HtmlElement contentElem = null;
-                        if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Id, "div", "mb15 detail f14", ref contentElem))
+                        if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Class, "div", "mb15 detail f14", ref contentElem))
                         {
                             data.Content = contentElem.HTML;
                         }
