@@ -185,7 +185,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
             //电话
             string tel = string.Empty;
-            if (FFHelper.TrySubString1(BasicBoard, @"""num""", "</p>", out tel))
+            if (FFHelper.TrySubString1(html, @"""num""", "</p>", out tel))
             {
                 if (FFHelper.TrySubString1(tel, ">", "", out tel))
                 {
