@@ -209,7 +209,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
                 //房屋图片1.2
                 HtmlElement element = context.HtmlDocument.GetElementById("hxt");
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.AttrCssClass, "div", "conbox", ref element))
+                if (OpenlabHtmlHelper.TryGetHtmlElement(element ?? context.HtmlDocument, TryGetHEByTagEnum.AttrCssClass, "div", "conbox", ref element))
                 {
                     foreach (HtmlElement item in element.GetElementsByTagName("img"))
                     {
