@@ -231,10 +231,10 @@ namespace HouseClient.WebInfoExtracter.Website
 
                 #region 24. 房屋照片
                 HtmlElement imagediv = null;
-                // The "fyms" div is tried first; "fytp_list" is used only when there is no "fyms"
-                // div.
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ById, "div", @"fyms", ref imagediv)
-                    || OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ById, "div", @"fytp_list", ref imagediv)
+                // The "fytp_list" div is tried first; "fyms" is used only when there is no
+                // "fytp_list" div.
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ById, "div", @"fytp_list", ref imagediv)
+                    || OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ById, "div", @"fyms", ref imagediv)
                     )
                 {
                     List<HtmlElement> elements = imagediv.GetElementsByTagName("img");
