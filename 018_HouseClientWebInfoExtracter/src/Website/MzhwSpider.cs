@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Text;
+using System.Text.RegularExpressions;
 using Openlab.Utils.Html;
 
 namespace HouseClient.WebInfoExtracter.Website
@@ -70,9 +71,8 @@ namespace HouseClient.WebInfoExtracter.Website
                         info.PageURL = FFHelper.GetAbsoluteUrl(a.GetAttributeString("href", "").Trim(), listpager.CurrPageUrl);
                         info.Title = a.Text;
                         string update = string.Empty;
-                        // The update time is located by its year prefix, and only 2014, 2015 and
-                        // 2016 are recognised. Rows with any other year leave update empty and are
-                        // skipped.
+                        // The update time is located by its year prefix. Rows where no dated
+                        // "更新" entry is found leave update empty and are skipped.
                         if (FFHelper.TrySubString1(item.Text, @"2014-", @"更新", out update))
                         {
                             // The year is the search marker and so is cut away. Adding it back
@@ -86,6 +86,14 @@ namespace HouseClient.WebInfoExtracter.Website
                         else if (FFHelper.TrySubString1(item.Text, @"2016-", @"更新", out update))
                         {
                             update = "2016-" + update;
+                        }
+                        else
+                        {
+                            Match m = Regex.Match(item.Text ?? string.Empty, @"(\d{4}-.*?)更新", RegexOptions.Singleline);
+                            if (m.Success)
+                            {
+                                update = m.Groups[1].Value;
+                            }
                         }
                         if (!string.IsNullOrEmpty(update))
                         {
