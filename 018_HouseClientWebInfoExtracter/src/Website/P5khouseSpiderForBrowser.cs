@@ -388,7 +388,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 #region 裝修
 
                 string fitment_html = string.Empty;
-                if (price_html.TrySubString1("装修情况：", "</li>", out fitment_html))
+                if (price_html.TrySubString1("装修情况：", "</d", out fitment_html))
                 {
                     data.FitmentType = fitment_html.ClearHTML();
                 }
@@ -397,7 +397,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 #region 朝向
 
                 string direction_html = string.Empty;
-                if (price_html.TrySubString1("向：", "</li>", out direction_html))
+                if (price_html.TrySubString1("向：", "</d", out direction_html))
                 {
                     data.HouseOri = direction_html.ClearHTML();
                 }
@@ -406,7 +406,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 #region 房龄
 
                 string houseage_html = string.Empty;
-                if (price_html.TrySubString1("代：", "</li>", out houseage_html))
+                if (price_html.TrySubString1("代：", "</d", out houseage_html))
                 {
                     data.HouseAge = PerDataExtracter.ParseHouseYear(houseage_html);;
                 }
@@ -414,7 +414,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
                 #region 房屋配置
                 string feature_html = string.Empty;
-                if (price_html.TrySubString1("置：", 10, "</li>", out feature_html))
+                if (price_html.TrySubString1("置：", 10, "</d", out feature_html))
                 {
                     feature_html = feature_html.ClearHTML();
                     data.RentData.HouseHave.AddRange(feature_html.Split(','));
