@@ -84,6 +84,10 @@ namespace HouseClient.WebInfoExtracter.Website
                     foreach (HtmlElement row in rows)
                     {
                         List<HtmlElement> columns = row.GetElementsByTagName("td");
+                        if (columns.Count < 8)
+                        {
+                            continue;
+                        }
                         HtmlElement href = null;
                         if (OpenlabHtmlHelper.TryGetTopHtmlElement(columns[1], "a", ref href))
                         {
