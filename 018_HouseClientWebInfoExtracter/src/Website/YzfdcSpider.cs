@@ -50,7 +50,7 @@ namespace HouseClient.WebInfoExtracter.Website
         }
         /// <summary>
         /// Each row with a link becomes one listing; the date is read from the seventh cell, so a
-        /// row with fewer than seven cells throws. Rows whose date does not parse are dropped.
+        /// row with fewer than seven cells is skipped. Rows whose date does not parse are dropped.
         /// </summary>
         public List<RemindHouseInfo> GetRentResults(Listpager listpager)
         {
@@ -67,7 +67,12 @@ namespace HouseClient.WebInfoExtracter.Website
                         RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
                         info.PageURL = FFHelper.GetAbsoluteUrl(urlElement.GetAttributeString("href", "").Trim(), listpager.RootUrl);
                         info.Title = urlElement.Text;
-                        string timestring = child.GetElementsByTagName("td")[6].Text;
+                        List<HtmlElement> cells = child.GetElementsByTagName("td");
+                        if (cells.Count < 7)
+                        {
+                            continue;
+                        }
+                        string timestring = cells[6].Text;
                         if (PerDataExtracter.TryParseTime(timestring, ref info))
                         {
                             results.Add(info);
