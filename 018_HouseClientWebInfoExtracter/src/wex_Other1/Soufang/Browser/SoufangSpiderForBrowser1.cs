@@ -27,7 +27,7 @@ namespace wex_Other1.Soufang.Browser
             HtmlElement contentEle = null;
             if (DotNetHtmlHelper.TryGetTopElementByClass(browser.Document, "div", "house-detail", ref contentEle))
             {
-                if (DotNetHtmlHelper.TryGetTopElementByClass(contentEle.Document, "div", "bd", ref contentEle))
+                if (DotNetHtmlHelper.TryGetTopElementByClass(contentEle, "div", "bd", ref contentEle))
                 {
                     this.Content = contentEle.InnerHtml;
                 }
@@ -154,15 +154,14 @@ namespace wex_Other1.Soufang.Browser
         }
 
         /// <summary>
-        /// The pic-info list only gates this step. Pictures are then added from every li in the
-        /// whole document, not only the ones in that list.
+        /// Pictures are added from every li in the pic-info list.
         /// </summary>
         private void GetImages(WebBrowser browser)
         {
             HtmlElement photoEle = null;
             if (DotNetHtmlHelper.TryGetTopElementByClass(browser.Document, "ul", "pic-info", ref photoEle))
             {
-                HtmlElementCollection lis = browser.Document.GetElementsByTagName("li");
+                HtmlElementCollection lis = photoEle.GetElementsByTagName("li");
                 foreach (HtmlElement li in lis)
                 {
                     this.AddPicture(li);
