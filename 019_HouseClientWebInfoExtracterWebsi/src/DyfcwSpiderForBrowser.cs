@@ -174,8 +174,9 @@ namespace HouseClient.WebInfoExtracter.Website
                 string sss = string.Empty;
                 if (FFHelper.TrySubString1(info, "配套：", "</tr>", out sss))
                 {
-                    // Splitting on single spaces can add empty entries.
-                    data.RentData.HouseHave.AddRange(sss.Split(' '));
+                    // Markup is cleared and empty entries are dropped when splitting on spaces.
+                    sss = FFHelper.ClearHTML(sss);
+                    data.RentData.HouseHave.AddRange(sss.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
                 }
 
                 // 房源描述
