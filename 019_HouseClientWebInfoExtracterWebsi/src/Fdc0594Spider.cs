@@ -17,7 +17,7 @@ namespace HouseClient.WebInfoExtracter.Website
         public Fdc0594Spider(SpiderKey spiderKey)
             : base(spiderKey)
         {
-            // Pages are decoded as GB2312 so the "房东：" and "发布" markers can be found.
+            // Pages are decoded as GB2312 so the "发布：" marker can be found.
             _encode = Encoding.GetEncoding("gb2312");
         }
 
@@ -106,8 +106,8 @@ namespace HouseClient.WebInfoExtracter.Website
 
                         string sDate = string.Empty;
                         // The site prints the publish date as month and day only, as "发布：12月16日";
-                        // the segment between "房东：" and "发布" is searched for it.
-                        if (FFHelper.TrySubString1(fyItemDiv.HTML, "房东：", "发布", out sDate))
+                        // the segment between "发布：" and the closing "</span>" is searched for it.
+                        if (FFHelper.TrySubString1(fyItemDiv.HTML, "发布：", "</span>", out sDate))
                         {
                             //<span>房东：...</span>
                             //<span>地址：...</span>
