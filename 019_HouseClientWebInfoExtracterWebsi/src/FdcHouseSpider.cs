@@ -108,9 +108,9 @@ namespace HouseClient.WebInfoExtracter.Website
                             remindHouseInfo.Title = heA.Text;
 
                             string sDate = string.Empty;
-                            // The date is read from after "[" up to "更新", as in "[温州房产·新闻中心] 更新于
+                            // The date is read from after "更新于" up to "</li>", as in "[温州房产·新闻中心] 更新于
                             // 2015/1/17 17:38:25".
-                            if (FFHelper.TrySubString3(hefl.HTML, "[", "更新", out sDate))
+                            if (FFHelper.TrySubString3(hefl.HTML, "更新于", "</li>", out sDate))
                             {// <li>[温州房产·新闻中心] 更新于 2015/1/17 17:38:25</li>
                                 if (PerDataExtracter.TryParseTime(sDate, ref remindHouseInfo))
                                     results.Add(remindHouseInfo);
