@@ -43,10 +43,10 @@ namespace HouseClient.WebInfoExtracter.Website
             //http://www.jsfdc.net/chuzu/show-111078.html
             //http://www.jsfdc.net/chuzu/show-101575.html
             #endregion
-            if (context.PageUrl.Contains("zufang"))
+            if (context.PageUrl.Contains("zufang") || context.PageUrl.Contains("chuzu"))
             {
-                // The type is decided only by whether the URL contains "zufang"; every other URL
-                // is treated as a sale.
+                // The type is decided only by whether the URL contains "zufang" or "chuzu"; every
+                // other URL is treated as a sale.
                 data.DataType = HouseDataType.Rent;
             }
             else
@@ -358,7 +358,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 string sztype = string.Empty;
                 if (FFHelper.TrySubString1(house_intro, "况：", "<cite>", out sztype))
                 {
-                    if (FFHelper.TrySubString1(sztype, "</span>", "", out sztype))
+                    if (FFHelper.TrySubString1(sztype, "<span>", "", out sztype))
                     {
                         // The status text is split on spaces. Token 0 is the fitment (for example,
                         // 精装修) and token 1 is the orientation (for example, 南北).
