@@ -67,14 +67,15 @@ namespace HouseClient.WebInfoExtracter.Website
             {
                 // The number is cut before the unit, yuan first and then ten thousand, so a value
                 // carrying both units stops at yuan.
+                string priceValue = string.Empty;
                 if (FFHelper.TrySubString1(priceString,
                 "", "元",
-                out priceString) ||
+                out priceValue) ||
             FFHelper.TrySubString1(priceString,
                 "", "万",
-                out priceString))
+                out priceValue))
                 {
-                    PerDataExtracter.TryParsePrice(priceString, ref data);
+                    PerDataExtracter.TryParsePrice(priceValue, ref data);
                 }
             }
 
