@@ -340,9 +340,9 @@ namespace HouseClient.WebInfoExtracter.Website
                 string houseHave = string.Empty;
                 if (FFHelper.TrySubString1(context.Html, "配套设施：", "</ul>", out houseHave))
                 {
-                    // Each <li> becomes a ";" separator. After the tags are cleared, the text
+                    // Each <li> tag gets a ";" separator in front. After the tags are cleared, the text
                     // splits into one facility per item.
-                    houseHave = houseHave.Replace("<li>", ";");
+                    houseHave = houseHave.Replace("<li", ";<li");
                     houseHave = FFHelper.ClearHTML(houseHave);
                     data.RentData.HouseHave.AddRange(houseHave.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
                 }
