@@ -128,14 +128,14 @@ namespace HouseClient.WebInfoExtracter.Website
                         info.PageURL = aElement.GetAttributeString("href", string.Empty).Trim();
                         info.Title = aElement.Text.Trim();
                         string times = string.Empty;
-                        // The first cite holds the author link and post date. The text between the
-                        // first ">" and the next "<" is taken as the time.
+                        // The first cite holds the author link and post date. The text inside the
+                        // span of that cite is taken as the time.
                         if (FFHelper.TrySubString3(item.HTML, "<cite>","</cite>" ,out times))
                         {
-                            if(FFHelper.TrySubString1(times , ">","<" ,out times) )
+                            if(FFHelper.TrySubString3(times , "<span>","</span>" ,out times) )
                             {
                                 // Threads whose date does not parse are dropped.
-                                if (PerDataExtracter.TryParseTime(times, ref info))
+                                if (PerDataExtracter.TryParseTime(times.Trim(), ref info))
                                 {
                                     infoList.Add(info);
                                 }
