@@ -37,7 +37,7 @@ namespace HouseClient.WebInfoExtracter.Website
             {
                 case SpiderType.出租:
                     //http://www.0356f.com/plus/list.php?tid=4&nativeplace=0&infotype=0&mtype=%B8%F6%C8%CB&PageNo=1
-                    listpager.ListPageStartUrl = @"http://www.0356f.com/plus/list.php?tid=4&nativeplace=0&infotype=0&mtype=" + HttpUtility.UrlEncode("个人") + @"&PageNo=1";
+                    listpager.ListPageStartUrl = @"http://www.0356f.com/plus/list.php?tid=4&nativeplace=0&infotype=0&mtype=" + HttpUtility.UrlEncode("个人", Encoding.GetEncoding("gb2312")) + @"&PageNo=1";
                     break;
                 case SpiderType.出售:
                     listpager.ListPageStartUrl = "http://www.0356f.com/sale/list_3_1.html";
