@@ -19,9 +19,9 @@ namespace HouseClient.WebInfoExtracter.Website
         protected override void NextpageInit(Listpager listpager)
         {
             base.NextpageInit(listpager);
-            // Relative links from the list pages are resolved against this root, which is a
-            // different host from the list URLs below.
-            listpager.RootUrl = "http://house.lywww.com/";
+            // Relative links from the list pages are resolved against this root, which is the
+            // same host as the list URLs below.
+            listpager.RootUrl = "http://house.heze.cc/";
             switch (listpager.Key.SpiderType)
             {
                 case SpiderType.Rent:
