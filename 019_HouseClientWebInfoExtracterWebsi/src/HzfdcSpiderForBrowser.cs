@@ -49,7 +49,11 @@ namespace HouseClient.WebInfoExtracter.Website
             string infoHtml = context.Html;
             // The slice runs from the "appraise" block to "house-explain"; when either is missing,
             // infoHtml stays as the full page.
-            context.Html.TrySubString1("\"appraise\"", "house-explain", out infoHtml);
+            string slice;
+            if (context.Html.TrySubString1("\"appraise\"", "house-explain", out slice))
+            {
+                infoHtml = slice;
+            }
 
             //取值
             string title = string.Empty;
@@ -186,6 +190,10 @@ namespace HouseClient.WebInfoExtracter.Website
                         if (item.CssClass.EqualsString("hxt"))
                         {
                             break;
+                        }
+                        if (item.Parent == null || item.Parent.Parent != elements)
+                        {
+                            continue;
                         }
                         data.Content += item.HTML;
                     }
