@@ -77,7 +77,11 @@ namespace HouseClient.WebInfoExtracter.Website
                 // The default is the whole page, so if the house_info block is missing, the
                 // searches below still run on the full HTML.
                 string baseinfo = context.Html;
-                context.Html.TrySubString1("\"house_info\"", "a_fangyuan", out baseinfo);
+                string houseInfoBlock;
+                if (context.Html.TrySubString1("\"house_info\"", "a_fangyuan", out houseInfoBlock))
+                {
+                    baseinfo = houseInfoBlock;
+                }
 
                 // 售价：<span class="red">78.80万</span>
                 string money = string.Empty;
