@@ -72,7 +72,11 @@ namespace HouseClient.WebInfoExtracter.Website
             string pic = context.Html;
             // Fields sit between two occurrences of the a2.gif image. If the bounds are not found,
             // the whole page is searched.
-            FFHelper.TrySubString1(context.Html, "jxfy/images/a2.gif", "jxfy/images/a2.gif", out pic);
+            string slice;
+            if (FFHelper.TrySubString1(context.Html, "jxfy/images/a2.gif", "jxfy/images/a2.gif", out slice))
+            {
+                pic = slice;
+            }
 
             string strPrice = string.Empty;
             // The price bounds depend on the type: rent ends at "元" and sale at "万". This is why
@@ -162,11 +166,10 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
 
                 HtmlElement heDiv = null;
-                // The table9 div only gates image collection. The images themselves are gathered
-                // from the whole document, so page icons can be included.
+                // Images are gathered from inside the table9 div only.
                 if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.FindByID, "div", "table9", ref heDiv))
                 {
-                    List<HtmlElement> lstImg = context.HtmlDocument.GetElementsByTagName("img");
+                    List<HtmlElement> lstImg = heDiv.GetElementsByTagName("img");
                     foreach (HtmlElement he in lstImg)
                     {
                         data.AddPictureByHouseImage(PerDataExtracter.ParseHouseImageByImageHtmlElement(he));
