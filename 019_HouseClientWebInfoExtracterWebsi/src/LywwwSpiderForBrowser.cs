@@ -32,9 +32,11 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             //因为只有这个站点是提取这个
             string infoHtml = context.Html;
-            // When either marker is missing, the call's result is ignored and infoHtml keeps the
+            // When either marker is missing, infoHtml keeps the
             // whole page as a fallback.
-            context.Html.TrySubString1("\"x_right fl\"", "\"x_title x_two_orange\"", out infoHtml);
+            string infoSlice = string.Empty;
+            if (context.Html.TrySubString1("\"x_right fl\"", "\"x_title x_two_orange\"", out infoSlice))
+                infoHtml = infoSlice;
             //取值
 
             string title = string.Empty;
@@ -47,7 +49,7 @@ namespace HouseClient.WebInfoExtracter.Website
             }
 
             // The price is first set to "面议" so a listing with no readable price still gets the
-            // negotiable value; the text found below only picks the rent/sale type and is not
+            // negotiable value; the text found below picks the rent/sale type and is then
             // parsed.
             string priceStr = "面议";
             PerDataExtracter.TryParsePrice(priceStr, ref data);
@@ -55,10 +57,12 @@ namespace HouseClient.WebInfoExtracter.Website
             if (infoHtml.TrySubString1("金：", "</li>", out priceStr))
             {
                 data.DataType = HouseDataType.RentData;
+                PerDataExtracter.TryParsePrice(priceStr.ClearHTML(), ref data);
             }//价格：<strong>150万</strong>
             else if (infoHtml.TrySubString1("价：", "</li>", out priceStr))
             {
                 data.DataType = HouseDataType.SellData;
+                PerDataExtracter.TryParsePrice(priceStr.ClearHTML(), ref data);
             }
 
             string areaStr = string.Empty;
@@ -165,11 +169,10 @@ namespace HouseClient.WebInfoExtracter.Website
 
                 //图片是js的
                 HtmlElement conbox = null;
-                // The "conbox" div only serves as a presence check; once it is found, every img in
-                // the whole document is added, not just those inside it.
+                // Images are gathered from inside the "conbox" div only.
                 if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.CSSClass, "div", "conbox", ref conbox))
                 {
-                    List<HtmlElement> houseImgs = context.HtmlDocument.GetElementsByTagName("img");
+                    List<HtmlElement> houseImgs = conbox.GetElementsByTagName("img");
                     foreach (HtmlElement houseImgEle in houseImgs)
                     {
                         data.AddPictureByHouseImage(PerDataExtracter.ParseHouseImageByImageHtmlElement(houseImgEle));
