@@ -70,10 +70,14 @@ namespace HouseClient.WebInfoExtracter.Website
                 foreach (HtmlElement rowElement in tableElement.GetElementsByTagName("tr"))
                 {
                     var tds = rowElement.GetElementsByTagName("td");
+                    if (tds.Count < 8)
+                    {
+                        continue;
+                    }
 
                     HtmlElement aelement = null;
                     // The link sits in the second cell and the bracketed time in the eighth; a row
-                    // with fewer cells throws, and nothing here catches it.
+                    // with fewer cells is skipped above.
                     if (OpenlabHtmlHelper.TryGetTopHtmlElement(tds[1], "a", ref aelement))
                     {
                         RemindHouseInfo remindHouseInfo = new RemindHouseInfo(listpager.Key);
