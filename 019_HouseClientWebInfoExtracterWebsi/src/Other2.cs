@@ -35,6 +35,15 @@ namespace HouseClient.WebInfoExtracter.Website
             GetData(context, this);
         }
 
+        private static string GetPhoneFromString(string text)
+        {
+            int start = 0;
+            while (start < text.Length && !char.IsDigit(text[start])) start++;
+            int end = start;
+            while (end < text.Length && (char.IsDigit(text[end]) || text[end] == '-' || text[end] == ' ')) end++;
+            return text.Substring(start, end - start).TrimEnd(' ', '-');
+        }
+
         /// <summary>
         /// Static so list spiders can reuse it with a CollectContext built outside a browser;
         /// fields behind IsBrowser are only filled when a live browser document exists.
@@ -104,10 +113,9 @@ namespace HouseClient.WebInfoExtracter.Website
             {
                 if (FFHelper.TrySubString1(people, ">", "", out people))
                 {
-                    // The number is read as the leading numeric run of that text and stored via
-                    // its numeric ToString, so formatting such as dashes or a leading zero does
-                    // not survive.
-                    data.CustomerData.CustomerTel = FFHelper.SubStartDoubleFromString(people).ToString();
+                    // The number is read as the first run of digits, dashes and spaces of that
+                    // text and kept as text, so separators and a leading zero survive.
+                    data.CustomerData.CustomerTel = GetPhoneFromString(people);
                     // The contact name is what remains once the extracted number string is removed
                     // from the text.
                     data.CustomerData.Customer = FFHelper.ClearStrings(people, data.CustomerData.CustomerTel);
@@ -620,9 +628,9 @@ namespace HouseClient.WebInfoExtracter.Website
                     info.PageURL = FFHelper.GetAbsoluteUrl(a.GetAttributeString("href", "").Trim(), listpager.RootUrl);
                     info.Title = a.Text;
                     List<HtmlElement> tds = dl.GetElementsByTagName("td");
-                    // The date is fixed at column index 5, so any row with a link but fewer than
-                    // six cells throws.
-                    if (PerDataExtracter.TryParseTime(tds[5].Text, ref info))
+                    // The date is fixed at column index 5, so rows with fewer than six cells are
+                    // skipped.
+                    if (tds.Count > 5 && PerDataExtracter.TryParseTime(tds[5].Text, ref info))
                         list.Add(info);
                 }
             }
@@ -805,11 +813,10 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
 
                 HtmlElement pic = null;
-                // The photo block only gates the loop; the images come from the whole document, so
-                // every img on the page is added.
+                // Only the img elements inside the photo block are added.
                 if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Class, "div", "bd picZS", ref pic))
                 {
-                    List<HtmlElement> ims = context.HtmlDocument.GetElementsByTagName("img");
+                    List<HtmlElement> ims = pic.GetElementsByTagName("img");
                     foreach (HtmlElement img in ims)
                     {
                         HouseImage houseImage = new HouseImage();
