@@ -117,8 +117,21 @@ namespace HouseClient.WebInfoExtracter.Website
                     }
 
                     // The title link is expected in the second cell. A row with fewer than two td
-                    // cells throws here.
-                    HtmlElement td = item.GetElementsByTagName("td")[1];
+                    // cells is skipped.
+                    HtmlElement td = null;
+                    int tdIndex = 0;
+                    foreach (HtmlElement cell in item.GetElementsByTagName("td"))
+                    {
+                        if (tdIndex++ == 1)
+                        {
+                            td = cell;
+                            break;
+                        }
+                    }
+                    if (td == null)
+                    {
+                        continue;
+                    }
 
                     HtmlElement titleHtmlElement = null;
                     if (OpenlabHtmlHelper.TryGetTopHtmlElement(td, "a", ref titleHtmlElement))
