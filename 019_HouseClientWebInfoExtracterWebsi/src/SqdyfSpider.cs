@@ -89,9 +89,9 @@ namespace HouseClient.WebInfoExtracter.Website
 
                     // 找到titlea
                     HtmlElement titlea = null;
-                    // Assumes each row has at least eight cells: cell 1 holds the title link and
+                    // Rows with fewer than eight cells are skipped: cell 1 holds the title link and
                     // cell 7 holds the bracketed time.
-                    if (OpenlabHtmlHelper.TryGetTopHtmlElement(tds[1], "a", ref titlea))
+                    if (tds.Count >= 8 && OpenlabHtmlHelper.TryGetTopHtmlElement(tds[1], "a", ref titlea))
                     {
                         RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
                         info.PageURL = FFHelper.GetAbsoluteUrl(titlea.GetAttributeString("href", "").Trim(), listpager.RootUrl);
