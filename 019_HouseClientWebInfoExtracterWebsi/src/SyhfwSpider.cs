@@ -62,7 +62,7 @@ namespace HouseClient.WebInfoExtracter.Website
             if (OpenlabHtmlHelper.TryGetHtmlElement(listpager.CurrPageHtmlDoc, TryGetHEByTagEnum.IndexOf, "ul", "esf-list", ref div))
             {
                 // Every div inside the list ul is visited, and only those whose class is exactly
-                // "info-house" are treated as listing entries.
+                // "list-info-house" are treated as listing entries.
                 foreach (HtmlElement item in div.GetElementsByTagName("div"))
                 {
                     //<a href="c/0836815.shtml">华府国际</a>
@@ -82,10 +82,11 @@ namespace HouseClient.WebInfoExtracter.Website
                     //;;;;<script>parent.getcake_show('0836815');
                     //;;</script></span></p></div>
                     //;;;</li>
-                    if (FFHelper.EqualsString(item.CssClass, "info-house"))
+                    if (FFHelper.EqualsString(item.CssClass, "list-info-house"))
                     {
                         HtmlElement titleHtmlElement = null;
-                        if (OpenlabHtmlHelper.TryGetTopHtmlElement(item, "a", ref titleHtmlElement))
+                        // The title link sits before the entry div, in the same li.
+                        if (OpenlabHtmlHelper.TryGetTopHtmlElement(item.Parent, "a", ref titleHtmlElement))
                         {
                             RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
                             info.PageURL = FFHelper.GetAbsoluteUrl(titleHtmlElement.GetAttributeString("href", string.Empty).Trim(), listpager.CurrPageUrl);
