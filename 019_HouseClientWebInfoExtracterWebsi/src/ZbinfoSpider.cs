@@ -36,9 +36,8 @@ namespace HouseClient.WebInfoExtracter.Website
             {
                 if (ele.Text.EqualsString("下一页"))
                 {
-                    // The href is returned as written, without being made absolute against
-                    // RootUrl.
-                    nextUrl = ele.GetAttributeString("href", "");
+                    // The href is made absolute against RootUrl.
+                    nextUrl = ele.GetAttributeString("href", "").Trim().GetAbsoluteUrl(listpager.RootUrl);
                     break;
                 }
             }
@@ -101,13 +100,9 @@ namespace HouseClient.WebInfoExtracter.Website
                             // not inside the link.
                             if (((HtmlNode)eleDalWrap).HTML.TrySubString1("更新时间：", "<", out time))
                             {
-                                if (PerDataExtracter.TryParseTime(time, ref info))
-                                {
-                                    // An entry whose time parses is added here and then added
-                                    // again after the loop, so it appears twice; an entry with no
-                                    // time is still added once.
-                                    resultList.Add(info);
-                                }
+                                // An entry is added once after the loop, whether or not its
+                                // time parses.
+                                PerDataExtracter.TryParseTime(time, ref info);
                             }
                             break;
                         }
