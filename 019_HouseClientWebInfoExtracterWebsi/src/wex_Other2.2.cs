@@ -959,9 +959,8 @@ namespace HouseClient.WebInfoExtracter.Website
                 HtmlElement img = null;
                 if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ClassContains, "div", "nlb_tp", ref img))
                 {
-                    // The gallery div only decides whether images are collected. The img tags come
-                    // from the whole document, not from inside the div.
-                    List<HtmlElement> imgs = context.HtmlDocument.GetElementsByTagName("img");
+                    // Only the img tags inside the gallery div are collected as listing pictures.
+                    var imgs = img.GetElementsByTagName("img");
                     foreach (var item in imgs)
                     {
                         HouseImage houseImage = PerDataExtracter.ParseHouseImageByImageHtmlElement(item);
