@@ -76,7 +76,7 @@ namespace HouseClient.WebInfoExtracter.Website
                     {
                         var info = new RemindHouseInfo(listpager.Key);
                         info.PageURL = FFHelper.GetAbsoluteUrl(linkNode.GetAttributeString("href", "").Trim(),
-                            listpager.RootUrl);
+                            listpager.CurrPageUrl);
                         info.Title = linkNode.GetAttributeString("title", "");
                         var publishctime = string.Empty;
                         // The publish date sits in the first font element of the entry; an entry
@@ -88,10 +88,13 @@ namespace HouseClient.WebInfoExtracter.Website
                             int month = FFHelper.SubLastIntFromString(publishctime, "月");
                             int day = FFHelper.SubLastIntFromString(publishctime, "日");
                             // The list shows only month and day, so the year is taken from the
-                            // clock; a month or day that cannot be read here still reaches the
-                            // DateTime constructor, which throws for values outside the calendar.
-                            info.PublishTime = new DateTime(DateTime.Now.Year, month, day);
-                            infoList.Add(info);
+                            // clock; an entry whose month or day is outside the calendar is skipped.
+                            int year = DateTime.Now.Year;
+                            if (month >= 1 && month <= 12 && day >= 1 && day <= DateTime.DaysInMonth(year, month))
+                            {
+                                info.PublishTime = new DateTime(year, month, day);
+                                infoList.Add(info);
+                            }
                         }
                     }
                 }
