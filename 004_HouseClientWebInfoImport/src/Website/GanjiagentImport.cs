@@ -142,6 +142,7 @@ namespace HouseClient.WebInfoImport.Website
                 catch (Exception ex)
                 {
                     RemindLogManager.Error("GanjiagentImport NextPage error", ex);
+                    break;
                 }
 
                 SimpleThread.SleepBySeconds(3);
