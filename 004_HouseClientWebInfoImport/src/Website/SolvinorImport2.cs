@@ -48,8 +48,8 @@ namespace HouseClient.WebInfoImport.Website
         private void NextPage(string startPage, bool isShopOffice, HouseDataType dataType)
         {
             HtmlDocument htmlDoc = null;
-            // Loops until a page parses; a page that keeps failing to download is retried every 3
-            // seconds without limit.
+            // Reads the start page once; a download or parse error is logged and ends the read of
+            // this list.
             while (htmlDoc == null)
             {
                 try
@@ -137,6 +137,7 @@ namespace HouseClient.WebInfoImport.Website
                 catch (Exception ex)
                 {
                     RemindLogManager.Error("GanjiVipImport NextPage error", ex);
+                    break;
                 }
                 SimpleThread.SleepBySeconds(3);
             }
