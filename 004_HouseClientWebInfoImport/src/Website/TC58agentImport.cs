@@ -89,6 +89,7 @@ namespace HouseClient.WebInfoImport.Website
                 catch (Exception ex)
                 {
                     RemindLogManager.Error("GanjiVipImport NextPage error", ex);
+                    break;
                 }
                 SimpleThread.SleepBySeconds(3);
             }
