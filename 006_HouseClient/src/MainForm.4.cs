@@ -500,11 +500,11 @@ namespace HouseClient
                     {
                         if (url.Contains("?"))
                         {
-                            url += "&username=" + HttpUtility.UrlEncode(HouseGlobal.CurrentUser.UserName) + "&password=" + HouseGlobal.CurrentUser.Password;
+                            url += "&username=" + HttpUtility.UrlEncode(HouseGlobal.CurrentUser.UserName) + "&password=" + HttpUtility.UrlEncode(HouseGlobal.CurrentUser.Password);
                         }
                         else
                         {
-                            url += "?username=" + HttpUtility.UrlEncode(HouseGlobal.CurrentUser.UserName) + "&password=" + HouseGlobal.CurrentUser.Password;
+                            url += "?username=" + HttpUtility.UrlEncode(HouseGlobal.CurrentUser.UserName) + "&password=" + HttpUtility.UrlEncode(HouseGlobal.CurrentUser.Password);
                         }
                     }
                 }
