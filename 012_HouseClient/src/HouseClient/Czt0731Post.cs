@@ -204,7 +204,7 @@ namespace HouseClient
         {
             // Cleared so that a previous listing's compound id is never reused.
             areaId = null;
-            string getAreasUrl = GetContextUrl(CurUrl, "/member/ajax.php?action=getBoroughList&q=" + CurrentHouseData.AreaName + "&limit=150&timestamp=" + _ran.Next());
+            string getAreasUrl = GetContextUrl(CurUrl, "/member/ajax.php?action=getBoroughList&q=" + System.Web.HttpUtility.UrlEncode(CurrentHouseData.AreaName, System.Text.Encoding.GetEncoding("gb2312")) + "&limit=150&timestamp=" + _ran.Next());
             string areasText = PostHelper.DownloadString(getAreasUrl);
             if (!string.IsNullOrEmpty(areasText))
             {
