@@ -89,9 +89,8 @@ namespace HouseClient.WebInfoExtracter.UI
             private string _finalUrl = string.Empty;
             public void Nav(string _viewUrl, IDddWebBrowser browser)
             {
-                // Runs off the UI thread. Failures are shown to the user and not rethrown, because
-                // an unhandled exception on a pool thread ends the process.
-                ThreadPool.QueueUserWorkItem(new WaitCallback(p =>
+                // Failures are shown to the user and not rethrown.
+                new Action<object>(p =>
                     {
                         try
                         {
@@ -124,7 +123,7 @@ namespace HouseClient.WebInfoExtracter.UI
                         {
                             MessageBox.Show(String.Format("访问服务器异常,请稍后再试.({0})", ex.Message));
                         }
-                    }));
+                    }).Invoke(null);
             }
 
             public void ClearTag(string _viewUrl, IDddWebBrowser browser)
