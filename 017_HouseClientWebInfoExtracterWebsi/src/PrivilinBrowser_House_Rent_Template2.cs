@@ -218,7 +218,7 @@ namespace HouseClient.WebInfoExtracter.Website
             if (context.IsBrowser)
             {
                 HtmlElement detailcontent_he = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.tagname_idvalue, "div", "Introduce floatr", ref detailcontent_he))
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.tagname_classvalue, "div", "Introduce floatr", ref detailcontent_he))
                 {
                     data.Content = detailcontent_he.HTML;
                 }
