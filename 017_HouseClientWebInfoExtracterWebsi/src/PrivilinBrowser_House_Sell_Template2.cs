@@ -319,7 +319,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 HtmlElement houseContentHE = null;
                 // "describe mt10" is tried before plain "describe". Only the first matching block
                 // is stored.
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Id, "div", "describe mt10", ref houseContentHE)
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Class, "div", "describe mt10", ref houseContentHE)
                     || OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Id, "div", "describe", ref houseContentHE))
                 {
                     data.Content = houseContentHE.HTML;
