@@ -411,7 +411,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 // Only one of the two containers is used: the "jdt floatl" lookup runs only when
                 // "fy-img" is not found.
                 if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Id, "div", "fy-img", ref imageHE)
-                    || OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Id, "div", "jdt floatl", ref imageHE))
+                    || OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.Class, "div", "jdt floatl", ref imageHE))
                 {
                     foreach (HtmlElement item in imageHE.GetElementsByTagName("img"))
                     {
