@@ -609,13 +609,13 @@ namespace HouseClient.WebInfoExtracter.Website
                 foreach (HtmlElement itemTR in table.GetElementsByTagName("tr"))
                 {
                     HtmlElement alink = null;
-                    // Rows without a link, such as header rows, are skipped.
-                    if (HouseClient.OpenlabHtmlHelper.TryGetTopHtmlElement(itemTR, "a", ref alink))
+                    // Header rows without a link and rows with under seven cells are skipped.
+                    if (HouseClient.OpenlabHtmlHelper.TryGetTopHtmlElement(itemTR, "a", ref alink) && itemTR.GetElementsByTagName("td").Count >= 7)
                     {
                         RemindHouseInfo info = new RemindHouseInfo(listpager.Key);
                         info.PageURL = FFHelper.GetAbsoluteUrl(alink.GetAttributeString("href", string.Empty).Trim(),listpager.RootUrl);
-                        // Each link row must have a font element and at least seven cells, because
-                        // cell index 6 holds the time. A row is added only if that time parses.
+                        // Each link row must have a font element; cell index 6 holds the time. A
+                        // row is added only if that time parses.
                         info.Title = itemTR.GetElementsByTagName("font")[0].Text;
                         HtmlElement timetd = itemTR.GetElementsByTagName("td")[6];
 
@@ -1004,7 +1004,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 }
                 //12-描述
                 HtmlElement div = null;
-                if (HouseClient.OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ById, "div", "con-abstruct em2", ref div))
+                if (HouseClient.OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ByClass, "div", "con-abstruct em2", ref div))
                 {
                     data.Content = div.HTML;
                 }
