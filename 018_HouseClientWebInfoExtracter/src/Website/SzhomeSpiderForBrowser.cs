@@ -41,7 +41,11 @@ namespace HouseClient.WebInfoExtracter.Website
         {
             // If the "tit"…"gallery" block is missing, the whole page is searched instead.
             string highLight = context.Html;
-            FFHelper.TrySubString1(context.Html, "\"tit\"","\"gallery\"", out highLight);
+            string slice;
+            if (FFHelper.TrySubString1(context.Html, "\"tit\"","\"gallery\"", out slice))
+            {
+                highLight = slice;
+            }
 
             string titleHtml = string.Empty;
             if (FFHelper.TrySubString1(highLight, "<h1>", "</h1>", out titleHtml))
