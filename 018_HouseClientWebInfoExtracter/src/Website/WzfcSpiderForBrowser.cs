@@ -197,7 +197,7 @@ namespace HouseClient.WebInfoExtracter.Website
 
                 #region 24. 房屋照片
                 HtmlElement imgDIV = null;
-                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ById, "div", "column2 c24_2 alpha omega", ref imgDIV))
+                if (OpenlabHtmlHelper.TryGetHtmlElement(context.HtmlDocument, TryGetHEByTagEnum.ByClass, "div", "column2 c24_2 alpha omega", ref imgDIV))
                 {
                     List<HtmlElement> imgs = imgDIV.GetElementsByTagName("img");
                     foreach (HtmlElement img in imgs)
