@@ -42,7 +42,11 @@ namespace HouseClient.WebInfoExtracter.Website
             // below still run on the full HTML.
             string source = context.Html;
 
-            FFHelper.TrySubString1(context.Html, "class=info", "\"shareCount\"", out source);
+            string slice;
+            if (FFHelper.TrySubString1(context.Html, "class=info", "\"shareCount\"", out slice))
+            {
+                source = slice;
+            }
 
             string title = string.Empty;
             if (FFHelper.TrySubString1(context.Html,
