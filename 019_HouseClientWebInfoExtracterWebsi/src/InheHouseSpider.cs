@@ -54,9 +54,8 @@ namespace HouseClient.WebInfoExtracter.Website
                 {
                     if (FFHelper.ContainsString(link.Text, "下一页"))
                     {
-                        // The href is returned as written, possibly relative; RootUrl was set for
-                        // the caller to resolve it.
-                        nextpageUrl = link.GetAttributeString("href", "");
+                        // The href is made absolute against RootUrl.
+                        nextpageUrl = link.GetAttributeString("href", "").Trim().GetAbsoluteUrl(listpager.RootUrl);
                         break;
                     }
                 }
