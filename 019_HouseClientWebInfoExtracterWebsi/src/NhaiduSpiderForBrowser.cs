@@ -50,7 +50,11 @@ namespace HouseClient.WebInfoExtracter.Website
             string tmpStr = context.Html;
             // If the "span-11 last" block is missing, tmpStr keeps the whole page, so the field
             // searches below still run against full HTML.
-            context.Html.TrySubString1("span-11 last", "</table>", out tmpStr);
+            string slice;
+            if (context.Html.TrySubString1("span-11 last", "</table>", out slice))
+            {
+                tmpStr = slice;
+            }
             //标题
             string title = string.Empty;
             string wymc = string.Empty;
