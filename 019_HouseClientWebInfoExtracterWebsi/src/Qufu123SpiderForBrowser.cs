@@ -60,7 +60,11 @@ namespace HouseClient.WebInfoExtracter.Website
             string html = context.Html;
             // Narrows parsing to the block after the "收藏房源" marker. If the marker is missing, html
             // keeps the whole page, so labels can then match anywhere.
-            FFHelper.TrySubString1(context.Html, "收藏房源", 100, "</div>", out html);
+            string slice;
+            if (FFHelper.TrySubString1(context.Html, "收藏房源", 100, "</div>", out slice))
+            {
+                html = slice;
+            }
             string s = string.Empty;
 
             if (FFHelper.TrySubString1(html, "<li", "</li>", out s))
