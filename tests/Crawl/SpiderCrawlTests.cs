@@ -58,7 +58,7 @@ namespace HouseClient.Tests.Crawl
         {
             string file = Path.Combine(_root, host, path);
             Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllBytes(file, (host == "www.byfcw.cn" ? Gb : Encoding.UTF8).GetBytes(html));
+            File.WriteAllBytes(file, (host == "xinxi.xiaomayi.net" ? Encoding.UTF8 : Gb).GetBytes(html));
         }
 
         static string ListPage(params string[] rows)
@@ -120,6 +120,28 @@ namespace HouseClient.Tests.Crawl
             List<RemindHouseInfo> rows = spider.Crawl(null, null);
 
             Assert.Equal(new[] { "http://www.xiaomayi.net/t/1.html", "http://www.xiaomayi.net/t/2.html" }, rows.Select(r => r.PageURL));
+        }
+
+        [Fact]
+        public void EveryRowOfAFdc0594OrNdfcListPageIsStored()
+        {
+            // fdc0594 prints the date last, as "发布：M月d日"; ndfc's list table opens with a header row of th cells
+            string today = DateTime.Now.ToString("yyyy-MM-dd");
+            Func<int, string> fdcRow = n => "<div class='details'><a href='/rent/" + n + ".html'>城东 两室" + n + "</a><span>房东：王先生</span><span>地址：东门路"
+                + n + "号</span><span>装修：一般装修</span><span>发布：" + DateTime.Now.ToString("M月d日") + "</span></div>";
+            Func<int, string> ndfcRow = n => "<tr><td>" + n + "</td><td><a href='" + n + ".html'>城西 三室" + n + "</a></td><td>三室</td><td>90</td><td>1000</td><td>城西</td><td>李女士</td><td>[" + today + "]</td></tr>";
+            Page("rent/index.php", "<html><body><div class='listing'>" + fdcRow(1) + fdcRow(2) + "</div></body></html>", "www.fdc0594.com");
+            Page("cz/index.php", "<html><body><table bgcolor='#f4f4f4'><tr><th>编号</th><th>标题</th><th>发布时间</th></tr>" + ndfcRow(1) + ndfcRow(2) + "</table></body></html>", "www.ndfc.cn");
+            ExtracterConfig.UserRemindSites = new List<string> { "fdc0594", "ndfc" };
+
+            Assert.Equal(4, SpiderManager.Instance.RunOnce(null));
+
+            HouseList.SearchArgs args = new HouseList.SearchArgs();
+            args.SpiderTypeArgs.SpiderType = SpiderType.Rent;
+            List<RemindHouseInfo> rows = DataAccess.GetHouseInfoList(args).OrderBy(r => r.PageURL).ToList();
+            Assert.Equal(new[] { "http://www.fdc0594.com/rent/1.html", "http://www.fdc0594.com/rent/2.html", "http://www.ndfc.cn/cz/1.html", "http://www.ndfc.cn/cz/2.html" },
+                rows.Select(r => r.PageURL));
+            Assert.Equal(new[] { "城东 两室1", "城东 两室2", "城西 三室1", "城西 三室2" }, rows.Select(r => r.Title));
         }
     }
 }
