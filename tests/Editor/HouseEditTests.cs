@@ -136,6 +136,30 @@ namespace HouseClient.Tests.Editor
             }
         }
 
+        /// <summary>
+        /// Tags page: checking 南北通透 and 精装修 puts them in the two free traffic boxes; unchecking 精装修 again
+        /// (it sits in the last box) takes it out of what 保存 keeps.
+        /// </summary>
+        [Fact]
+        public void TagUncheckedFromTheLastBoxIsNotSaved()
+        {
+            MethodInfo click = typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic);
+            using (HouseEdit form = new HouseEdit())
+            {
+                form.BindHouseData(Listing(HouseDataType.Sell));
+                form.Show();
+                Application.DoEvents();
+                foreach (string box in new[] { "checkBox16", "checkBox17", "checkBox17" })
+                {
+                    click.Invoke(Field<CheckBox>(form, box), new object[] { EventArgs.Empty });
+                }
+                Field<Button>(form, "btnOK").PerformClick();
+
+                Assert.True(form.IsSave);
+                Assert.Equal("近地铁,学区房,南北通透", form.CurrentData.Traffic);
+            }
+        }
+
         [Fact]
         public void ListingWithoutTitleIsRefused()
         {

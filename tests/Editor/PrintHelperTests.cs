@@ -144,5 +144,25 @@ namespace HouseClient.Tests.Editor
                 }
             }
         }
+
+        /// <summary>
+        /// A listing whose title does not fit the poster's title line even at a 9 px font still gets its print
+        /// window: the title keeps shrinking until it fits, and the poster comes up.
+        /// </summary>
+        [Fact]
+        public void PrintWindowShowsThePosterOfAListingWithALongTitle()
+        {
+            using (new UserScope())
+            {
+                HouseData d = HouseEditTests.Listing(HouseDataType.Sell);
+                d.Title = "翠苑一区南北通透三房两厅一卫精装修满五唯一近地铁学区房业主诚心出售随时看房价格可谈拎包入住";
+                using (PrintForm print = new PrintForm())
+                {
+                    Assert.True(System.Threading.Tasks.Task.Run(() => print.BindData(d)).Wait(TimeSpan.FromSeconds(30)), "the poster was not drawn");
+                    Bitmap shown = new Bitmap(HouseEditTests.Field<PictureBox>(print, "_preview").Image);
+                    Assert.True(Count(shown, new PrintSetting().MainColor) > 10000);
+                }
+            }
+        }
     }
 }
