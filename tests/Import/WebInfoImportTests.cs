@@ -181,6 +181,41 @@ namespace HouseClient.Tests.Import
             }
         }
 
+        /// <summary>
+        /// A "下一页" whose href is only a query ("?page=2") can't be fetched as it stands: the rent list keeps
+        /// the page read, the sale list is read, and the loading finishes.
+        /// </summary>
+        [Fact]
+        public void Form_NextPageLinkOfOnlyAQuery_EndsTheRentListAndFinishesLoading()
+        {
+            Page("rent/list/index.html", List(Row("1001", "阳光花园三房", "89平米 3000元/月"), Row("1002", "金地花园一房", "45平米 1800元/月"))
+                + "<a href=\"?page=2\">下一页</a>");
+            VendorConfig config = new VendorConfig();
+            config.Account = new VendorUser { UserId = 5, UserName = "agent", Password = "pw", City = "北京" };
+            config.Sites.Add(new VendorSite { SiteId = 31, SiteKeyName = "focusagent", SiteName = "焦点", Price = 100 });
+            config.Sites[0].Accounts.Add(new PostWebSiteUser { Id = 11, UserName = "agent1", Password = "pw1" });
+            using (VendorServer vendor = new VendorServer(config, 0))
+            using (WebInfoImportForm form = new WebInfoImportForm())
+            {
+                StringResource.ServerHost = vendor.BaseUrl;
+                Assert.Equal(200, LoginHelper.Login("agent", "pw").Code);
+                PostWebSiteManager.Instance.Refresh();
+                HttpClient.ProxyAddress = _site.ProxyAddress;
+                IntPtr handle = form.Handle;
+                form.DefaultWebsiteKey = "focusagent";
+                form.Run();
+
+                Invoke(form, "LoadImport");
+                typeof(WebInfoImportBase).GetField("_housePost", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Field(form, "_import"), new StandInPost());
+                Invoke(form, "Start");
+                Label msg = (Label)Field(form, "Lab_Msg");
+                Pump(() => msg.Text.StartsWith("加载完成"));
+
+                Assert.StartsWith("加载完成( 出租:2 出售:1 )", msg.Text);
+                Assert.Equal("68平米 95万", ((DataGridView)Field(form, "dgv_Sell")).Rows[0].Cells["dgv_Sell_Col_Info"].Value.ToString().Trim());
+            }
+        }
+
         static void Invoke(object o, string method)
         {
             o.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, null);
