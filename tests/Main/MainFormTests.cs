@@ -543,6 +543,57 @@ namespace HouseClient.Tests.Main
             }
         }
 
+        // 预约刷新 in the refresh dialog with no booked time still ahead today (09:00 booked, the server clock
+        // at 12:00): 确定 says so and the dialog stays; the agent picks 普通刷新 and presses 确定 again, and
+        // the ticked site is handed on once.
+        [Fact]
+        public void SecondOkAfterTheBookedTimeMessageHandsTheTickedSiteOnOnce()
+        {
+            Assert.Equal(200, LoginHelper.Login(_userName, "pw").Code);
+            SelectPostSite dialog = new SelectPostSite();
+            System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 100 };
+            List<string> answered = new List<string>();
+            answer.Tick += (s, e) =>
+            {
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f != dialog && f.Visible).ToList())
+                {
+                    answered.Add(f.Text);
+                    f.DialogResult = DialogResult.OK;
+                }
+            };
+            Func<string, object> field = name => typeof(SelectPostSite).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+            try
+            {
+                // Only the test lifts the unpaid gate.
+                PostWebSiteManager.Instance.GetPostWebSite("jiwu").EnabledPost = true;
+                PostEnableSiteManage.Instance.UpdateRefreshInfo(new List<System.Drawing.Size> { new System.Drawing.Size(9, 0) }, 0);
+                HouseGlobal.SrvDateTime = DateTime.Today.AddHours(12);
+                dialog.Action = PostAction.Refresh;
+                dialog.Initial();
+                dialog.Show();
+                ((List<CheckBox>)field("cbList")).Single(b => b.Text == "吉屋网").Checked = true;
+                ComboBox postType = (ComboBox)field("cbPostType");
+                Button ok = (Button)field("btnOK");
+                answer.Start();
+
+                postType.SelectedIndex = 2;
+                ok.PerformClick();
+                Assert.Single(answered);
+                Assert.False(dialog.IsSave);
+                postType.SelectedIndex = 0;
+                ok.PerformClick();
+
+                Assert.True(dialog.IsSave);
+                Assert.Equal(new[] { "jiwu" }, dialog.SelectSiteList.Select(site => site.SiteKeyName));
+            }
+            finally
+            {
+                answer.Dispose();
+                HouseGlobal.SrvDateTime = DateTime.Now;
+                dialog.Dispose();
+            }
+        }
+
         // 系统 → 检查更新 → 是 with no updater beside the program: after StartUpdater's message the
         // dialog ends by itself. It runs under a message loop of its own thread, as under MainForm; the
         // message boxes are answered from a timer of that loop.
