@@ -120,5 +120,43 @@ namespace HouseClient.Tests.Refresh
                 Assert.Equal(new object[] { "阳光花园三房南北通透", "翠苑二房近地铁", "金地一房精装" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[2].Value));
             }
         }
+
+        [Fact]
+        public void ListingPageItCannotRead_StillEndsTheFetch_AndFreesSiteAccountAndBind()
+        {
+            // The rent tab holds a listing without the refresh checkbox, so reading its id fails.
+            string rent = Path.Combine(SourceDir(), "Sites", "fang.vip.58.com", "youxian", "8");
+            Directory.CreateDirectory(rent);
+            File.WriteAllText(Path.Combine(rent, "index.html"), "<html><body><ul class=\"list\"><li><div class=\"t\"><p>"
+                + "<a href=\"http://bj.58.com/zufang/27001x.shtml\">运河人家两房</a></p></div></li></ul></body></html>");
+            File.WriteAllText(_loginConfig, "<root><site key=\"58vip\" form=\"loginform\" name=\"username\" password=\"password\""
+                + " imageCode=\"validcode\" imgId=\"codeimg\"><url>http://fang.vip.58.com/login/</url></site></root>");
+            AdvanceRefreshForm.CreateSiteHandler = CreateManager.Create;
+            try
+            {
+                using (AdvanceRefreshForm form = new AdvanceRefreshForm())
+                {
+                    form.Show();
+                    Field<ComboBox>(form, "cbSites").SelectedItem = "58网邻通";
+                    Field<ComboBox>(form, "cbAccounts").SelectedIndex = 0;
+                    // Only the test lifts the unpaid gate.
+                    form.WebSite.EnabledPost = true;
+
+                    Field<Button>(form, "txtBind").PerformClick();
+                    Pump(() => Field<Panel>(form, "pnlImageCode").Visible);
+                    Field<TextBox>(form, "Txt_ImageCode").Text = "7k3p";
+                    Field<Button>(form, "But_Submit").PerformClick();
+                    Pump(() => Field<TextBox>(form, "Lab_Msg").Text == "获取信息完成");
+
+                    Assert.True(Field<Button>(form, "txtBind").Enabled);
+                    Assert.True(Field<ComboBox>(form, "cbAccounts").Enabled);
+                    Assert.True(Field<ComboBox>(form, "cbSites").Enabled);
+                }
+            }
+            finally
+            {
+                Directory.Delete(rent, true);
+            }
+        }
     }
 }
