@@ -1,6 +1,0 @@
-namespace HouseClient
-{
-    partial class MainForm
-    {
-    }
-}
