@@ -1,9 +1,0 @@
-namespace HouseClient
-{
-    class Program
-    {
-        static void Main(string[] args)
-        {
-        }
-    }
-}
