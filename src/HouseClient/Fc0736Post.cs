@@ -593,15 +593,6 @@ namespace HouseClient
             double repayment = yearly_interest_rate * Math.Pow(Nian, year) / (Math.Pow(Nian, year) - 1d);
             return repayment;
         }
-        private double power(double s, double n)
-        {
-            double two = 1;
-            for (int i = 0; i < n - 1d; i++)
-            {
-                two = two * s;
-            }
-            return two;
-        }
 
         private string GetHouseType()
         {
