@@ -118,20 +118,12 @@ namespace HouseClient.WebInfoExtracter.Website
 
                     // The title link is expected in the second cell. A row with fewer than two td
                     // cells is skipped.
-                    HtmlElement td = null;
-                    int tdIndex = 0;
-                    foreach (HtmlElement cell in item.GetElementsByTagName("td"))
-                    {
-                        if (tdIndex++ == 1)
-                        {
-                            td = cell;
-                            break;
-                        }
-                    }
-                    if (td == null)
+                    List<HtmlElement> cells = item.GetElementsByTagName("td");
+                    if (cells.Count < 2)
                     {
                         continue;
                     }
+                    HtmlElement td = cells[1];
 
                     HtmlElement titleHtmlElement = null;
                     if (OpenlabHtmlHelper.TryGetTopHtmlElement(td, "a", ref titleHtmlElement))
