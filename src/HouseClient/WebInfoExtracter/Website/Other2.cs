@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web;
 using System.Windows.Forms;
 using HtmlElement = Openlab.Utils.Html.HtmlElement;
@@ -33,15 +34,6 @@ namespace HouseClient.WebInfoExtracter.Website
             // labels used as search markers below.
             CollectContext context = new CollectContext( browser, Encoding.GetEncoding("gb2312"));
             GetData(context, this);
-        }
-
-        private static string GetPhoneFromString(string text)
-        {
-            int start = 0;
-            while (start < text.Length && !char.IsDigit(text[start])) start++;
-            int end = start;
-            while (end < text.Length && (char.IsDigit(text[end]) || text[end] == '-' || text[end] == ' ')) end++;
-            return text.Substring(start, end - start).TrimEnd(' ', '-');
         }
 
         /// <summary>
@@ -115,7 +107,7 @@ namespace HouseClient.WebInfoExtracter.Website
                 {
                     // The number is read as the first run of digits, dashes and spaces of that
                     // text and kept as text, so separators and a leading zero survive.
-                    data.CustomerData.CustomerTel = GetPhoneFromString(people);
+                    data.CustomerData.CustomerTel = Regex.Match(people, @"\d[\d -]*").Value.TrimEnd(' ', '-');
                     // The contact name is what remains once the extracted number string is removed
                     // from the text.
                     data.CustomerData.Customer = FFHelper.ClearStrings(people, data.CustomerData.CustomerTel);
