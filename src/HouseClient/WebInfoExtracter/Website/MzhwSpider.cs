@@ -89,7 +89,7 @@ namespace HouseClient.WebInfoExtracter.Website
                         }
                         else
                         {
-                            Match m = Regex.Match(item.Text ?? string.Empty, @"(\d{4}-.*?)更新", RegexOptions.Singleline);
+                            Match m = Regex.Match(item.Text, @"(\d{4}-.*?)更新", RegexOptions.Singleline);
                             if (m.Success)
                             {
                                 update = m.Groups[1].Value;
