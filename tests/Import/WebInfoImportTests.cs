@@ -116,13 +116,11 @@ namespace HouseClient.Tests.Import
         }
 
         /// <summary>
-        /// The form as the agent uses it: site and bound account from the vendor's site list, 确定 (its
-        /// LoadImport and Start), the grids filled page by page, then the chosen listing imported and handed
-        /// to the save hook on the form's thread. Only the poster is put in by hand (the site's is absent),
-        /// and 导入's confirmation box is skipped (Import is run as its button runs it).
+        /// Signs in against the vendor's stand-in with the bound focusagent account, runs the form's 确定 (its
+        /// LoadImport and Start) with the stand-in poster put in, waits until the grids are loaded and hands
+        /// the form on.
         /// </summary>
-        [Fact]
-        public void Form_LogsIn_FillsGridsFromTwoRentPages_ImportsChosenListingWithPhoto()
+        void LoadFocusImport(Action<WebInfoImportForm, WebInfoImportBase, Label> loaded)
         {
             VendorConfig config = new VendorConfig();
             config.Account = new VendorUser { UserId = 5, UserName = "agent", Password = "pw", City = "北京" };
@@ -141,12 +139,26 @@ namespace HouseClient.Tests.Import
 
                 Invoke(form, "LoadImport");
                 WebInfoImportBase import = (WebInfoImportBase)Field(form, "_import");
-                Assert.IsType<FocusImport>(import);
                 typeof(WebInfoImportBase).GetField("_housePost", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(import, new StandInPost());
                 Invoke(form, "Start");
                 Label msg = (Label)Field(form, "Lab_Msg");
                 Pump(() => msg.Text.StartsWith("加载完成"));
+                loaded(form, import, msg);
+            }
+        }
 
+        /// <summary>
+        /// The form as the agent uses it: site and bound account from the vendor's site list, 确定 (its
+        /// LoadImport and Start), the grids filled page by page, then the chosen listing imported and handed
+        /// to the save hook on the form's thread. Only the poster is put in by hand (the site's is absent),
+        /// and 导入's confirmation box is skipped (Import is run as its button runs it).
+        /// </summary>
+        [Fact]
+        public void Form_LogsIn_FillsGridsFromTwoRentPages_ImportsChosenListingWithPhoto()
+        {
+            LoadFocusImport((form, import, msg) =>
+            {
+                Assert.IsType<FocusImport>(import);
                 Assert.Equal("pw1", _site.Requests.Single(r => r.Url.EndsWith("/login/do")).Field("pwd"));
                 // The list pages were read with the logged-in session.
                 Assert.Contains("focus_sid=s77", _site.Requests.Single(r => r.Url.EndsWith("/rent/list/p2/")).Headers["Cookie"]);
@@ -178,7 +190,7 @@ namespace HouseClient.Tests.Import
                 Assert.Equal("http://bj.esf.focus.cn/house/1001.html", saved.CurrentUrl);
                 Assert.Equal("http://img.focus.cn/p/1001.jpg", saved.Images.Single().Image);
                 Assert.Equal(new object[] { 31, "agent1", saved.CurrentUrl }, new object[] { saved.PostItem.SiteId, saved.PostItem.AccountName, saved.PostItem.Url });
-            }
+            });
         }
 
         /// <summary>
@@ -190,30 +202,11 @@ namespace HouseClient.Tests.Import
         {
             Page("rent/list/index.html", List(Row("1001", "阳光花园三房", "89平米 3000元/月"), Row("1002", "金地花园一房", "45平米 1800元/月"))
                 + "<a href=\"?page=2\">下一页</a>");
-            VendorConfig config = new VendorConfig();
-            config.Account = new VendorUser { UserId = 5, UserName = "agent", Password = "pw", City = "北京" };
-            config.Sites.Add(new VendorSite { SiteId = 31, SiteKeyName = "focusagent", SiteName = "焦点", Price = 100 });
-            config.Sites[0].Accounts.Add(new PostWebSiteUser { Id = 11, UserName = "agent1", Password = "pw1" });
-            using (VendorServer vendor = new VendorServer(config, 0))
-            using (WebInfoImportForm form = new WebInfoImportForm())
+            LoadFocusImport((form, import, msg) =>
             {
-                StringResource.ServerHost = vendor.BaseUrl;
-                Assert.Equal(200, LoginHelper.Login("agent", "pw").Code);
-                PostWebSiteManager.Instance.Refresh();
-                HttpClient.ProxyAddress = _site.ProxyAddress;
-                IntPtr handle = form.Handle;
-                form.DefaultWebsiteKey = "focusagent";
-                form.Run();
-
-                Invoke(form, "LoadImport");
-                typeof(WebInfoImportBase).GetField("_housePost", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(Field(form, "_import"), new StandInPost());
-                Invoke(form, "Start");
-                Label msg = (Label)Field(form, "Lab_Msg");
-                Pump(() => msg.Text.StartsWith("加载完成"));
-
                 Assert.StartsWith("加载完成( 出租:2 出售:1 )", msg.Text);
                 Assert.Equal("68平米 95万", ((DataGridView)Field(form, "dgv_Sell")).Rows[0].Cells["dgv_Sell_Col_Info"].Value.ToString().Trim());
-            }
+            });
         }
 
         static void Invoke(object o, string method)
