@@ -92,8 +92,11 @@ namespace HouseClient.Tests.Refresh
             }
         }
 
-        [Fact]
-        public void GateLiftedByTheTest_LogsInThroughTheStandIn_WithTheCode_AndListsTheAccountsListings()
+        /// <summary>
+        /// 58网邻通 with its first account, the gate lifted by the test: 绑定, the code typed into the panel that
+        /// comes up and submitted, until the fetch of the listings ends; then the form is handed on.
+        /// </summary>
+        void BindWithTheCode(Action<AdvanceRefreshForm> fetched)
         {
             File.WriteAllText(_loginConfig, "<root><site key=\"58vip\" form=\"loginform\" name=\"username\" password=\"password\""
                 + " imageCode=\"validcode\" imgId=\"codeimg\"><url>http://fang.vip.58.com/login/</url></site></root>");
@@ -111,14 +114,22 @@ namespace HouseClient.Tests.Refresh
                 Field<TextBox>(form, "Txt_ImageCode").Text = "7k3p";
                 Field<Button>(form, "But_Submit").PerformClick();
                 Pump(() => Field<TextBox>(form, "Lab_Msg").Text == "获取信息完成");
+                fetched(form);
+            }
+        }
 
+        [Fact]
+        public void GateLiftedByTheTest_LogsInThroughTheStandIn_WithTheCode_AndListsTheAccountsListings()
+        {
+            BindWithTheCode(form =>
+            {
                 // The login page's form went to its action with the account, the code and its hidden input
                 // (do.accept), and the lists were read with the session it set.
                 Assert.Equal("wlt", _site.Requests.Single(r => r.Url.EndsWith("/login/do")).Field("username"));
                 Assert.Contains("PPU=wlt77", _site.Requests.Single(r => r.Url.EndsWith("/youxian/12/pn2/")).Headers["Cookie"]);
                 DataGridView grid = (DataGridView)Field<TabControl>(form, "tabHouse").TabPages[0].Controls[0];
                 Assert.Equal(new object[] { "阳光花园三房南北通透", "翠苑二房近地铁", "金地一房精装" }, grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[2].Value));
-            }
+            });
         }
 
         [Fact]
@@ -129,29 +140,14 @@ namespace HouseClient.Tests.Refresh
             Directory.CreateDirectory(rent);
             File.WriteAllText(Path.Combine(rent, "index.html"), "<html><body><ul class=\"list\"><li><div class=\"t\"><p>"
                 + "<a href=\"http://bj.58.com/zufang/27001x.shtml\">运河人家两房</a></p></div></li></ul></body></html>");
-            File.WriteAllText(_loginConfig, "<root><site key=\"58vip\" form=\"loginform\" name=\"username\" password=\"password\""
-                + " imageCode=\"validcode\" imgId=\"codeimg\"><url>http://fang.vip.58.com/login/</url></site></root>");
-            AdvanceRefreshForm.CreateSiteHandler = CreateManager.Create;
             try
             {
-                using (AdvanceRefreshForm form = new AdvanceRefreshForm())
+                BindWithTheCode(form =>
                 {
-                    form.Show();
-                    Field<ComboBox>(form, "cbSites").SelectedItem = "58网邻通";
-                    Field<ComboBox>(form, "cbAccounts").SelectedIndex = 0;
-                    // Only the test lifts the unpaid gate.
-                    form.WebSite.EnabledPost = true;
-
-                    Field<Button>(form, "txtBind").PerformClick();
-                    Pump(() => Field<Panel>(form, "pnlImageCode").Visible);
-                    Field<TextBox>(form, "Txt_ImageCode").Text = "7k3p";
-                    Field<Button>(form, "But_Submit").PerformClick();
-                    Pump(() => Field<TextBox>(form, "Lab_Msg").Text == "获取信息完成");
-
                     Assert.True(Field<Button>(form, "txtBind").Enabled);
                     Assert.True(Field<ComboBox>(form, "cbAccounts").Enabled);
                     Assert.True(Field<ComboBox>(form, "cbSites").Enabled);
-                }
+                });
             }
             finally
             {
