@@ -951,13 +951,7 @@ namespace HouseClient
 						this.InvokeControl.Invoke(this.AddOperateLogHandler, "[" + data.Title + "] 已下载 " + data.CurImageCount + "/" + data.TotalImageCount + " 图片");
 						// UpdateImageCount runs after the remove, so a dropped image still brings
 						// the count up to the total.
-						bool isLast;
-						lock (data)
-						{
-							data.UpdateImageCount();
-							isLast = data.CurImageCount >= data.TotalImageCount;
-						}
-						if (isLast)
+						if (data.UpdateImageCount() >= data.TotalImageCount)
 						{
 							lock (data)
 							{
@@ -986,13 +980,7 @@ namespace HouseClient
 							data.HouseTypeImages.Remove(img);
 							data.Images.Remove(img);
 						}
-						bool isLast;
-						lock (data)
-						{
-							data.UpdateImageCount();
-							isLast = data.CurImageCount >= data.TotalImageCount;
-						}
-						if (isLast)
+						if (data.UpdateImageCount() >= data.TotalImageCount)
 						{
 							lock (data)
 							{

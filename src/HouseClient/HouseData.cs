@@ -444,10 +444,10 @@ namespace HouseClient
             get { return _curImageCount; }
         }
 
-        /// <summary>已处理的图片数加一（各下载线程调用）。</summary>
-        public void UpdateImageCount()
+        /// <summary>已处理的图片数加一（各下载线程调用），返回加一后的数。</summary>
+        public int UpdateImageCount()
         {
-            Interlocked.Increment(ref _curImageCount);
+            return Interlocked.Increment(ref _curImageCount);
         }
 
         /// <summary>房源图、户型图、小区图依次连成的新列表。</summary>

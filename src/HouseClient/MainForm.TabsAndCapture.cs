@@ -522,13 +522,7 @@ namespace HouseClient
                 // In this branch the callback then runs on that worker thread, not the UI thread.
                 PostThreadManager.Instace.GetUseThread(() =>
                 {
-                    bool isLast;
-                    lock (data)
-                    {
-                        data.UpdateImageCount();
-                        isLast = data.CurImageCount >= data.TotalImageCount;
-                    }
-                    if (isLast)
+                    if (data.UpdateImageCount() >= data.TotalImageCount)
                     {
                         try
                         {
@@ -548,8 +542,7 @@ namespace HouseClient
             {
                 // Images with no URL, or already saved locally, count as done at once on the
                 // caller's thread. If all images are like this, the row is added synchronously.
-                data.UpdateImageCount();
-                if (data.CurImageCount >= data.TotalImageCount)
+                if (data.UpdateImageCount() >= data.TotalImageCount)
                 {
                     try
                     {
