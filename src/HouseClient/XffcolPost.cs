@@ -626,21 +626,19 @@ namespace HouseClient {
         {
             double n = 240;
             double s = 1 + 0.005458333333333333;
-            // Because power(s, n) is s to the (n - 1), power(s, n + 1) is s^240. The result is
-            // n times the amortization factor (s - 1) * s^n / (s^n - 1), about 1.796.
-            double sn = power(s, n + 1);
+            // The result is n times the amortization factor (s - 1) * s^n / (s^n - 1), about 1.796.
+            double sn = power(s, n);
             double rate = n * (s - 1) * sn / (sn - 1);
             return rate;
         }
 
         /// <summary>
-        /// This multiplies n - 1 times, so the result is s^(n - 1), not s^n. For example, power(s,
-        /// 240) is s^239, and n of 1 or less returns 1.
+        /// s to the n; n of 0 or less returns 1.
         /// </summary>
         private double power(double s, double n)
         {
             double r = 1;
-            for (int i = 0; i < n - 1; i++)
+            for (int i = 0; i < n; i++)
             {
                 r = r * s;
             }
