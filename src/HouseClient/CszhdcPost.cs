@@ -315,7 +315,7 @@ namespace HouseClient
                                     var houseType = CurrentHouseData.HouseType;
                                     curPage.SetFieldValue(inputs[0], houseType.RoomCount.ToString());
                                     curPage.SetFieldValue(inputs[1], houseType.OfficeCount.ToString());
-                                    curPage.SetFieldValue(inputs[2], houseType.RoomCount.ToString());
+                                    curPage.SetFieldValue(inputs[2], houseType.ToiletCount.ToString());
 
                                     string officeName = CurrentHouseData.ShortHouseOri;
                                     if (officeName.Length == 1)
