@@ -291,7 +291,7 @@ namespace HouseClient
                         else if (rowText.Contains("物业朝向："))
                         {
                             List<HtmlElement> selectElements = row.GetElementsByTagName("select");
-                            this.curPage.SetSelectByValue(selectElements[0], this.CurrentHouseData.ShortGanjiFitmentType, 1);
+                            this.curPage.SetSelectByValue(selectElements[0], this.CurrentHouseData.ShortHouseOri, 1);
                         }
                         else if (rowText.Contains("物业面积："))
                         {
