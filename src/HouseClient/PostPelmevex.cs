@@ -762,9 +762,11 @@ namespace HouseClient
 
         protected override void RefreshHouseData()
         {
-            string geturl = "http://user.fangtoo.com/user/trade/index/?frame=1&r=1436079390217";
+            // Sale listings are refreshed on the trade pages, rentals on the lease pages.
+            string kind = CurrentHouseData.DataType == HouseDataType.SellData ? "trade" : "lease";
+            string geturl = "http://user.fangtoo.com/user/" + kind + "/index/?frame=1&r=1436079390217";
             string html = PostHelper.DownloadString(geturl);
-            string url = "/user/trade/_Refresh/?frame=1&r=1436078360117";
+            string url = "/user/" + kind + "/_Refresh/?frame=1&r=1436078360117";
             url = GetContextUrl(sellUrl, url);
             HtmlDocument htmldoc = HtmlDocument.Create(html);
             List<HtmlElement> ids = htmldoc.GetElementsByTagName("ids");
