@@ -43,5 +43,16 @@ namespace HouseClient.Tests.Crawl
             Assert.Equal(new[] { "空调", "冰箱", "热水器" }, data.RentData.HouseHave);
             Assert.Equal(new[] { "http://nj.zufang.sina.com.cn/pic/1.jpg", "http://nj.zufang.sina.com.cn/pic/2.jpg" }, data.Images.Select(i => i.Image));
         }
+
+        [Fact]
+        public void A0719housePageFromTheOldhouseListIsASale()
+        {
+            HouseData data = new P0719houseSpiderForBrowser();
+            string html = "<div class=\"inrent_l\"><h1>城南 三室</h1><dl>售价：85万</dl></div><div class=\"inrent2 mt8 clearfix\"></div>";
+            P0719houseSpiderForBrowser.GetData(new HouseClient.WebInfoExtracter.CollectContext("http://oldhouse.0719house.com/view_1.html", html, System.Text.Encoding.UTF8), data);
+
+            Assert.Equal(HouseDataType.Sell, data.DataType);
+            Assert.Equal("城南 三室", data.Title);
+        }
     }
 }

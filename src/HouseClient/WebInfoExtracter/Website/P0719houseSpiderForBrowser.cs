@@ -31,9 +31,8 @@ namespace HouseClient.WebInfoExtracter.Website
             //IsOldHouse
             if (FFHelper.ContainsString(context.PageUrl, "oldhouse"))
             {
-                // Pages whose URL contains "oldhouse" are stored as community data, all others as
-                // rental data, whether the listing is for rent or for sale.
-                data.DataType = HouseDataType.CommunityRentData;
+                // Pages whose URL contains "oldhouse" are sale listings, all others rentals.
+                data.DataType = HouseDataType.Sell;
             }
             else
             {
