@@ -143,5 +143,17 @@ namespace HouseClient.Tests.Crawl
                 rows.Select(r => r.PageURL));
             Assert.Equal(new[] { "城东 两室1", "城东 两室2", "城西 三室1", "城西 三室2" }, rows.Select(r => r.Title));
         }
+
+        [Fact]
+        public void Wf777RentRunStartsFromTheRentList()
+        {
+            // wf777 lists sales under chid=2 and rentals under chid=3
+            Page("search.php", "<html><body></body></html>", "www.wf777.com");
+            Spider spider = SpiderManager.GetWebsite("wf777").CreateSpider(new SpiderKey("扬州", SpiderType.Rent, HouseDataSubType.House));
+
+            spider.Crawl(null, null);
+
+            Assert.Equal("http://www.wf777.com/search.php?chid=3&caid=3&mchid=1", _server.Requests.First().Url);
+        }
     }
 }

@@ -39,10 +39,10 @@ namespace HouseClient.WebInfoExtracter.Website
             switch (listpager.Key.SpiderType)
             {
                 case SpiderType.Rent:
-                    listpager.ListPageStartUrl = "http://www.wf777.com/search.php?chid=2&caid=4&mchid=1";
+                    listpager.ListPageStartUrl = "http://www.wf777.com/search.php?chid=3&caid=3&mchid=1";
                     break;
                 case SpiderType.Sell:
-                    listpager.ListPageStartUrl = "http://www.wf777.com/search.php?chid=3&caid=3&mchid=1";
+                    listpager.ListPageStartUrl = "http://www.wf777.com/search.php?chid=2&caid=4&mchid=1";
                     break;
             }
         }
