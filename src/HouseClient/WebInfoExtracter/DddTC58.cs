@@ -485,7 +485,10 @@ namespace HouseClient.WebInfoExtracter
                     // The last search keyword is put back into the box after each reload.
                     htmlElement3.SetAttribute("value", this.KeyWord);
                     System.Windows.Forms.HtmlElement htmlElement4 = null;
-                    if (DotNetHtmlHelper.TryGetTopElementByClass(webBrowser.Document, "div", "relative relative_show", ref htmlElement4))
+                    // On a rebuilt second-hand page this block sits in the "selection" wrapper, whose
+                    // links are wired below, so it is wired here only when it stands outside it.
+                    if (DotNetHtmlHelper.TryGetTopElementByClass(webBrowser.Document, "div", "relative relative_show", ref htmlElement4)
+                        && (htmlElement4.Parent == null || htmlElement4.Parent.Id != "selection"))
                     {
                         foreach (object obj2 in htmlElement4.GetElementsByTagName("a"))
                         {
