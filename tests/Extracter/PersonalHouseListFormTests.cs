@@ -83,5 +83,19 @@ namespace HouseClient.Tests.Extracter
                 Assert.Equal("自定义范围请填数字", info.Text);
             }
         }
+
+        [Fact]
+        public void AViewerTheUserClosesLeavesTheViewerList()
+        {
+            // a listing title opens a viewer, as Link_Click does
+            HouseViewForm.Show((WebSiteUrl)null, "http://www.byfcw.cn/rent/1.html", string.Empty, "阳光小区", 0, null);
+            List<HouseViewForm> viewers = (List<HouseViewForm>)typeof(HouseViewForm).GetField("_List", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            HouseViewForm viewer = viewers.Last();
+
+            viewer.Close();
+
+            Assert.True(viewer.IsDisposed);
+            Assert.DoesNotContain(viewer, viewers);
+        }
     }
 }

@@ -523,8 +523,8 @@ namespace HouseClient.WebInfoExtracter.UI
         private void HouseViewForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             base.Dispose();
-            // Closing is cancelled and the window hidden. The instance stays in _List until it is
-            // trimmed.
+            // Closing is cancelled and the window hidden. Disposing leaves the form without a browser,
+            // so Clear takes it out of _List.
             e.Cancel = true;
             this.Hide();
             Clear();
@@ -537,8 +537,12 @@ namespace HouseClient.WebInfoExtracter.UI
                 components.Dispose();
             }
             base.Dispose(disposing);
-            // The browser is disposed after the form's own controls.
-            browser.Dispose();
+            // The browser is disposed after the form's own controls, once.
+            if (browser != null)
+            {
+                browser.Dispose();
+                browser = null;
+            }
         }
 
         #region Windows Form Designer generated code
