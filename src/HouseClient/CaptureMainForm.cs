@@ -921,7 +921,10 @@ namespace HouseClient
 							var response = (HttpWebResponse)doGet(img.Image, data.CurrentUrl, PostHelper.BrowseModel.Cookies, false);
 							if (response.StatusCode == HttpStatusCode.OK)
 							{
-								image = System.Drawing.Image.FromStream(response.GetResponseStream());
+								// The bitmap is read from a copy, as it needs its stream open until Save.
+								System.IO.MemoryStream imageStream = new System.IO.MemoryStream();
+								response.GetResponseStream().CopyTo(imageStream);
+								image = System.Drawing.Image.FromStream(imageStream);
 							}
 							response.Close();
 						}
