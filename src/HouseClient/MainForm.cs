@@ -303,7 +303,7 @@ namespace HouseClient
         /// missing cmd does nothing.
         /// </summary>
         private void MainProcessCmd(object objNode) {
-            BaseForm form = new BaseForm();
+            BaseForm form = null;
             XmlNode node = objNode as XmlNode;
             if (node != null) {
                 if (node.Attributes["cmd"] != null) {
@@ -320,6 +320,8 @@ namespace HouseClient
                                     // The form cache is keyed by the cmd key, so each page exists
                                     // at most once however many menus point to it.
                                     if (!_dictFormList.TryGetValue(cmds[1], out form)) {
+                                        // TryGetValue gives null for a new key, so the page's form is made here.
+                                        form = new BaseForm();
                                         if (form != null) {
                                             // The page shows the node's text as its caption. Its
                                             // icon is looked up from the node's image name, which
