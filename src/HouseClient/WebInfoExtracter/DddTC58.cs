@@ -488,7 +488,7 @@ namespace HouseClient.WebInfoExtracter
                     // On a rebuilt second-hand page this block sits in the "selection" wrapper, whose
                     // links are wired below, so it is wired here only when it stands outside it.
                     if (DotNetHtmlHelper.TryGetTopElementByClass(webBrowser.Document, "div", "relative relative_show", ref htmlElement4)
-                        && (htmlElement4.Parent == null || htmlElement4.Parent.Id != "selection"))
+                        && htmlElement4.Parent.Id != "selection")
                     {
                         foreach (object obj2 in htmlElement4.GetElementsByTagName("a"))
                         {
