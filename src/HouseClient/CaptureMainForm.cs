@@ -877,6 +877,8 @@ namespace HouseClient
 			// Images that already have a local path or have no source address are skipped.
 			if (img != null && string.IsNullOrEmpty(img.LocalImage) && !string.IsNullOrEmpty(img.Image))
 			{
+				// The browser is read here, on the UI thread; the worker thread must not touch it.
+				string host = webBrowser1.Url.Host;
 				PostThreadManager.Instace.GetUseThread(delegate
 				{
 					System.Drawing.Image image = null;
@@ -907,7 +909,7 @@ namespace HouseClient
 						StringBuilder cookieData = new StringBuilder(datasize);
 						// Datasize为cookie大小，当返回FALSE时可以用GetLastError获得dwRet的值：
 						// ERROR_INSUFFICIENT_BUFFER   
-						bool isok = CaptureMainForm.InternetGetCookie(webBrowser1.Url.Host, null, cookieData, ref datasize);
+						bool isok = CaptureMainForm.InternetGetCookie(host, null, cookieData, ref datasize);
 						string cookie = "";
 						if (isok)
 						{
