@@ -781,7 +781,7 @@ namespace HouseClient
 									var cookie = new Cookie(key, value);
 									// Cookies are written for the address in textBox1 with path
 									// "/" so they cover the whole site.
-									InternetSetCookie(this.textBox1.Text, null, cookie.Name + "=" + cookie.Value + ";" + "expires=" + "Thu, 01-Jan-2020 00:00:01 GMT" + ";" + "path=/");
+									InternetSetCookie(this.textBox1.Text, null, cookie.Name + "=" + cookie.Value + ";" + "expires=" + DateTime.UtcNow.AddYears(1).ToString("r") + ";" + "path=/");
 								}
 								catch (Exception ex)
 								{
