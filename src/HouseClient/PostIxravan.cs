@@ -265,7 +265,7 @@ namespace HouseClient
                 else if (xml.Contains("付租方式："))
                 {
                     var fds = tr.GetElementsByTagName("input");
-                    curPage.SetFieldValue(fds[0], CurrentHouseData.RentData.Payment.PayNum.ToString());
+                    curPage.SetFieldValue(fds[0], CurrentHouseData.RentData.Payment.DepositNum.ToString());
                     curPage.SetFieldValue(fds[1], CurrentHouseData.RentData.Payment.PayNum.ToString());
                 }
                 #endregion
